@@ -1,0 +1,7 @@
+public class Clipboard
+{
+    public int x;
+    public int y;
+
+    public DashAtlas atlas;
+}

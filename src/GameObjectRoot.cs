@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component that marks a root object.
+/// </summary>
+public class GameObjectRoot : MonoBehaviour
+{
+    
+}

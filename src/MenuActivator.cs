@@ -1,0 +1,6 @@
+public interface MenuActivator{
+	/// <summary>
+	/// Each implementer decides when, and whether, to invoke the passed callback.
+	/// </summary>
+	void OnActivate (ActivatorCallback callback);
+}

@@ -1,0 +1,6 @@
+public interface NotificationRequester{
+	/// <summary>
+	/// Every implementer must assign the out array, even when it returns false.
+	/// </summary>
+	bool OnNotificationRequest(out NotificationRequestData[] requestData);
+} 

@@ -1,0 +1,405 @@
+using System;
+using System.Collections.Generic;
+using Gameplay;
+using Protection;
+using ALLETOR.GuiManager;
+using UnityEngine;
+
+public class PlayerData {
+
+    private List<string> playedLevelsID = new List<string>();
+
+    public bool musicEnabled = true;
+    public bool soundEnabled = true;
+    public bool highQuality = true;
+    public bool autoSyncEnabled = true;
+    public bool wantNotification = true;
+    private string nickName;
+    public string language;
+    public string once = "";
+    public string ratedLevels;
+
+    public int currentLiquidLevel = 1;
+
+    public int dailyPurplestar;
+
+    public Action LiquidChange = delegate { };
+    public Action NewBlobSelected = delegate {};
+    public Action EnergyLoaded = delegate {};
+
+    public int numberPerDay;
+    public long nextOpening;
+
+    public bool infiniteNoADS = true;
+    public bool godMode = false;
+
+    public int liquidUpgradePrice = 150;
+    /// <summary>
+    /// Caps for the liquid setters; raising a cap does not raise current amounts.
+    /// </summary>
+    public float maxGreenLiquid = 10;
+    public float maxBlueLiquid = 10;
+    public float maxBlackLiquid = 15;
+    public float maxRedLiquid = 10;
+    public float maxWhiteLiquid = 10;
+
+    public string NickName {
+        get { return nickName; }
+        set { nickName = value; }
+    }
+    private bool _infiniteLiquid = false;
+    public bool infiniteLiquid {
+        get {
+            return _infiniteLiquid;
+        }
+        set {
+            _infiniteLiquid = value;
+            LiquidChange?.Invoke();
+        }
+    }
+    public bool infiniteCheckpoint = false;
+    private float _greenLiquid = 10;
+    private float _blueLiquid = 10;
+    private float _blackLiquid = 10;
+    private float _redLiquid = 10;
+    private float _whiteLiquid = 10;
+
+    /// <summary>
+    /// Each liquid setter clamps only from above to its cap; negative values pass through, and
+    /// every set fires LiquidChange even if unchanged.
+    /// </summary>
+    public float greenLiquid {
+        get {
+            return _greenLiquid;
+        }
+        set {
+            _greenLiquid = Mathf.Min(value, maxGreenLiquid);
+            LiquidChange?.Invoke();
+        }
+    }
+    public float blueLiquid {
+        get {
+            return _blueLiquid;
+        }
+        set {
+            _blueLiquid = Mathf.Min(value, maxBlueLiquid);
+            LiquidChange?.Invoke();
+        }
+    }
+    public float blackLiquid {
+        get {
+            return _blackLiquid;
+        }
+        set {
+            _blackLiquid = Mathf.Min(value ,maxBlackLiquid);
+            LiquidChange?.Invoke();
+        }
+    }
+    public float redLiquid {
+        get {
+            return _redLiquid;
+        }
+        set {
+            _redLiquid = Mathf.Min(value, maxRedLiquid);
+            LiquidChange?.Invoke();
+        }
+    }
+    public float whiteLiquid {
+        get {
+            return _whiteLiquid;
+        }
+        set {
+            _whiteLiquid = Mathf.Min(value, maxWhiteLiquid);
+            LiquidChange?.Invoke();
+        }
+    }
+
+    public OnCoinChanged OnCoinChanged;
+
+    private int _coin = 0;
+    private int _reviveToken = 0;
+    private int _recipeSnippet = 0;
+    public int stars = 0;
+
+    /// <summary>
+    /// Coin, revive token and recipe snippet share OnCoinChanged, raised only when the value
+    /// actually changes.
+    /// </summary>
+    public int coin {
+        get { return _coin; }
+        set {
+            if (_coin != value) {
+                _coin = value;
+                if (OnCoinChanged != null) {
+                    OnCoinChanged();
+                }
+            }
+        }
+    }
+
+    public int reviveToken {
+        get { return _reviveToken; }
+        set {
+            if (_reviveToken != value) {
+                _reviveToken = value;
+                if (OnCoinChanged != null) {
+                    OnCoinChanged();
+                }
+            }
+        }
+    }
+    public int recipeSnippet {
+        get { return _recipeSnippet; }
+        set {
+            if (_recipeSnippet != value) {
+                _recipeSnippet = value;
+                if (OnCoinChanged !=null) {
+                    OnCoinChanged();
+                }
+            }
+        }
+    }
+
+    public int numberOfBlobHolders;
+    public List<BlobStruct> OwnBlobs = new List<BlobStruct>();
+
+    private int SelectedBlobId;
+    public int selectedBlobId {
+        get { return SelectedBlobId; }
+        set {
+            SelectedBlobId = value;
+            NewBlobSelected?.Invoke();
+        }
+    }
+
+    public Recipe selectedBlobRecipe;
+
+    public int bookTutotorial;
+
+    public bool firstStart = true;
+    public bool firstClose = true;
+    /// <summary>
+    /// 720000000000 ticks is 20 hours, so the welcome notice defaults to 20 hours after creation.
+    /// </summary>
+    public long welcomeNotiTime = DateTime.Now.Ticks + 720000000000L;
+
+    public long lastUploadTimestamp;
+    public long competitionTime;
+
+    public bool alreadyAutoGeneratedDefaultBlob;
+
+    public bool myLevelsDebug;
+
+    /// <summary>
+    /// All protected keys are written first, then the whole protected store is serialized into the
+    /// "Data" string; keys set after that serialization would miss the cloud payload.
+    /// </summary>
+    public void Save(bool cloadSave = false) {
+        PlayerPrefs.SetInt("myLevelsDebug", myLevelsDebug ? 1 : 0);
+        ProtectedPlayerPrefs.SetInt("DailyRewardNumber", numberPerDay);
+        ProtectedPlayerPrefs.SetLong("DailyReward", nextOpening);
+        PlayerPrefs.SetInt("music", musicEnabled ? 1 : 0);
+        PlayerPrefs.SetInt("godMode", godMode ? 1 : 0);
+        PlayerPrefs.SetInt("sound", soundEnabled ? 1 : 0);
+        PlayerPrefs.SetInt("quality", highQuality ? 1 : 0);
+        PlayerPrefs.SetInt("autoSync", autoSyncEnabled ? 1 : 0);
+        ProtectedPlayerPrefs.SetInt("wantNotification", wantNotification ? 1 : 0);
+        ProtectedPlayerPrefs.SetInt("coin", coin);
+        ProtectedPlayerPrefs.SetInt("stars", stars);
+        ProtectedPlayerPrefs.SetInt("recipeSnippet", recipeSnippet);
+        ProtectedPlayerPrefs.SetBool("infiniteLiquid", infiniteLiquid);
+        ProtectedPlayerPrefs.SetInt("reviveTokken", reviveToken);
+        ProtectedPlayerPrefs.SetInt("numberOfBlobHolders", numberOfBlobHolders);
+        ProtectedPlayerPrefs.SetInt("bookTutotorial", bookTutotorial);
+        ProtectedPlayerPrefs.SetInt("dailyPurplestar", dailyPurplestar);
+        ProtectedPlayerPrefs.SetInt("selectedBlobId", selectedBlobId);
+        ProtectedPlayerPrefs.SetBool("infiniteNoAds", infiniteNoADS);
+        ProtectedPlayerPrefs.SetLong("welcomeNotiTime", welcomeNotiTime);
+        ProtectedPlayerPrefs.SetBool("firstClose", firstClose);
+
+        ProtectedPlayerPrefs.SetFloat("maxGreenLiquid", maxGreenLiquid);
+        ProtectedPlayerPrefs.SetFloat("maxBlueLiquid", maxBlueLiquid);
+        ProtectedPlayerPrefs.SetFloat("maxBlackLiquid", maxBlackLiquid);
+        ProtectedPlayerPrefs.SetFloat("maxRedLiquid", maxRedLiquid);
+        ProtectedPlayerPrefs.SetFloat("maxWhiteLiquid", maxWhiteLiquid);
+        ProtectedPlayerPrefs.SetInt("liquidUpgradePrice", liquidUpgradePrice);
+        ProtectedPlayerPrefs.SetInt("currentLiquidLevel", currentLiquidLevel);
+
+        ProtectedPlayerPrefs.SetFloat("greenLiquid", greenLiquid);
+        ProtectedPlayerPrefs.SetFloat("blueLiquid", blueLiquid);
+        ProtectedPlayerPrefs.SetFloat("blackLiquid", blackLiquid);
+        ProtectedPlayerPrefs.SetFloat("redLiquid", redLiquid);
+        ProtectedPlayerPrefs.SetFloat("whiteLiquid", whiteLiquid);
+        ProtectedPlayerPrefs.SetString("ratedLevels", ratedLevels);
+
+        PlayerPrefs.SetString("once", once);
+        PlayerPrefs.SetString("nickName", nickName);
+        // Always written true, so after the first save Load never creates the default blob again.
+        ProtectedPlayerPrefs.SetBool("autoGeneratedBlob", true);
+        ProtectedPlayerPrefs.SetLong("lastUploadTimestamp", lastUploadTimestamp);
+
+        ProtectedPlayerPrefs.SetLong("competitionTime", competitionTime);
+
+        ProtectedPlayerPrefs.SetInt("tutorial", (int)Profile.Instance.tutorialState);
+
+        var data = ProtectedPlayerPrefs.SaveToByteArray();
+        PlayerPrefs.SetString("Data", Convert.ToBase64String(data));
+
+        // Cloud upload uses the same bytes stored locally; its result is only logged.
+        if (cloadSave) {
+            if (PluginManager.cloudSave != null) {
+                PluginManager.cloudSave.Save("GIU_DASH_ProfileData", new ProfileCloudData(data), res => {
+                    if (res.success) {
+                        Logger.Log("Cloud save success!");
+                    } else {
+                        Logger.Log("Cloud save failed! [" + res.error + "]");
+                    }
+                });
+            }
+        }
+
+        // Flushes PlayerPrefs to disk after both local and optional cloud writes were issued.
+        PlayerPrefs.Save();
+
+    }
+
+    public void CloudSync() {
+    }
+
+    public void CloudLoad() {
+        if (PluginManager.cloudSave == null) {
+            return;
+        }
+
+        // The callback swaps the shared protected store between local and cloud bytes, so every
+        // branch must reload local bytes or leave cloud data for the popup.
+        PluginManager.cloudSave.Load("GIU_DASH_ProfileData", res => {
+            if (res.Success && res.data != null && res.data.data != null && autoSyncEnabled) {
+                // Local snapshot is read first so it can be restored if cloud data fails or loses.
+                var localProfileData = Convert.FromBase64String(PlayerPrefs.GetString("Data"));
+                ProtectedPlayerPrefs.LoadFromByteArray(localProfileData);
+
+                int localCoin = ProtectedPlayerPrefs.GetInt("coin", 0);
+                int localHolders = ProtectedPlayerPrefs.GetInt("numberOfBlobHolders", 2);
+                int localStars = ProtectedPlayerPrefs.GetInt("stars", 0);
+                int localDNA = ProtectedPlayerPrefs.GetInt("recipeSnippet", 0);
+                Logger.Log("CLOUD : local data loaded");
+
+                // Unreadable cloud bytes fall back to local data and overwrite the cloud copy.
+                try {
+                    ProtectedPlayerPrefs.LoadFromByteArray(res.data.data);
+                } catch {
+                    ProtectedPlayerPrefs.LoadFromByteArray(localProfileData);
+                    Load();
+                    Save(true);
+                    return;
+                }
+                int cloudCoin = ProtectedPlayerPrefs.GetInt("coin", 0);
+                int cloudHolders = ProtectedPlayerPrefs.GetInt("numberOfBlobHolders", 2);
+                int cloudStars = ProtectedPlayerPrefs.GetInt("stars", 0);
+                int cloudDNA = ProtectedPlayerPrefs.GetInt("recipeSnippet", 0);
+
+                Logger.Log("CLOUD : cloud data loaded");
+
+                Logger.Log("CLOUD save - local " + localStars + " - " + localHolders + " - " + localCoin + "DNA: " + localDNA);
+                Logger.Log("CLOUD save - cloud " + cloudStars + " - " + cloudHolders + " - " + cloudCoin + "DNA: " + cloudDNA);
+
+
+                Dictionary<object, object> param = new Dictionary<object, object>() {
+                    { "local" , localStars.ToString() + "," + localHolders.ToString() + "," + localCoin.ToString() },
+                    { "cloud" , cloudStars.ToString() + "," + cloudHolders.ToString() + "," + cloudCoin.ToString() },
+                    { "data", res.data }
+                };
+
+                Logger.Log("CLOUD : Cloud message ok");
+
+                // Cloud wins on more stars, or equal stars and more blob holders; then the player
+                // chooses in the popup, with the cloud data left loaded in the protected store.
+                if (cloudStars > localStars) {
+                    Logger.Log("CLOUD : Cloud step 1");
+                    GuiPanelManager.Instance.OpenPopup("Cloud Popup", param);
+                } else if (cloudStars == localStars && cloudHolders > localHolders) {
+                    Logger.Log("CLOUD : Cloud step 2");
+                    GuiPanelManager.Instance.OpenPopup("Cloud Popup", param);
+                } else {
+                    // Otherwise local data is restored and pushed to the cloud.
+                    Logger.Log("CLOUD : Cloud step 4");
+                    ProtectedPlayerPrefs.LoadFromByteArray(localProfileData);
+                    Load();
+                    Save(true);
+                    Logger.Log("CLOUD : Cloud save uploaded!");
+                }
+            } else {
+                // Failed load, empty data or auto sync off all keep local data without uploading.
+                ProtectedPlayerPrefs.LoadFromByteArray(Convert.FromBase64String(PlayerPrefs.GetString("Data")));
+                Load();
+                Logger.Log("CLOUD : UseLocal");
+            }
+        });
+    }
+
+    public void Load() {
+        // Caps are loaded before the amounts so the setters clamp against saved caps rather than
+        // the defaults.
+        maxGreenLiquid = ProtectedPlayerPrefs.GetFloat("maxGreenLiquid", 10);
+        maxBlueLiquid = ProtectedPlayerPrefs.GetFloat("maxBlueLiquid", 10);
+        maxBlackLiquid = ProtectedPlayerPrefs.GetFloat("maxBlackLiquid", 15);
+        maxRedLiquid = ProtectedPlayerPrefs.GetFloat("maxRedLiquid", 10);
+        maxWhiteLiquid = ProtectedPlayerPrefs.GetFloat("maxWhiteLiquid", 10);
+        liquidUpgradePrice = ProtectedPlayerPrefs.GetInt("liquidUpgradePrice", 150);
+        currentLiquidLevel = ProtectedPlayerPrefs.GetInt("currentLiquidLevel", 1);
+
+        myLevelsDebug = PlayerPrefs.GetInt("myLevelsDebug", 0) == 1;
+        musicEnabled = PlayerPrefs.GetInt("music", 1) == 1;
+        godMode = PlayerPrefs.GetInt("godMode", 0) == 1;
+        // Auto sync defaults off when no key exists, although the field starts true.
+        autoSyncEnabled = PlayerPrefs.GetInt("autoSync", 0) == 1;
+        soundEnabled = PlayerPrefs.GetInt("sound", 1) == 1;
+        highQuality = PlayerPrefs.GetInt("quality", 1) == 1;
+        wantNotification = ProtectedPlayerPrefs.GetInt("wantNotification", 1) == 1;
+        language = ProtectedPlayerPrefs.GetString("language", "");
+        once = PlayerPrefs.GetString("once", "");
+        ratedLevels = ProtectedPlayerPrefs.GetString("ratedLevels", "");
+        coin = ProtectedPlayerPrefs.GetInt("coin", 0);
+        stars = ProtectedPlayerPrefs.GetInt("stars", 0);
+        // Defaults differ from the field starts: 10 recipe snippets and 3 blob holders, while
+        // CloudLoad compares holders with default 2.
+        recipeSnippet = ProtectedPlayerPrefs.GetInt("recipeSnippet", 10);
+        dailyPurplestar = ProtectedPlayerPrefs.GetInt("dailyPurplestar", 0);
+        reviveToken = ProtectedPlayerPrefs.GetInt("reviveTokken", 0);
+        numberOfBlobHolders = ProtectedPlayerPrefs.GetInt("numberOfBlobHolders", 3);
+        bookTutotorial = ProtectedPlayerPrefs.GetInt("bookTutotorial", 0);
+        selectedBlobId = ProtectedPlayerPrefs.GetInt("selectedBlobId", 0);
+        infiniteLiquid = ProtectedPlayerPrefs.GetBool("infiniteLiquid", false);
+        greenLiquid = ProtectedPlayerPrefs.GetFloat("greenLiquid", (int)maxGreenLiquid);
+        // Default is half the cap truncated to int, e.g. a cap of 15 gives 7.
+        blueLiquid = ProtectedPlayerPrefs.GetFloat("blueLiquid", (int)maxBlueLiquid / 2);
+        blackLiquid = ProtectedPlayerPrefs.GetFloat("blackLiquid", maxBlackLiquid);
+        redLiquid = ProtectedPlayerPrefs.GetFloat("redLiquid", (int)maxRedLiquid/2);
+        whiteLiquid = ProtectedPlayerPrefs.GetFloat("whiteLiquid", (int)maxWhiteLiquid/2);
+        nickName = PlayerPrefs.GetString("nickName", "");
+        alreadyAutoGeneratedDefaultBlob = ProtectedPlayerPrefs.GetBool("autoGeneratedBlob", false);
+
+        numberPerDay = ProtectedPlayerPrefs.GetInt("DailyRewardNumber", 0);
+        nextOpening = ProtectedPlayerPrefs.GetLong("DailyReward", 0);
+
+        Profile.Instance.tutorialState = (TutorailStates)ProtectedPlayerPrefs.GetInt("tutorial", 0);
+
+        welcomeNotiTime = ProtectedPlayerPrefs.GetLong("welcomeNotiTime", DateTime.Now.Ticks + 720000000000L);
+        firstClose = ProtectedPlayerPrefs.GetBool("firstClose", true);
+        lastUploadTimestamp = ProtectedPlayerPrefs.GetLong("lastUploadTimestamp", 0);
+        competitionTime = ProtectedPlayerPrefs.GetLong("competitionTime", 0);
+
+        infiniteNoADS = ProtectedPlayerPrefs.GetBool("infiniteNoAds", true);
+
+        // Runs after all fields are set because the profile reads this data back.
+        Profile.Instance.PopulateOwnedBlobsList();
+        if (!Profile.Instance.GetPlayerData().alreadyAutoGeneratedDefaultBlob) {
+            Profile.Instance.CreateDefaultBlob();
+        }
+
+        Profile.Instance.DailyReward.Load();
+        Profile.Instance.CalcualteStartsAllWorld();
+        ConfigDatabase.Instance.InitRecipes();
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Horizontal is 0, so new fields default to it.
+/// </summary>
+public enum ProgressBarDirection
+{
+	Horizontal,
+	Vertical
+}

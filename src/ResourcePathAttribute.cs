@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Sealed, so drawers can match this exact type without subclasses.
+/// </summary>
+public sealed class ResourcePathAttribute : PropertyAttribute { }
