@@ -58,7 +58,7 @@ public class Atlas {
     void OverlayCreationDatas(System.Collections.Generic.List<LevelManager.CreationData> list, LevelManager.CreationData data) {
         // Consecutive ground platforms on the same row and height are merged by widening the
         // existing entry rather than adding one.
-        if(data.type >= ItemType.PlatformGround1x1 && data.type <= ItemType.PlatformGround5x1) {
+        if(data.type >= ItemType.Ground && data.type <= ItemType.GroundBottomElectrick) {
             var lenght = list.Count;
             for (int i = 0; i < lenght; i++) {
                 var item = list[i];

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public delegate void OnCameraTransformChanged(Transform camera);
 /// <summary>
 /// Moves the camera in LateUpdate by state and raises OnCameraTransformChanged every frame, even
 /// when stopped or overridden by the tutorial.

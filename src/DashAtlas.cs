@@ -8,6 +8,7 @@ using System.IO;
 /// in the low 32) pointing to that cell's paired position.
 /// </summary>
 public class DashAtlas {
+    public const float gridSize = LevelManager.GRID_SIZE;
     private int width, height;
     private ItemType[,] atlas;
     private Dictionary<long, AtlasPosition> linkedPositions;

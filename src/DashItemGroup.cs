@@ -47,7 +47,7 @@ public class DashItemGroup : MonoBehaviour {
     /// then widen over the rest.
     /// </summary>
     public static DashItemGroup CreateItemGroup(Clipboard clipboard, ItemSelector itemSelector) {
-        List<LevelItem> createdItems = LevelManager.Instance.CreateItems(clipboard.atlas);
+        List<LevelItem> createdItems = LevelManager.Instance.CreateItems(clipboard.atlas, LevelManager.Instance.transform);
         if (createdItems.Count > 0) {
             DashItemGroup dig = new GameObject("DashItemGroup").AddComponent<DashItemGroup>();
             int minx = createdItems[0].PosX;

@@ -24,7 +24,7 @@ public class DashPanelManager : GuiPanelManager
         Dictionary<object, object> openFirstPanelMessage = new Dictionary<object, object>();
 
         var isMessage = false;
-        Hashtable[] hashTables = Messenger.Instance.ReceiveMessage("GUI");
+        List<Hashtable> hashTables = Messenger.Instance.ReceiveMessage("GUI");
         foreach (Hashtable item in hashTables)
         {
             if (item != null && item["OpenPanel"] != null)

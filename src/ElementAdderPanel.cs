@@ -40,10 +40,10 @@ public class ElementAdderPanel : MonoBehaviour
                 
                 // Unlock state per item: 0 locked, 1 unlocked but not yet seen, 2 seen.
                 // Default-unlocked items always count as 2.
-                int state = UnlockableItems.DefaultUnlocked != curItem.unlockType ?  Protection.ProtectedPlayerPrefs.GetInt("Blueprint_" + (int)curItem.unlockType, 0) : 2;
+                int state = UnlockableItems.None != curItem.unlockType ?  Protection.ProtectedPlayerPrefs.GetInt("Blueprint_" + (int)curItem.unlockType, 0) : 2;
                 if (curItem.ElemPrefab){
                     var type = curItem.ElemPrefab.Type;
-                    if (type == ItemType.Blueprint || type == ItemType.RecipeSnippet || type == ItemType.PickupCoin || (type >= ItemType.PickupDoubleJump && type <= ItemType.PickupTriTap))
+                    if (type == ItemType.Blueprint || type == ItemType.RecipeSnippet || type == ItemType.PickupCoin || (type >= ItemType.PickupVial0 && type <= ItemType.PickupVial4))
                     {
                         continue;
                     }
@@ -138,7 +138,7 @@ public class ElementAdderPanel : MonoBehaviour
     public void OpenPanel(LevelCanvasState state)
     {
         levelManager = LevelManager.Instance;
-        if (state == LevelCanvasState.None || state == LevelCanvasState.Fill)
+        if (state == LevelCanvasState.Paint || state == LevelCanvasState.Fill)
         {
             this.gameObject.SetActive(true);
             // Listeners are attached only once, because the toggles array is cached after the
@@ -170,16 +170,16 @@ public class ElementAdderPanel : MonoBehaviour
             {
                 toggle.isOn = false;
                 // Fill mode shows only the environment switch.
-                bool active = state == LevelCanvasState.None || (state == LevelCanvasState.Fill && EnviromentToggle == toggle);
+                bool active = state == LevelCanvasState.Paint || (state == LevelCanvasState.Fill && EnviromentToggle == toggle);
                 toggle.gameObject.SetActive(active);
             }
 
-            // Defaults used in fill mode; in None mode they are replaced by the selected item's
+            // Defaults used in fill mode; in Paint mode they are replaced by the selected item's
             // category and index.
             int categoryid = 0;
             int id = 1;
 
-            if (state == LevelCanvasState.None)
+            if (state == LevelCanvasState.Paint)
             {
                 levelManager.GetCategoryAndIndex(LevelCanvas.Instance.SelectedItem, ref categoryid, ref id);
             }

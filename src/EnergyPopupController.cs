@@ -264,7 +264,7 @@ public class EnergyPopupController : DashGuiPopup
             string levelToLoad = "";
             int levelTotalIndex = 0;
             int worldNumber = 0;
-            if (!isRestart && ConfigDatabase.Instance.GetLevelData(LevelManager.Instance.ActualLevel.levelNumber + 1, LevelManager.Instance.ActualLevel.worldIndex, out levelToLoad, out levelTotalIndex, out worldNumber))
+            if (!isRestart && ConfigDatabase.Instance.GetLevelData(LevelManager.Instance.ActualLevel.levelNumber + 1, LevelManager.Instance.ActualLevel.worldIndex, ref levelToLoad, ref levelTotalIndex, ref worldNumber))
             {
                 LevelLoader.LoadLevel(levelToLoad, LevelManager.Instance.ActualLevel.levelNumber + 1, LevelManager.Instance.ActualLevel.worldIndex);
                 return;

@@ -190,7 +190,7 @@ public class GoogleMicrotransactions : Microtransactions
     {
         if (!initialized)
         {
-            result(new BuyProductResult(false, "Plugin not initialized"));
+            result?.Invoke(new BuyProductResult(false, "Plugin not initialized"));
 
             return;
         }

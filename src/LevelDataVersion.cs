@@ -1,11 +1,12 @@
 public enum LevelDataVersion : int
 {
-	VER_0 = 0,
+	Unversioned = 0,
 	/// <summary>
 	/// 32768 has bit 15 set, and later versions count up by one from it.
 	/// </summary>
-	VER_1 = 32768,
-	VER_2 = 32769,
-	VER_3 = 32770,
-	VER_4 = 32771
+	V1 = 32768,
+	V2 = 32769,
+	V3 = 32770,
+	V4 = 32771,
+	Latest = V4
 }

@@ -252,7 +252,7 @@ public class LevelDescriptionPanelController : DashGuiPanel
         // A name that fails the validity check stops the build before the file check.
         if (!String.IsNullOrEmpty(levelName) && !MainMenuController.Instance.CheckStringValid(levelName))
         {
-            GuiPanelManager.Instance.OpenMessagePopup("该名称无法使用", true, MessagePopupController.ButtonType.OK);
+            GuiPanelManager.Instance.OpenMessagePopup("该名称无法使用", true, MessagePopupController.ButtonType.Close);
             return;
         }
 
@@ -264,7 +264,7 @@ public class LevelDescriptionPanelController : DashGuiPanel
                 // opened for editing again.
                 if (System.IO.File.Exists(LevelManager.LevelPath + levelName + ".bytes"))
                 {
-                    GuiPanelManager.Instance.OpenMessagePopup(LocalizationManager.Instance.GetString("ID_LEVEL_EXISTS"), true, MessagePopupController.ButtonType.OK);
+                    GuiPanelManager.Instance.OpenMessagePopup(LocalizationManager.Instance.GetString("ID_LEVEL_EXISTS"), true, MessagePopupController.ButtonType.Close);
                     return;
                 }
             }
@@ -281,7 +281,7 @@ public class LevelDescriptionPanelController : DashGuiPanel
         }
         else
         {
-            GuiPanelManager.Instance.OpenMessagePopup(LocalizationManager.Instance.GetString("ID_ENTER_LEVELNAME"), true, MessagePopupController.ButtonType.OK);
+            GuiPanelManager.Instance.OpenMessagePopup(LocalizationManager.Instance.GetString("ID_ENTER_LEVELNAME"), true, MessagePopupController.ButtonType.Close);
         }
     }
 

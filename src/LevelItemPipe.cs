@@ -121,7 +121,7 @@ public class LevelItemPipe : LevelItem {
         {
             active.sprite = _tLeft;
         }
-        else if (neighbor == (Neighbor.None) || neighbor == (Neighbor.Left | Neighbor.Right | Neighbor.Top | Neighbor.Bottom))
+        else if (neighbor == (Neighbor.No) || neighbor == (Neighbor.Left | Neighbor.Right | Neighbor.Top | Neighbor.Bottom))
         {
             active.sprite = _stanalone;
         }

@@ -146,7 +146,7 @@ public class LevelManager : MonoBehaviour
             {
                 for (int y = 0; y < height; y++)
                 {
-                    if (dashAtlas[x, y] != ItemType.None)
+                    if (dashAtlas[x, y] != ItemType.Null)
                         return x + 1;
                 }
             }
@@ -171,7 +171,7 @@ public class LevelManager : MonoBehaviour
             {
                 for (int x = 0; x < width; x++)
                 {
-                    if (dashAtlas[x, y] != ItemType.None)
+                    if (dashAtlas[x, y] != ItemType.Null)
                         return y + 1;
                 }
             }
@@ -317,9 +317,9 @@ public class LevelManager : MonoBehaviour
             actualLevelData.numberOfCoins++;
         }
 
-        // Counts every type from RoyalCoin to SupperVial inclusive, so it depends on the order of
+        // Counts every type from PickupVial0 to PickupVial4 inclusive, so it depends on the order of
         // ItemType.
-        if (item.Type >= ItemType.RoyalCoin && item.Type <= ItemType.SupperVial)
+        if (item.Type >= ItemType.PickupVial0 && item.Type <= ItemType.PickupVial4)
         {
             actualLevelData.numberOfVials++;
         }
@@ -422,13 +422,13 @@ public class LevelManager : MonoBehaviour
             for (int y = 0; y < height; y++)
             {
                 ItemType type = dashAtlas[x, y];
-                if (type == ItemType.None)
+                if (type == ItemType.Null)
                 {
                     if (current != null)
                     {
-                        // Types from LargeRedPlatform up to TriggerV are stacked vertically only,
-                        // never widened, so each is created as soon as its run ends.
-                        if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                        // Types from Platform up to Pipe (platforms and spikes) are stacked vertically
+                        // only, never widened, so each is created as soon as its run ends.
+                        if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                             CreateItem(current.type, current.x, current.y, current.width, current.height);
                         else
                             tempList.Add(current);
@@ -436,13 +436,13 @@ public class LevelManager : MonoBehaviour
                     }
                     continue;
                 }
-                // Types at or above Coin are always single cells and close any open run. This
-                // depends on every mergeable type sorting below Coin in ItemType.
-                if (type >= ItemType.Coin)
+                // Types at or above PickupAntiGravity (the pickups) are always single cells and
+                // close any open run. This depends on every mergeable type sorting below them.
+                if (type >= ItemType.PickupAntiGravity)
                 {
                     if (current != null)
                     {
-                        if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                        if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                             CreateItem(current.type, current.x, current.y, current.width, current.height);
                         else
                             tempList.Add(current);
@@ -460,7 +460,7 @@ public class LevelManager : MonoBehaviour
                         }
                         else
                         {
-                            if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                            if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                                 CreateItem(current.type, current.x, current.y, current.width, current.height);
                             else
                                 tempList.Add(current);
@@ -475,7 +475,7 @@ public class LevelManager : MonoBehaviour
             }
             if (current != null)
             {
-                if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                     CreateItem(current.type, current.x, current.y, current.width, current.height);
                 else
                     tempList.Add(current);
@@ -557,10 +557,10 @@ public class LevelManager : MonoBehaviour
     void OverlayCreationDatas(List<CreationData> list, CreationData data)
     {
 
-        // Only types above None and up to FloatingPlatformInverse are merged sideways. A piece
+        // Only types above Null and up to FloatingPlatformInverse are merged sideways. A piece
         // joins only when it has the same row, the same height, and starts exactly where the
         // existing piece ends. Only the first match is used.
-        if (data.type > ItemType.None && data.type <= ItemType.FloatingPlatformInverse)
+        if (data.type > ItemType.Null && data.type <= ItemType.FloatingPlatformInverse)
         {
             int count = list.Count;
             for (int i = 0; i < count; i++)
@@ -622,11 +622,11 @@ public class LevelManager : MonoBehaviour
             for (int y = 0; y < atlas.Height; y++)
             {
                 ItemType type = atlas[x, y];
-                if (type == ItemType.None)
+                if (type == ItemType.Null)
                 {
                     if (current != null)
                     {
-                        if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                        if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                             result.Add(CreateItem(current, atlas, parent));
                         else
                             tempList.Add(current);
@@ -634,11 +634,11 @@ public class LevelManager : MonoBehaviour
                     }
                     continue;
                 }
-                if (type >= ItemType.Coin)
+                if (type >= ItemType.PickupAntiGravity)
                 {
                     if (current != null)
                     {
-                        if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                        if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                             result.Add(CreateItem(current, atlas, parent));
                         else
                             tempList.Add(current);
@@ -656,7 +656,7 @@ public class LevelManager : MonoBehaviour
                         }
                         else
                         {
-                            if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                            if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                                 result.Add(CreateItem(current, atlas, parent));
                             else
                                 tempList.Add(current);
@@ -671,7 +671,7 @@ public class LevelManager : MonoBehaviour
             }
             if (current != null)
             {
-                if (current.type >= ItemType.LargeRedPlatform && current.type < ItemType.TriggerV)
+                if (current.type >= ItemType.Platform && current.type < ItemType.Pipe)
                     result.Add(CreateItem(current, atlas, parent));
                 else
                     tempList.Add(current);
@@ -736,7 +736,7 @@ public class LevelManager : MonoBehaviour
                 // Converts the shadow's world x to a column by truncating division by GRID_SIZE.
                 int px = (int)(fps.transform.position.x / GRID_SIZE);
                 ItemType itm = dashAtlas.GetAtlasItem(px, finalPointY - 1);
-                fps.SetActive(itm != ItemType.None);
+                fps.SetActive(itm != ItemType.Null);
 
                 fps.transform.localPosition = itm == ItemType.Pipe ? new Vector3(fps.transform.localPosition.x, -0.4f) : new Vector3(fps.transform.localPosition.x, 0f);
             }
@@ -776,7 +776,7 @@ public class LevelManager : MonoBehaviour
                         return true;
                     }
                 }
-                else if (type == ItemType.None)
+                else if (type == ItemType.Null)
                 {
                     cat = i;
                     index = j;

@@ -84,7 +84,7 @@ public class OnlineCompetitionPanelController : DashGuiPanel
                 // sections.
                 bool isAvailableForOpen = MaxStar >= lootSections[i].starCount + minStar;
 
-                lootSections[i].progressbar.SetDisplayType( isAvailableForOpen ? ValueDisplayType.None : ValueDisplayType.Number);
+                lootSections[i].progressbar.SetDisplayType( isAvailableForOpen ? ValueDisplayType.None : ValueDisplayType.Value);
                 lootSections[i].rContainer.Initialize(i);
 
                 if (isAvailableForOpen)

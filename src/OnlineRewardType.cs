@@ -8,5 +8,6 @@ public enum OnlineRewardType {
     BlueFluid,
     Coin,
     DNA,
-    Token
+    Token,
+    None
 }

@@ -277,7 +277,7 @@ public class PatternPanel : MonoBehaviour
 
         ItemType item = atlas[x, y];
 
-        if (item == ItemType.None)
+        if (item == ItemType.Null)
         {
             return colors.background;
         }
@@ -289,7 +289,7 @@ public class PatternPanel : MonoBehaviour
         {
             // Spikes show as harmful only where the spiked face borders an empty cell. A buried
             // face is drawn as ground.
-            if (atlas.GetAtlasNeighbors(x, y).top == ItemType.None)
+            if (atlas.GetAtlasNeighbors(x, y).top == ItemType.Null)
             {
                 return colors.notTouchable;
             }
@@ -300,7 +300,7 @@ public class PatternPanel : MonoBehaviour
         }
         else if (item == ItemType.GroundWithBottomSpikes)
         {
-            if (atlas.GetAtlasNeighbors(x, y).bottom == ItemType.None)
+            if (atlas.GetAtlasNeighbors(x, y).bottom == ItemType.Null)
             {
                 return colors.notTouchable;
             }
@@ -313,7 +313,7 @@ public class PatternPanel : MonoBehaviour
         {
             var neighbors = atlas.GetAtlasNeighbors(x, y);
 
-            if (neighbors.bottom == ItemType.None || neighbors.top == ItemType.None)
+            if (neighbors.bottom == ItemType.Null || neighbors.top == ItemType.Null)
             {
                 return colors.notTouchable;
             }
@@ -334,7 +334,7 @@ public class PatternPanel : MonoBehaviour
         {
             // A platform counts as touchable only if its standing side is open. Otherwise it is
             // drawn as ground.
-            if (atlas.GetAtlasNeighbors(x, y).top == ItemType.None)
+            if (atlas.GetAtlasNeighbors(x, y).top == ItemType.Null)
             {
                 return colors.touchable;
             }
@@ -345,7 +345,7 @@ public class PatternPanel : MonoBehaviour
         }
         else if (item == ItemType.PlatformInverse || item == ItemType.PlatformMoveUpInverse)
         {
-            if (atlas.GetAtlasNeighbors(x, y).bottom == ItemType.None)
+            if (atlas.GetAtlasNeighbors(x, y).bottom == ItemType.Null)
             {
                 return colors.touchable;
             }
@@ -356,7 +356,7 @@ public class PatternPanel : MonoBehaviour
         }
         else if (item == ItemType.Spike)
         {
-            if (atlas.GetAtlasNeighbors(x, y).top == ItemType.None)
+            if (atlas.GetAtlasNeighbors(x, y).top == ItemType.Null)
             {
                 return colors.notTouchable;
             }
@@ -367,7 +367,7 @@ public class PatternPanel : MonoBehaviour
         }
         else if (item == ItemType.SpikeInverse)
         {
-            if (atlas.GetAtlasNeighbors(x, y).bottom == ItemType.None)
+            if (atlas.GetAtlasNeighbors(x, y).bottom == ItemType.Null)
             {
                 return colors.notTouchable;
             }

@@ -22,7 +22,8 @@ public class PluginSetupAndroid : IPluginSetup
 
     private static void SetupCloudSave(PluginManager pluginManager)
     {
-        
+        PluginManager.cloudSave = new GooglePlayCloudSave();
+        PluginManager.cloudSave.Initialize();
     }
 
     private static void SetupMicrotranzactions(PluginManager pluginManager)
@@ -46,6 +47,8 @@ public class PluginSetupAndroid : IPluginSetup
 	    pluginManager.Microtransactions.AddProduct(eIAP.recipeBook.ToString(), "giu_dash_recipebook");
 	    pluginManager.Microtransactions.AddProduct(eIAP.unlockGates.ToString(), "giu_dash_gates");
 	    pluginManager.Microtransactions.AddProduct(eIAP.noAds.ToString(), "giu_dash_noads");
+	    // Billing starts once every product is registered.
+	    pluginManager.Microtransactions.Initialize();
 
 	}
 
@@ -53,6 +56,6 @@ public class PluginSetupAndroid : IPluginSetup
 
     private static void SetupGamePlatform(PluginManager pluginManager)
     {
-        
+        PluginManager.social = new SocialManager();
     }
 }

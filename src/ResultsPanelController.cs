@@ -279,7 +279,7 @@ public class ResultsPanelController : DashGuiPanel
             CharacterHandler.Instance.spawnPosition.transform.position = CharacterHandler.Instance.firstSpawnPosition;
             CharacterHandler.Instance.RestartCharacter();
             GameStateController.Instance.SaveLevelData(0, false);
-            LevelManager.Instance.RestartLevel(restoreData: false);
+            LevelManager.Instance.RestartLevel(onlyPlatforms: false);
             CharacterHandler.Instance.StartGame(false);
             // Activated checkpoints are cleared so a later failure shows no continue offer until a
             // checkpoint is reached again.
@@ -332,7 +332,7 @@ public class ResultsPanelController : DashGuiPanel
             UIHandler.Instace.UpdateTexts();
             GameStateController.Instance.StartFromCheckPoint(data);
             CharacterHandler.Instance.RestartCharacter();
-            LevelManager.Instance.RestartLevel(restoreData: true);
+            LevelManager.Instance.RestartLevel(onlyPlatforms: true);
             CharacterHandler.Instance.StartGame(true);
             // Time scale is set back to 1 because the ad path may have paused the game.
             Profile.Instance.TimeScaler(1);

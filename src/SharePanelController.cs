@@ -222,7 +222,7 @@ public class SharePanelController : DashGuiPanel
             
         }
 
-        qrCodeManager.LevelId.text = id;
+        qrCodeManager.LevelId.text = levelHash;
         qrCodeManager.LevelName.text = levelName;
         qrCodeManager.BasedOnLevelID.text = "";
         qrCodeManager.CreatorName.text = Profile.Instance.GetPlayerData().NickName;

@@ -166,7 +166,7 @@ public class ShopItem : MonoBehaviour {
                 }
                 break;
             case PriceType.purchase:
-                if (productToBuy == eIAP.None)
+                if (productToBuy == eIAP.none)
                     return;
                 BuyProduct();
                 break;

@@ -1,6 +1,5 @@
 using ALLETOR;
 using UnityEngine;
-using GameState;
 
 /// <summary>
 /// Plays its AudioSource whenever any 2D collider enters its trigger.

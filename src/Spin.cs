@@ -106,9 +106,9 @@ public class Spin : MonoBehaviour
 
     public void SpinButton()
     {
-        if (Profile.Instance.tutorialState == Profile.TutorialState.ADD_PLATFORMS)
+        if (Profile.Instance.tutorialState == TutorailStates.levlup)
         {
-            // During the ADD_PLATFORMS tutorial, no ad is shown and the sector is 2 or 3 (upper
+            // During the level-up tutorial, no ad is shown and the sector is 2 or 3 (upper
             // bound excluded).
             StartSpin(Random.Range(2, 4));
         }

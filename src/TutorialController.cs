@@ -88,7 +88,7 @@ public class TutorialController : MonoBehaviour {
             if (!CharacterHandler.Instance.ActualCharacter.jumped) {
                 holdWarning = false;
                 PauseGame();
-                UIHandler.Instace.ShowTutorial();
+                UIHandler.Instace.ShowTutorial(true);
             }
 
             break;

@@ -252,12 +252,12 @@ namespace Protection
 			SetValue(ref key, DataTypes.String, System.Text.Encoding.UTF8.GetBytes(value));
 		}
 
-		public static bool GetBool(string key, bool defValue)
+		public static bool GetBool(string key, bool defValue = false)
 		{
 			return GetValue(key, defValue);
 		}
 
-		public static int GetInt(string key, int defValue)
+		public static int GetInt(string key, int defValue = 0)
 		{
 			return GetValue(key, defValue);
 		}

@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine: PointerEventData, plain data handed to the pointer and drag handlers.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public int pointerId { get; set; }
+        public InputButton button { get; set; }
+        public GameObject pointerDrag { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Unity engine: UnityEngine.UI.CanvasScaler (settings as data; nothing is scaled).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScreenMatchMode
+        {
+            MatchWidthOrHeight = 0,
+            Expand = 1,
+            Shrink = 2
+        }
+
+        public ScreenMatchMode screenMatchMode { get; set; } = ScreenMatchMode.MatchWidthOrHeight;
+        public float matchWidthOrHeight { get; set; }
+    }
+}

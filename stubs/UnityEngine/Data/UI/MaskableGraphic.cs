@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine: UnityEngine.UI.MaskableGraphic (a Graphic that masks can clip; no masking here).
+namespace UnityEngine.UI
+{
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: UnityEngine.SpriteDrawMode (sprite renderer draw mode).
+namespace UnityEngine
+{
+    public enum SpriteDrawMode
+    {
+        Simple = 0,
+        Sliced = 1,
+        Tiled = 2,
+    }
+}

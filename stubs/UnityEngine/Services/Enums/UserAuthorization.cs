@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: UnityEngine.UserAuthorization (device permission kinds).
+namespace UnityEngine
+{
+    public enum UserAuthorization
+    {
+        WebCam = 1,
+        Microphone = 2,
+    }
+}

@@ -1,0 +1,90 @@
+// Stand-in for the Unity engine: Unity's serialization field rules, shared by JsonUtility (and
+// usable by Instantiate's field copy). A field is serialized when it is an instance field, not
+// readonly, not [NonSerialized], and either public or marked [SerializeField]; base class
+// fields come first. Its type must be serializable too (see IsSerializableType).
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class SerializedFields
+    {
+        private static readonly ConcurrentDictionary<Type, FieldInfo[]> cache = new ConcurrentDictionary<Type, FieldInfo[]>();
+
+        /// <summary>The fields of type Unity serializes, base classes first.</summary>
+        public static FieldInfo[] Of(Type type) => cache.GetOrAdd(type, Collect);
+
+        private static FieldInfo[] Collect(Type type)
+        {
+            var chain = new List<Type>();
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                chain.Insert(0, t);
+            }
+            var fields = new List<FieldInfo>();
+            foreach (Type t in chain)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
+                    {
+                        continue;
+                    }
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+                    {
+                        continue;
+                    }
+                    if (IsSerializableType(f.FieldType))
+                    {
+                        fields.Add(f);
+                    }
+                }
+            }
+            return fields.ToArray();
+        }
+
+        /// <summary>
+        /// Primitive numbers, bool, char, string, enums, UnityEngine.Object references, [Serializable]
+        /// classes and structs outside the .NET library, and one-level arrays / List&lt;T&gt; of those.
+        /// Dictionaries and other collections are not serialized.
+        /// </summary>
+        public static bool IsSerializableType(Type t)
+        {
+            Type element = ElementType(t);
+            if (element != null)
+            {
+                return ElementType(element) == null && IsSerializableType(element);
+            }
+            if (t.IsPrimitive || t == typeof(string) || t.IsEnum)
+            {
+                return t != typeof(IntPtr) && t != typeof(UIntPtr);
+            }
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                return true;
+            }
+            if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || t.IsPointer
+                || t.ContainsGenericParameters || typeof(Delegate).IsAssignableFrom(t))
+            {
+                return false;
+            }
+            return t.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        /// <summary>Element type of T[] or List&lt;T&gt;; null for anything else.</summary>
+        public static Type ElementType(Type t)
+        {
+            if (t.IsArray)
+            {
+                return t.GetArrayRank() == 1 ? t.GetElementType() : typeof(void);
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return t.GetGenericArguments()[0];
+            }
+            return null;
+        }
+    }
+}

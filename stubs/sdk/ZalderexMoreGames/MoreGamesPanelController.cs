@@ -1,0 +1,50 @@
+// Stand-in for the Zalderex "more games" cross-promotion SDK: a panel with nothing to promote. It
+// shows when asked and raises hidePanelEvent when it is hidden again (its close button calls Hide).
+using System;
+using UnityEngine;
+
+namespace ZalderexMoreGames
+{
+    public class MoreGamesPanelController : MonoBehaviour
+    {
+        private static MoreGamesPanelController instance;
+
+        /// <summary>
+        /// The panel in the scene, or, when the scene has none, a hidden one created on first use
+        /// that lives across scene loads.
+        /// </summary>
+        public static MoreGamesPanelController Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    GameObject panel = new GameObject("MoreGamesPanel");
+                    panel.SetActive(false);
+                    instance = panel.AddComponent<MoreGamesPanelController>();
+                    DontDestroyOnLoad(panel);
+                }
+                return instance;
+            }
+        }
+
+        public event Action hidePanelEvent;
+
+        private void Awake()
+        {
+            instance = this;
+        }
+
+        public void Show()
+        {
+            gameObject.SetActive(true);
+        }
+
+        public void Hide()
+        {
+            gameObject.SetActive(false);
+            if (hidePanelEvent != null)
+                hidePanelEvent();
+        }
+    }
+}
