@@ -408,7 +408,8 @@ public enum HolderState
 [Serializable]
 public class BlobStruct
 {
-    public Recipe blobRecipe;
+    // An empty glass keeps a blank recipe (no creature, energy 0), as a serialized field would.
+    public Recipe blobRecipe = new Recipe();
     public int recipeId;
     public int energy;
     public bool needFeed;

@@ -323,7 +323,7 @@ public class IngamePanelController : DashGuiPanel
 
     private void Start()
     {
-        if (GameStateController.Instance.SceneMode == SceneMode.Edit)
+        if (GameStateController.Instance.SceneMode == SceneMode.Play)
         {
             CharacterHandler.Instance.StartGame();
         }

@@ -1154,7 +1154,8 @@ public class LevelCanvas : MonoBehaviour
             Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
             int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
             int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
-            if (midX >= 0 && midY >= 0 && midX <= width && midY <= height)
+            // FillAtlas reads the start cell unchecked, so the cell must lie inside the level.
+            if (midX >= 0 && midY >= 0 && midX < width && midY < height)
             {
                 if (levelManager.Atlas.FillAtlas(midX, midY, selectedItem))
                 {

@@ -78,6 +78,11 @@ public class LocalNotification : MonoBehaviour
     private void ScheduleRequested()
     {
         CancelAll();
+        // Nothing is scheduled while the player has turned notifications off in the options.
+        if (!Profile.Instance.GetPlayerData().wantNotification)
+        {
+            return;
+        }
         foreach (NotificationRequester requester in notificationRequesters)
         {
             NotificationRequestData[] requests;

@@ -31,6 +31,13 @@ public class MainMenuController : MonoBehaviour
     {
         instance = this;
         LoadAllPrefabs();
+        // Profile is loaded only once per session, on the first menu Awake, before the first-launch
+        // key below is read.
+        if (Profile.Instance.firstLoad)
+        {
+            Profile.Instance.Load();
+            Profile.Instance.firstLoad = false;
+        }
 
         // Frame rate is fixed by targetFrameRate alone because vSync is turned off.
         Application.targetFrameRate = 60;

@@ -49,13 +49,6 @@ public class MainMenuPanelController : DashGuiPanel
             PluginManager.cloudSave.onChangedState += OnCloudSaveChangedState;
         }
 
-        // Profile is loaded only once per session, on the first menu Awake.
-        if (Profile.Instance.firstLoad)
-        {
-            Profile.Instance.Load();
-            Profile.Instance.firstLoad = false;
-        }
-
         // During the pre-render tutorial state, the selected blob's energy is set to 2 and the
         // first level of the first world loads straight away. The return skips the cloud sync
         // below.

@@ -23,9 +23,19 @@ public class MapDataStruct
 public class OnlineLevelManager : MonoBehaviour
 {
 
-    string uploadURL = "http://203.0.113.10:3201";
-    string levelUrlRoot = "http://203.0.113.10:3200/map/";
-    string toplistUrl = "http://203.0.113.10:3200/toplist";
+    string uploadURL = ServerUrl(1);
+    string levelUrlRoot = ServerUrl(2) + "/map/";
+    string toplistUrl = ServerUrl(2) + "/toplist";
+
+    /// <summary>
+    /// The env var LEVEL_SERVER, "host:uploadPort:downloadPort" (e.g. 127.0.0.1:3201:3200 for the
+    /// stand-in in stubs/LevelServer), points the URLs at another server; unset, the fixed address.
+    /// </summary>
+    static string ServerUrl(int port)
+    {
+        string[] server = (Environment.GetEnvironmentVariable("LEVEL_SERVER") ?? "203.0.113.10:3201:3200").Split(':');
+        return "http://" + server[0] + ":" + server[port];
+    }
 
     List<MapDataStruct> topLevels = new List<MapDataStruct>();
     public List<MapDataStruct> TopLevels

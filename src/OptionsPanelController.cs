@@ -57,6 +57,7 @@ public class OptionsPanelController : DashGuiPanel
         soundToggle.onToggle += this.OnSoundToggle;
         godmodeToggle.onToggle += this.OnGodmodeToggle;
         autoSyncToggle.onToggle += this.OnAutoSyncToggle;
+        notificationToggle.onToggle += this.OnNotificationToggle;
 
         // Initialize widgets
         this.Initialize();
@@ -74,6 +75,7 @@ public class OptionsPanelController : DashGuiPanel
         this.soundToggle.onToggle -= this.OnSoundToggle;
         this.godmodeToggle.onToggle -= this.OnGodmodeToggle;
         this.autoSyncToggle.onToggle -= this.OnAutoSyncToggle;
+        this.notificationToggle.onToggle -= this.OnNotificationToggle;
     }
 
     private void Initialize()
@@ -84,6 +86,7 @@ public class OptionsPanelController : DashGuiPanel
 
         this.godmodeToggle.Initialize(this.profile.GetPlayerData().godMode ? 1 : 0);
         this.autoSyncToggle.Initialize(this.profile.GetPlayerData().autoSyncEnabled ? 1 : 0);
+        this.notificationToggle.Initialize(this.profile.GetPlayerData().wantNotification ? 1 : 0);
 
         // A saved language choice takes priority; otherwise the system language is used.
         currentLanguageIndex = PlayerPrefs.GetInt("languageID", localization.GetLanguageIndex(Application.systemLanguage));

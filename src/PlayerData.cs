@@ -263,7 +263,12 @@ public class PlayerData {
 
     }
 
+    /// <summary>
+    /// Compares the cloud copy with the local one: the player chooses in the cloud popup, or the
+    /// local copy is kept and uploaded.
+    /// </summary>
     public void CloudSync() {
+        CloudLoad();
     }
 
     public void CloudLoad() {

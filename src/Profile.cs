@@ -128,6 +128,8 @@ public class Profile : MonoBehaviour
         {
             instance = this;
             DontDestroyOnLoad(gameObject);
+            // Created here, as the profile's first load reads it.
+            dailyReward = new DailyReward();
             
             // A saved languageID wins over the system language. Either index must lie within
             // Languages.
@@ -148,8 +150,6 @@ public class Profile : MonoBehaviour
     void Start()
     {
 
-        // Created in Start, so DailyReward is still null while other objects run Awake.
-        dailyReward = new DailyReward();
         new ReminderNotification();
         new OnlineNotification();
     }

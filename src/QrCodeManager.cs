@@ -115,8 +115,9 @@ public class QrCodeManager : MonoBehaviour
                         {
                             Debug.Log("====>>getDataFromReader success");
                             // Response is parsed as MapDataStruct; its id, name and creator fill
-                            // the labels.
+                            // the labels, and its level data is kept for the Save button.
                             MapDataStruct temp = JsonUtility.FromJson<MapDataStruct>(data);
+                            base64LevelData = temp.data;
                             LevelId.text = temp._id;
                             LevelName.text = temp.name;
                             CreatorName.text = temp.by;

@@ -700,7 +700,7 @@ public class ResultsPanelController : DashGuiPanel
             }
             if (hasBlueprint)
             {
-                blueprintContainer.GetComponentInChildren<Blueprint_UI>().type = type;
+                blueprintContainer.GetComponentInChildren<Blueprint_UI>(true).type = type;
             }
 
 
@@ -732,7 +732,7 @@ public class ResultsPanelController : DashGuiPanel
             {
                 if (gateIndex != levelStars)
                 {
-                    if (gateStars <= Profile.Instance.CalcualteStarts(LevelManager.Instance.ActualLevel.worldIndex) || Protection.ProtectedPlayerPrefs.GetBool("world" + LevelManager.Instance.ActualLevel.worldIndex + "_gate" + gateIndex + "_unlockBuyed"))
+                    if (gateStars <= Profile.Instance.CalcualteStarts(LevelManager.Instance.ActualLevel.worldIndex) || Protection.ProtectedPlayerPrefs.GetBool("world" + LevelManager.Instance.ActualLevel.worldIndex + "_gate" + levelStars + "_unlockBuyed"))
                     {
                         nextButton.gameObject.SetActive(true);
                         nextDisableButton.gameObject.SetActive(false);
@@ -751,8 +751,8 @@ public class ResultsPanelController : DashGuiPanel
                 }
             }
 
-            // When no next level exists in this world, the gate star counter and its backgrounds
-            // are hidden.
+            // When no next level exists in this world, the Next button, the gate star counter and
+            // its backgrounds are hidden.
             if (!ConfigDatabase.Instance.GetLevelData(
                  LevelManager.Instance.ActualLevel.levelNumber + 1,
                  LevelManager.Instance.ActualLevel.worldIndex,
@@ -760,6 +760,7 @@ public class ResultsPanelController : DashGuiPanel
                  ref gateStars,
                  ref levelStars))
             {
+                nextButton.gameObject.SetActive(false);
                 nextGateStar.gameObject.SetActive(false);
                 nextGateStarBg1.gameObject.SetActive(false);
                 nextGateStarBg2.gameObject.SetActive(false);

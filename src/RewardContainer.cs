@@ -143,7 +143,8 @@ public class RewardContainer : MonoBehaviour
     private readonly List<OnlineRewardItem> instantiatedRewards = new List<OnlineRewardItem>();
     public void InstantiateRewards()
     {
-        
+        // A new opening (a day later) grants only its own rewards.
+        instantiatedRewards.Clear();
         foreach (var r in GetRandomRewards().rewards)
         {
             // Clones go under the sample's parent, and the sample stays as the template.

@@ -73,6 +73,65 @@ namespace UnityEngine
             return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
+        /// <summary>
+        /// What deserialization leaves in the serialized fields of a scene or prefab object: a null
+        /// string becomes "", a null array or list an empty one, a null [Serializable] class a new
+        /// instance; nested serialized objects get the same (Unity stops at a depth of 10).
+        /// </summary>
+        public static void FillNulls(object obj, int depth = 0)
+        {
+            if (obj == null || depth > 10)
+            {
+                return;
+            }
+            foreach (FieldInfo f in Of(obj.GetType()))
+            {
+                if (typeof(Object).IsAssignableFrom(f.FieldType) || f.DeclaringType.Assembly == typeof(Object).Assembly)
+                {
+                    continue;
+                }
+                object value = f.GetValue(obj);
+                if (value == null)
+                {
+                    value = NewEmpty(f.FieldType);
+                    f.SetValue(obj, value);
+                }
+                if (value is System.Collections.IList items && !(value is string))
+                {
+                    foreach (object item in items)
+                    {
+                        if (item != null && !(item is Object) && !item.GetType().IsPrimitive && !(item is string))
+                        {
+                            FillNulls(item, depth + 1);
+                        }
+                    }
+                }
+                else if (value != null && !(value is string) && !f.FieldType.IsPrimitive && !f.FieldType.IsEnum)
+                {
+                    FillNulls(value, depth + 1);
+                }
+            }
+        }
+
+        private static object NewEmpty(Type t)
+        {
+            if (t == typeof(string))
+            {
+                return "";
+            }
+            if (t.IsArray)
+            {
+                return Array.CreateInstance(t.GetElementType(), 0);
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(t);
+            }
+            return t.IsClass && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true)
+                : null;
+        }
+
         /// <summary>Element type of T[] or List&lt;T&gt;; null for anything else.</summary>
         public static Type ElementType(Type t)
         {

@@ -41,6 +41,10 @@ namespace UnityEngine.StandIn
             foreach (var (source, copy) in pairs)
             {
                 CopyFields(source, copy, map);
+                if (copy.GetType().Assembly != StandIn)
+                {
+                    SerializedFields.FillNulls(copy);
+                }
                 if (source is Behaviour b)
                 {
                     ((Behaviour)copy).enabledSelf = b.enabledSelf;

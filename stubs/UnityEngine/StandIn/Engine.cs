@@ -8,6 +8,7 @@
 // is not being built right now; a scene's new objects are woken after its builder returns.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.StandIn
@@ -134,7 +135,18 @@ namespace UnityEngine.StandIn
             if (behaviour.enabledSelf && !behaviour.enableDelivered && !behaviour.destroyed && behaviour.go.activeInHierarchy)
             {
                 behaviour.enableDelivered = true;
+                NoteFirstEnable(behaviour);
                 Messages.Send(behaviour, "OnEnable");
+            }
+        }
+
+        private static long enableCount;
+
+        private static void NoteFirstEnable(MonoBehaviour behaviour)
+        {
+            if (behaviour.enableOrder == 0)
+            {
+                behaviour.enableOrder = ++enableCount;
             }
         }
 
@@ -161,6 +173,7 @@ namespace UnityEngine.StandIn
             if (behaviour.enabledSelf && !behaviour.enableDelivered)
             {
                 behaviour.enableDelivered = true;
+                NoteFirstEnable(behaviour);
                 Messages.Send(behaviour, "OnEnable");
             }
             else if (!behaviour.enabledSelf && behaviour.enableDelivered)
@@ -487,10 +500,14 @@ namespace UnityEngine.StandIn
         /// LateUpdate, end-of-frame coroutines, destroys, then a pending scene load.</summary>
         internal static void Step(float frameTime)
         {
+            // What the host called between frames ran after the last frame's end: its destroys are
+            // due before this frame starts.
+            ProcessDestroys();
             FrameCount++;
             Time.Advance(frameTime);
             Input.BeginFrame();
-            foreach (MonoBehaviour behaviour in behaviours.ToArray())
+            // Starts run in the order the behaviours were first enabled, as Unity queues them.
+            foreach (MonoBehaviour behaviour in behaviours.Where(b => b.enableDelivered && !b.started).OrderBy(b => b.enableOrder).ToArray())
             {
                 if (behaviour.enableDelivered && !behaviour.started && !behaviour.destroyed)
                 {

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.StandIn
@@ -182,9 +183,11 @@ namespace UnityEngine.StandIn
         /// GameObject, Transform or a component type of the engine (Text, Image, Button, Animator,
         /// Camera, ...) gets a new child object named after the field, carrying a component of that
         /// type (with a RectTransform for UI types). Fields of the game's own types, arrays, lists
-        /// and assets are left alone.</summary>
+        /// and assets get no objects; a null string, array, list or [Serializable] class field gets
+        /// an empty one, as a scene file's deserialization leaves them.</summary>
         public static void Fill(Component component)
         {
+            SerializedFields.FillNulls(component);
             for (Type t = component.GetType(); !Messages.IsCoreType(t); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -211,6 +214,12 @@ namespace UnityEngine.StandIn
                 }
             }
         }
+
+        /// <summary>A listener wired in the scene or prefab file (Unity's persistent call): kept by
+        /// Instantiate, which points it at the clone when its target is a component of the clone.</summary>
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistentCall(call);
+
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistentCall(call);
 
         /// <summary>Destroys every object (DontDestroyOnLoad ones and assets too), forgets scenes and
         /// prefabs, and resets time, input, sceneLoaded subscribers, loaded resources and PlayerPrefs

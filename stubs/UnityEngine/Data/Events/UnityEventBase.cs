@@ -18,6 +18,16 @@ namespace UnityEngine.Events
             get { return s_Listeners.GetValue(this, _ => new List<Delegate>()); }
         }
 
+        // Persistent listeners are the event's data, as a scene or prefab file holds them: a clone
+        // copies them (pointing at the clone's own components), RemoveAllListeners keeps them, and
+        // they run before the runtime listeners.
+        private List<Delegate> m_PersistentCalls = new List<Delegate>();
+
+        internal void AddPersistentCall(Delegate call)
+        {
+            m_PersistentCalls.Add(call);
+        }
+
         public void RemoveAllListeners()
         {
             listeners.Clear();
@@ -34,10 +44,13 @@ namespace UnityEngine.Events
             listeners.RemoveAll(d => d.Equals(call));
         }
 
-        /// <summary>A snapshot in registration order: listeners added during Invoke run from the next Invoke on.</summary>
+        /// <summary>A snapshot, persistent calls first, then runtime listeners in registration order:
+        /// listeners added during Invoke run from the next Invoke on.</summary>
         protected Delegate[] Calls()
         {
-            return listeners.ToArray();
+            var calls = new List<Delegate>(m_PersistentCalls);
+            calls.AddRange(listeners);
+            return calls.ToArray();
         }
     }
 }

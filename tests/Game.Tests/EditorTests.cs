@@ -1,0 +1,423 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ALLETOR.GuiManager;
+using Protection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+using Xunit;
+
+/// <summary>J12-J14: the level editor (LevelEditor prefab in the Game scene), its patterns and its item unlocks.</summary>
+public class EditorTests
+{
+    private const float Cell = LevelManager.GRID_SIZE;
+
+    private static readonly Dictionary<char, ItemType> Letters = new Dictionary<char, ItemType>
+    {
+        { '.', ItemType.Null }, { 'G', ItemType.Ground }, { 'P', ItemType.Platform }, { 'J', ItemType.Jelly },
+    };
+
+    private static LevelCanvas Canvas => LevelCanvas.Instance;
+
+    private static LevelManager Level => LevelManager.Instance;
+
+    private static bool Validated => ProtectedPlayerPrefs.GetBool("Track_Validated", false);
+
+    /// <summary>From the main menu: own levels, a nickname, a new level "Track" typed into the description panel, Build.</summary>
+    private static void OpenEditor()
+    {
+        GameWorld.Start();
+        GuiPanelManager.Instance.OpenPanel("OwnLevels Panel");
+        InputName nickname = UnityEngine.Object.FindObjectOfType<InputName>();
+        nickname.inputField.text = "Ann";
+        nickname.submitButton.onClick.Invoke();
+        OwnLevelPanelController.Instance.AddNewLevel();
+        Enter(UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>().GetComponentInChildren<InputField>(), "Track");
+        Build();
+    }
+
+    /// <summary>Platforms at (1, 1) and (2, 1) over ground at (1, 0), then the Select tool.</summary>
+    private static void OpenEditorOnABlock()
+    {
+        OpenEditor();
+        Pick("Platforms", "Platform");
+        Drag(1, 1, 2, 1);
+        Pick("Environment", "Ground");
+        Drag(1, 0);
+        Click("Select");
+    }
+
+    /// <summary>Build on the open description panel, then waits for the editor.</summary>
+    private static void Build()
+    {
+        UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>().Build();
+        Assert.True(Host.RunUntil(() => Canvas != null && Canvas.isActiveAndEnabled, 20f), "the editor did not open");
+    }
+
+    private static void Enter(InputField field, string text)
+    {
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+        Host.Step();
+    }
+
+    /// <summary>Presses on the first cell (x, y pairs), moves through the others and lets go.</summary>
+    private static void Drag(params int[] cells)
+    {
+        for (int i = 0; i < cells.Length; i += 2)
+        {
+            Vector3 world = Level.transform.position + new Vector3((cells[i] + 0.5f) * Cell, (cells[i + 1] + 0.5f) * Cell);
+            Host.SetMousePosition(Camera.main.WorldToScreenPoint(world));
+            Host.SetMouseButton(0, true);
+            Host.Step();
+        }
+        Host.SetMouseButton(0, false);
+        Host.Step();
+        Host.Step();
+    }
+
+    /// <summary>Clicks a tool or palette category switch.</summary>
+    private static void Click(string name)
+    {
+        Canvas.GetComponentsInChildren<Switch>(true).Single(s => s.name == name).OnPointerClick(new PointerEventData(null));
+        Host.Step();
+    }
+
+    /// <summary>The palette entry of the named item in the shown category.</summary>
+    private static GameObject Entry(string item)
+    {
+        return Canvas.GetComponentInChildren<ElementAdderPanel>().PanelItemList.Single(e =>
+            Level.PanelGroups[e.GetComponent<ItemIndex>().category].items[e.GetComponent<ItemIndex>().id].name == item);
+    }
+
+    private static void Pick(string category, string item)
+    {
+        Click(category);
+        Entry(item).GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>A button of the canvas itself (or of the given panel).</summary>
+    private static Button CanvasButton(string name, Component panel = null)
+    {
+        Transform parent = (panel ?? Canvas).transform;
+        return parent.GetComponentsInChildren<Button>(true).Single(b => b.name == name && b.transform.parent == parent);
+    }
+
+    private static void Press(string name, Component panel = null)
+    {
+        CanvasButton(name, panel).onClick.Invoke();
+        Host.Step();
+    }
+
+    /// <summary>count cells of row y from column x, one letter each.</summary>
+    private static string Row(DashAtlas atlas, int y, int x, int count)
+        => new string(Enumerable.Range(x, count).Select(i => Letters.First(l => l.Value == atlas.GetAtlasItem(i, y)).Key).ToArray());
+
+    private static string Row(int y, int x, int count) => Row(Level.Atlas, y, x, count);
+
+    [Fact]
+    public void ANewLevelIsPaintedSavedLeftAfterAQuestionAndBuiltAgainTheSame()
+    {
+        OpenEditor();
+        Assert.Equal(SceneMode.Edit, GameStateController.Instance.SceneMode);
+        Assert.False(GuiPanelManager.Instance.gameObject.activeSelf);
+        Pick("Platforms", "Platform");
+        Drag(2, 1, 3, 1, 4, 1);
+        Click("AdjustEnd");
+        Drag(5, 6);
+        Drag(5, 7);
+        Assert.Equal(6 * Cell, Level.FinalPoint.position.y, 3);
+        Canvas.GetComponentInChildren<MusicSelectorSetup>().GetComponentInParent<ScrollSnap>().ChangePage(2);
+        Canvas.GetComponentInChildren<ColorSelectorSetup>().GetComponentInParent<ScrollSnap>().ChangePage(3);
+        Press("save");
+        string file = Path.Combine(GameWorld.DataDir, "Track.bytes");
+        byte[] saved = File.ReadAllBytes(file);
+
+        Click("Paint");
+        Drag(6, 1);
+        Press("back");
+        Press("negativeButton", Canvas.MessagePopup);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Press("back");
+        Assert.True(Canvas.MessagePopup.gameObject.activeSelf);
+        Press("positiveButton", Canvas.MessagePopup);
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "mainMenu"
+            && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelDescriptionPanel", 20f));
+
+        Build();
+        Assert.Equal(".PPP..", Row(1, 1, 6));
+        Assert.Equal(new[] { 2, 3 }, new[] { Level.ActualLevel.music, Level.ActualLevel.color });
+        Assert.Equal(6 * Cell, Level.FinalPoint.position.y, 3);
+        Press("save");
+        Assert.Equal(saved, File.ReadAllBytes(file));
+    }
+
+    [Fact]
+    public void PaintEraseMoveAndFillChangeTheAtlasAsTheToolsSay()
+    {
+        OpenEditor();
+        Pick("Platforms", "Platform");
+        Drag(1, 2, 2, 2, 3, 2);
+        Assert.Equal(3, Level.ActualLevel.numberOfPlatfroms);
+        Pick("Environment", "Ground");
+        Drag(2, 2, 2, 3);
+        Assert.Equal(".PPP.", Row(2, 0, 5));
+        Assert.Equal("..G..", Row(3, 0, 5));
+
+        Click("Erase");
+        Drag(2, 2);
+        Assert.Equal(".P.P.", Row(2, 0, 5));
+        Click("Move");
+        Drag(3, 2, 4, 3, 5, 5);
+        Drag(1, 2, 2, 3);
+        Assert.Equal(".P...", Row(2, 0, 5));
+        Assert.Equal("P", Row(5, 5, 1));
+
+        Click("Fill");
+        Drag(0, 0);
+        Assert.Equal("GPGGG", Row(2, 0, 5));
+        Assert.Equal("GP", Row(5, 4, 2));
+        Assert.Equal(Level.Width * Level.Height - 2, Enumerable.Range(0, Level.Height).Sum(y => Row(y, 0, Level.Width).Count(c => c == 'G')));
+    }
+
+    [Fact]
+    public void ASelectionIsCopiedCutAndDeleted()
+    {
+        OpenEditorOnABlock();
+
+        Drag(1, 0, 2, 1);
+        Press("copyPasteSelection");
+        Drag(1, 0, 5, 3);
+        Press("copyPasteSelection");
+        Assert.Equal(new[] { "PP", "G." }, new[] { Row(1, 1, 2), Row(0, 1, 2) });
+        Assert.Equal(new[] { "PP", "G." }, new[] { Row(4, 5, 2), Row(3, 5, 2) });
+
+        Drag(5, 3, 6, 4);
+        Press("cutPasteSelection");
+        Assert.Equal("..", Row(4, 5, 2));
+        Drag(5, 3, 8, 3);
+        Press("cutPasteSelection");
+        Assert.Equal(new[] { "..", "PP", "G." }, new[] { Row(4, 5, 2), Row(4, 8, 2), Row(3, 8, 2) });
+
+        Drag(8, 3, 9, 4);
+        Press("deleteSelection");
+        Assert.Equal(new[] { "..", ".." }, new[] { Row(4, 8, 2), Row(3, 8, 2) });
+        Assert.Equal("PP", Row(1, 1, 2));
+    }
+
+    /// <summary>The scanline fill takes the 4-connected cells of the touched kind, up to other items and the level's edges.</summary>
+    [Fact]
+    public void FillStaysInsideTheTouchedRegionAndPressesPastTheEdgeDoNothing()
+    {
+        string[] rows = { "GGGGG..", "G...G..", "G.G.G..", "G...GG.", "GGGG..." };
+        var atlas = new DashAtlas(7, rows.Length);
+        for (int y = 0; y < rows.Length; y++)
+        {
+            for (int x = 0; x < 7; x++)
+            {
+                atlas.SetAtlasItem(x, rows.Length - 1 - y, Letters[rows[y][x]]);
+            }
+        }
+        Func<string[]> Rows = () => Enumerable.Range(0, rows.Length).Select(y => Row(atlas, rows.Length - 1 - y, 0, 7)).ToArray();
+
+        Assert.True(atlas.FillAtlas(1, 1, ItemType.Jelly));
+        Assert.Equal(new[] { "GGGGG..", "GJJJG..", "GJGJG..", "GJJJGG.", "GGGG..." }, Rows());
+        Assert.True(atlas.FillAtlas(6, 4, ItemType.Ground));
+        Assert.Equal(new[] { "GGGGGGG", "GJJJGGG", "GJGJGGG", "GJJJGGG", "GGGGGGG" }, Rows());
+        Assert.False(atlas.FillAtlas(2, 1, ItemType.Jelly));
+
+        OpenEditor();
+        Click("Fill");
+        var log = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            Drag(Level.Width, 0);
+            Drag(0, Level.Height);
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(new string('.', Level.Width), Row(0, 0, Level.Width));
+    }
+
+    [Fact]
+    public void WidthAndHeightStayInTheirBoundsAndNeverCutAnItem()
+    {
+        OpenEditor();
+        InputField width = Canvas.GetComponentsInChildren<InputField>(true).Single(f => f.name == "widthField");
+        InputField height = Canvas.GetComponentsInChildren<InputField>(true).Single(f => f.name == "heightField");
+        Enter(width, "40");
+        Enter(height, "12");
+        Pick("Environment", "Ground");
+        Drag(35, 10);
+
+        Enter(width, "10");
+        Enter(height, "1");
+        Assert.Equal(new[] { 36, 11 }, new[] { Level.Width, Level.Height });
+        Assert.Equal(new[] { "36", "11" }, new[] { width.text, height.text });
+        Assert.Equal("G", Row(10, 35, 1));
+        Enter(width, "5000");
+        Enter(height, "500");
+        Assert.Equal(new[] { 1000, 150 }, new[] { Level.Width, Level.Height });
+
+        Click("Erase");
+        Drag(35, 10);
+        Enter(width, "");
+        Enter(height, "3");
+        Assert.Equal(new[] { 32, 8 }, new[] { Level.Width, Level.Height });
+    }
+
+    [Fact]
+    public void UndoStepsBackSixteenEditsAndRedoStepsForwardUntilANewEdit()
+    {
+        OpenEditor();
+        Pick("Platforms", "Platform");
+        for (int x = 0; x < 17; x++)
+        {
+            Drag(x, 1);
+        }
+
+        int undos = 0;
+        while (CanvasButton("undo").gameObject.activeSelf)
+        {
+            Press("undo");
+            undos++;
+        }
+        Assert.Equal(16, undos);
+        Assert.Equal("P" + new string('.', 16), Row(1, 0, 17));
+        for (int i = 0; i < 16; i++)
+        {
+            Press("redo");
+        }
+        Assert.Equal(new string('P', 17), Row(1, 0, 17));
+        Assert.False(CanvasButton("redo").gameObject.activeSelf);
+
+        Press("undo");
+        Drag(16, 3);
+        Assert.False(CanvasButton("redo").gameObject.activeSelf);
+        Assert.Equal("P.", Row(1, 15, 2));
+    }
+
+    /// <summary>
+    /// LevelTesting is what the editor's Test button calls; the stand-in copies no listener of a
+    /// prefab's button, so the test calls it.
+    /// </summary>
+    [Fact]
+    public void TestPlayNeedsThreePlatformsAndAThreeStarRunValidatesUntilTheNextSavedEdit()
+    {
+        OpenEditor();
+        Pick("Platforms", "Platform");
+        Drag(2, 1, 3, 1);
+        Canvas.LevelTesting();
+        Assert.True(Canvas.MessagePopup.gameObject.activeSelf);
+        Assert.Equal(SceneMode.Edit, GameStateController.Instance.SceneMode);
+        Press("positiveButton", Canvas.MessagePopup);
+
+        Drag(5, 2);
+        Canvas.LevelTesting();
+        Assert.Equal(SceneMode.Test, GameStateController.Instance.SceneMode);
+        Assert.True(File.Exists(Path.Combine(GameWorld.DataDir, "Track.bytes")));
+        Host.Run(1.2f);
+        CharacterMover character = CharacterHandler.Instance.ActualCharacter;
+        foreach (Collider2D platform in Level.GetComponentsInChildren<LevelItemPlatform>().Select(p => p.GetComponent<Collider2D>()))
+        {
+            character.transform.position = new Vector3(platform.bounds.center.x, platform.bounds.max.y + 0.8f, 0f);
+            Host.Contact(character.GetComponent<CircleCollider2D>(), platform);
+            Host.Step();
+        }
+        Host.Contact(character.GetComponent<CircleCollider2D>(), Level.FinalPoint.GetComponent<Collider2D>());
+        Assert.True(Host.RunUntil(() => GameStateController.Instance.SceneMode == SceneMode.Edit, 5f));
+        Assert.True(Validated);
+        Assert.Equal(3, ProtectedPlayerPrefs.GetInt("Track_stars", 0));
+
+        Drag(6, 2);
+        Assert.True(Validated);
+        Press("save");
+        Assert.False(Validated);
+        Assert.Equal(0, ProtectedPlayerPrefs.GetInt("Track_stars", -1));
+    }
+
+    /// <summary>
+    /// J13. This version of the game keeps the selection's "to pattern" button hidden and the pattern
+    /// panel closed (PatternPanel.OpenPanel): the test presses that hidden button and opens the panel.
+    /// </summary>
+    [Fact]
+    public void ASelectionSavedAsAPatternIsListedFilteredDeletedAndStamped()
+    {
+        OpenEditorOnABlock();
+        PatternSavePanel savePanel = Canvas.GetComponentInChildren<PatternSavePanel>(true);
+        InputField name = savePanel.GetComponentInChildren<InputField>(true);
+        Action<string> saveSelection = text =>
+        {
+            Drag(1, 0, 2, 1);
+            Press("selectionToPattern");
+            Enter(name, text);
+        };
+
+        saveSelection("Big Jump");
+        Press("save", savePanel);
+        DashAtlas saved = DashAtlas.Load(Path.Combine(GameWorld.DataDir, "Patterns", "Big Jump.dashatlas"));
+        Assert.Equal(new[] { "PP", "G." }, new[] { Row(saved, 1, 0, 2), Row(saved, 0, 0, 2) });
+        saveSelection("Big Jump");
+        Assert.False(CanvasButton("save", savePanel).gameObject.activeSelf);
+        Assert.True(savePanel.GetComponentsInChildren<Text>(true).Single(t => t.name == "alreadyExists").gameObject.activeSelf);
+        Enter(name, "small step");
+        Press("save", savePanel);
+
+        PatternPanel patterns = Canvas.GetComponentInChildren<PatternPanel>(true);
+        patterns.gameObject.SetActive(true);
+        Func<string> shown = () => string.Join(",", patterns.GetComponentsInChildren<LevelPattern>().Select(p => p.name));
+        Assert.Equal("Big Jump,small step", shown());
+        InputField filter = patterns.GetComponentsInChildren<InputField>(true).Single(f => f.name == "filterInput");
+        filter.text = "JUMP big";
+        Assert.Equal("Big Jump", shown());
+        filter.text = "step jump";
+        Assert.Equal("", shown());
+        filter.text = "";
+
+        LevelPattern small = patterns.GetComponentsInChildren<LevelPattern>().Single(p => p.name == "small step");
+        small.DeleteButton.onClick.Invoke();
+        Press("positiveButton", Canvas.MessagePopup);
+        Assert.Equal("Big Jump", shown());
+        Assert.Equal(new[] { "Big Jump.dashatlas" }, Directory.GetFiles(PatternPanel.PatternPath).Select(f => Path.GetFileName(f)));
+
+        Host.SetMousePosition(Camera.main.WorldToScreenPoint(Level.transform.position + new Vector3(6.5f * Cell, 3.5f * Cell)));
+        patterns.GetComponentInChildren<LevelPattern>().GetComponent<Button>().onClick.Invoke();
+        Press("copyPasteSelection");
+        Assert.Equal(new[] { "PP", "G." }, new[] { Row(4, 6, 2), Row(3, 6, 2) });
+    }
+
+    [Fact]
+    public void ACollectedBlueprintUnlocksItsItemShownAsNewOnceAndNoAdBuysOne()
+    {
+        OpenEditor();
+        Assert.True(Entry("Jelly").GetComponent<itemElem>().locked.activeSelf);
+        // As the results panel records a blueprint collected in a run.
+        ProtectedPlayerPrefs.SetInt("Blueprint_" + (int)UnlockableItems.Jelly, 1);
+        Click("Platforms");
+        Click("Environment");
+        itemElem jelly = Entry("Jelly").GetComponent<itemElem>();
+        Assert.Equal(new[] { false, true, true }, new[] { jelly.locked.activeSelf, jelly.unlocked.activeSelf, jelly.newItem.activeSelf });
+        Assert.Equal(2, ProtectedPlayerPrefs.GetInt("Blueprint_" + (int)UnlockableItems.Jelly, 0));
+        Entry("Jelly").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(ItemType.Jelly, Canvas.SelectedItem);
+        Click("Platforms");
+        Click("Environment");
+        Assert.False(Entry("Jelly").GetComponent<itemElem>().newItem.activeSelf);
+
+        Entry("Pipe").GetComponent<Button>().onClick.Invoke();
+        Press("positiveButton", Canvas.MessagePopup);
+        Host.Run(1f);
+        Assert.Equal(0, ProtectedPlayerPrefs.GetInt("Blueprint_" + (int)UnlockableItems.Pipeline, 0));
+        Assert.Equal(ItemType.Jelly, Canvas.SelectedItem);
+    }
+}

@@ -1,0 +1,249 @@
+using System;
+using System.Linq;
+using ALLETOR.GuiManager;
+using Protection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// J9 energy, J10 the creature lab and J11 feeding, through the lab panels of the player's main menu
+/// scene. A first start owns one Bloop (recipe 0, 5 energy at most) in glass 0 at 2 energy, three
+/// glasses, 10 green, 5 blue, 5 red liquid and 10 DNA.
+/// </summary>
+public class LabTests
+{
+    private static PlayerData Data
+    {
+        get { return Profile.Instance.GetPlayerData(); }
+    }
+
+    [Fact]
+    public void ARecipesMixFillsTheSelectedGlassWithAFullCreatureThatThenRuns()
+    {
+        BlobHolderManager lab = OpenLab();
+        // No ad: the random creature is not made and its cooldown does not start.
+        UnityEngine.Object.FindObjectOfType<RandomBlobTimer>().OnClick();
+        Host.Run(1.5f);
+        Assert.Equal("LaborContainer", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.False(ProtectedPlayerPrefs.HasKey("cooldown"));
+
+        BlobHolder glass = lab.BlobHolders[1];
+        CreatorMachine machine = OpenCreator(glass);
+        // The book sells the Splash page for its 10 DNA.
+        machine.recipeBook.book.GetComponentsInChildren<PageRight>(true).Single(p => p.recipeID == 1).Unlock();
+        Assert.True(ConfigDatabase.Instance.mRepices[1].Owned);
+        Assert.Equal(0, Data.recipeSnippet);
+        // Trying a creature needs an ad too.
+        machine.TryBlob();
+        Assert.Equal(HolderState.Empty, glass.State);
+
+        // Bloop is ten green; a drop taken out goes back to the stock.
+        Click(machine, "VialButton1", 10);
+        machine.RemoveColor(0);
+        Host.Run(1f);
+        Assert.Equal(1f, Data.greenLiquid);
+        Click(machine, "VialButton1");
+        Click(machine, "CreateButton", 1, 4f);
+
+        Assert.Equal(HolderState.Used, glass.State);
+        Assert.Equal(0f, Data.greenLiquid);
+        Assert.Equal(0, ProtectedPlayerPrefs.GetInt("recipeId1", -1));
+        Assert.Equal(5, ProtectedPlayerPrefs.GetInt("energy_1", -1));
+        Click(machine, "PlayButton");
+        Assert.Equal(1, Data.selectedBlobId);
+        Assert.Equal("LevelSelectorPanel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+    }
+
+    [Fact]
+    public void OnlyARecipesExactCountsMakeACreatureAWrongMixIsADeadBlobThatKeepsNoLiquid()
+    {
+        BlobHolder glass = OpenLab().BlobHolders[1];
+        CreatorMachine machine = OpenCreator(glass);
+        // Five blue and five red match no recipe: the brew spends them and clearing refunds nothing.
+        Click(machine, "VialButton2", 5);
+        Click(machine, "VialButton4", 5);
+        Click(machine, "CreateButton", 1, 4f);
+        Assert.Equal("deadBlob", Child<Image>(machine, "Blob").sprite.name);
+        machine.Clear();
+        Assert.Equal(HolderState.Empty, glass.State);
+        Assert.Equal(0f, Data.blueLiquid);
+        Assert.Equal(0f, Data.redLiquid);
+
+        // Splash (recipe 1) is three blue and seven red.
+        Profile.Instance.SetLiquid(2, 3);
+        Profile.Instance.SetLiquid(4, 7);
+        Click(machine, "VialButton2", 3);
+        Click(machine, "VialButton4", 7);
+        Click(machine, "CreateButton", 1, 4f);
+        Assert.Equal(1, ProtectedPlayerPrefs.GetInt("recipeId1", -1));
+        Assert.Equal(6, ProtectedPlayerPrefs.GetInt("energy_1", -1));
+    }
+
+    [Fact]
+    public void ANewGlassCostsOneHundredPlusFiftyForEachGlassBeyondTwoAtMostThreeHundred()
+    {
+        BlobHolderManager lab = OpenLab();
+        BlobHolder slot = lab.BlobHolders.Last();
+        Assert.Equal("150", Price(slot));
+        slot.Add();
+        Assert.Equal("Shop Popup", GuiPanelManager.Instance.GetTopPopup());
+        Assert.Equal(HolderState.None, slot.State);
+
+        Profile.Instance.AddCoin(150);
+        slot.Add();
+        Assert.Equal(0, Data.coin);
+        Assert.Equal(HolderState.Empty, slot.State);
+        Assert.Equal(4, ProtectedPlayerPrefs.GetInt("numberOfBlobHolders", 0));
+        Assert.Equal("200", Price(lab.BlobHolders.Last()));
+
+        foreach (var glassesAndPrice in new[] { Tuple.Create(1, "100"), Tuple.Create(7, "300") })
+        {
+            Data.numberOfBlobHolders = glassesAndPrice.Item1;
+            GuiPanelManager.Instance.OpenPanel("Main Menu panel");
+            GuiPanelManager.Instance.OpenPanel("LaborContainer");
+            Assert.Equal(glassesAndPrice.Item2, Price(lab.BlobHolders.Last()));
+        }
+    }
+
+    [Fact]
+    public void FeedingAHungryCreatureItsLiquidRefillsItAndTheUpgradeRaisesEveryMaximum()
+    {
+        BlobHolder bloop = OpenLab().BlobHolders[0];
+        FeederMachine feeder = FeederMachine.instance;
+        // Three below its maximum Bloop asks for green; blue is spent and does not count.
+        Assert.True(bloop.needFood.activeSelf);
+        Click(feeder, "VialButton2");
+        Assert.Equal(4f, Data.blueLiquid);
+        Assert.Equal(0, bloop.mBlob.nextFeedCount);
+        Click(feeder, "VialButton1", 3);
+        Assert.Equal(7f, Data.greenLiquid);
+        Assert.Equal(5, ProtectedPlayerPrefs.GetInt("energy_0", -1));
+        Assert.False(bloop.needFood.activeSelf);
+        Click(feeder, "VialButton1");
+        Assert.Equal(7f, Data.greenLiquid);
+
+        Profile.Instance.AddCoin(150);
+        feeder.UpgradeLiquid();
+        Assert.Equal(0, Data.coin);
+        Assert.Equal(new[] { 15f, 15f, 20f, 15f, 15f }, new[] { Data.maxGreenLiquid, Data.maxBlueLiquid, Data.maxBlackLiquid, Data.maxRedLiquid, Data.maxWhiteLiquid });
+        Assert.Equal(200, Data.liquidUpgradePrice);
+        Assert.Equal(2, ProtectedPlayerPrefs.GetInt("currentLiquidLevel", 0));
+    }
+
+    [Fact]
+    public void LiquidsNeverExceedTheirMaximumAndInfiniteLiquidSpendsNothing()
+    {
+        OpenLab();
+        Data.greenLiquid = 25f;
+        Assert.Equal(10f, Data.greenLiquid);
+        Assert.True(Profile.Instance.AddLiquid(2, 8));
+        Assert.Equal(10f, Data.blueLiquid);
+        Assert.False(Profile.Instance.AddLiquid(2, 1));
+
+        Data.redLiquid = 0f;
+        Assert.False(Profile.Instance.UseLiquid(4));
+        Assert.Equal("Shop Popup", GuiPanelManager.Instance.GetTopPopup());
+
+        Data.infiniteLiquid = true;
+        Assert.True(Profile.Instance.UseLiquid(4));
+        Assert.Equal(0f, Data.redLiquid);
+        Assert.Equal("∞", Child<Text>(FeederMachine.instance, "Stock4").text);
+    }
+
+    [Fact]
+    public void ARunSpendsOneEnergyAndAtZeroTheEnergyPopupSellsItForCoinsNotForAnAd()
+    {
+        GameWorld.Start();
+        Profile.Instance.tutorialState = TutorailStates.end;
+        ProtectedPlayerPrefs.SetInt("energy_0", 0);
+        GuiPanelManager.Instance.OpenPanel("LevelPackSelectorPanel");
+        LevelPackSelectorPanel.Instance.worldButtons[0].OpenPack();
+        Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 10f));
+        Button level = LevelButtonManager.Instance.initializedLevelButtons["w1_l01"].GetComponent<Button>();
+
+        level.onClick.Invoke();
+        Assert.Equal("Energy Popup", GuiPanelManager.Instance.GetTopPopup());
+        EnergyPopupController popup = UnityEngine.Object.FindObjectOfType<EnergyPopupController>();
+        popup.BuyEnergyWithVideo();
+        Host.Run(1f);
+        Assert.Null(GuiPanelManager.Instance.GetTopPopup());
+        Assert.Equal(0, ProtectedPlayerPrefs.GetInt("energy_0", -1));
+
+        level.onClick.Invoke();
+        Profile.Instance.AddCoin(ConfigDatabase.Instance.energyPrice);
+        popup.BuyEnergyWithCoin();
+        Assert.Equal(0, Data.coin);
+        Assert.Equal(5, ProtectedPlayerPrefs.GetInt("energy_0", -1));
+        // The bought energy starts the run, which takes one and restarts the refill clock.
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "Game", 20f));
+        Assert.Equal(4, ProtectedPlayerPrefs.GetInt("energy_0", -1));
+        Assert.InRange(new TimeSpan(ProtectedPlayerPrefs.GetLong("NextEnergy_0", 0) - DateTime.Now.Ticks).TotalMinutes, 4.5, 5);
+    }
+
+    [Fact]
+    public void EnergyRefillsOneAnIntervalAlsoForTimeAwayUpToTheRecipesMaximum()
+    {
+        BlobHolder bloop = OpenLab().BlobHolders[0];
+        // Due now: the glass adds one and schedules the next one nextEnergyTime (5) minutes on.
+        bloop.mBlob.nextEnergyTime = new TimeSpan(DateTime.Now.Ticks - 1);
+        Host.Step();
+        Assert.Equal(3, ProtectedPlayerPrefs.GetInt("energy_0", -1));
+        Assert.InRange(new TimeSpan(ProtectedPlayerPrefs.GetLong("NextEnergy_0", 0) - DateTime.Now.Ticks).TotalMinutes, 4.9, 5);
+
+        // Twelve minutes past due on the next load: one for the due time and one per full interval.
+        ProtectedPlayerPrefs.SetInt("energy_0", 1);
+        ProtectedPlayerPrefs.SetLong("NextEnergy_0", DateTime.Now.AddMinutes(-12).Ticks);
+        Profile.Instance.PopulateOwnedBlobsList();
+        Assert.Equal(4, Data.OwnBlobs[0].energy);
+        // An hour away fills it only to Bloop's maximum; nothing is caught up during the tutorial.
+        ProtectedPlayerPrefs.SetLong("NextEnergy_0", DateTime.Now.AddHours(-1).Ticks);
+        Profile.Instance.tutorialState = TutorailStates.levelSelect;
+        Profile.Instance.PopulateOwnedBlobsList();
+        Assert.Equal(4, Data.OwnBlobs[0].energy);
+        Profile.Instance.tutorialState = TutorailStates.end;
+        Profile.Instance.PopulateOwnedBlobsList();
+        Assert.Equal(5, Data.OwnBlobs[0].energy);
+    }
+
+    /// <summary>Starts the game after the tutorial and opens the lab's glass carousel.</summary>
+    private static BlobHolderManager OpenLab()
+    {
+        GameWorld.Start();
+        Profile.Instance.tutorialState = TutorailStates.end;
+        GuiPanelManager.Instance.OpenPanel("LaborContainer");
+        Host.Run(0.5f);
+        return BlobHolderManager.blobHolderManager;
+    }
+
+    /// <summary>Selects the glass and opens the creator machine that fills it.</summary>
+    private static CreatorMachine OpenCreator(BlobHolder glass)
+    {
+        glass.Select();
+        Host.Run(0.5f);
+        GuiPanelManager.Instance.OpenPanel("LaborPanel");
+        Host.Run(0.5f);
+        return LaborPanel.Instance.creatorMachine;
+    }
+
+    private static void Click(Component parent, string button, int times = 1, float wait = 1f)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Child<Button>(parent, button).onClick.Invoke();
+        }
+        Host.Run(wait);
+    }
+
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        return parent.GetComponentsInChildren<T>(true).First(c => c.name == name);
+    }
+
+    private static string Price(BlobHolder slot)
+    {
+        return Child<Text>(slot, "price").text;
+    }
+}

@@ -1,0 +1,265 @@
+using System.Linq;
+using ALLETOR.GuiManager;
+using Protection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J5-J8: a run in the Game scene on the built-in levels, from its start to the results.</summary>
+public class PlayTests
+{
+    private static GameStateController Game
+    {
+        get { return GameStateController.Instance; }
+    }
+
+    private static PlayerData Data
+    {
+        get { return Profile.Instance.GetPlayerData(); }
+    }
+
+    private static CharacterMover Character
+    {
+        get { return CharacterHandler.Instance == null ? null : CharacterHandler.Instance.ActualCharacter; }
+    }
+
+    /// <summary>Starts a level as its level button does, for a player past the tutorial with full energy.</summary>
+    internal static CharacterMover Play(string level, int number, int world)
+    {
+        Profile.Instance.tutorialState = TutorailStates.end;
+        ProtectedPlayerPrefs.SetInt("energy_" + Data.selectedBlobId, 5);
+        Assert.True(LevelLoader.LoadLevel(level, number, world));
+        return AwaitRun();
+    }
+
+    /// <summary>Waits through the loading screen for the new run's creature, past its first immortal second.</summary>
+    internal static CharacterMover AwaitRun()
+    {
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Loading, 5f), "no loading screen");
+        Assert.True(Host.RunUntil(() => Character != null, 20f), "the run did not start");
+        Host.Run(1.2f);
+        return Character;
+    }
+
+    /// <summary>The k-th item of the type from the left.</summary>
+    private static LevelItem Item(ItemType type, int k = 0)
+    {
+        return LevelManager.Instance.GetComponentsInChildren<LevelItem>(true).Where(i => i.Type == type).OrderBy(i => i.PosX).ElementAt(k);
+    }
+
+    /// <summary>The creature touches the collider, first landing on its top when asked (the follow camera keeps up).</summary>
+    private static void Touch(Component target, bool landOnTop = false)
+    {
+        Collider2D other = target.GetComponent<Collider2D>();
+        if (landOnTop)
+        {
+            Character.transform.position = new Vector3(other.bounds.center.x, other.bounds.max.y + 0.8f, 0f);
+            Transform camera = Camera.main.transform;
+            camera.position = new Vector3(Character.transform.position.x, camera.position.y, camera.position.z);
+        }
+        Host.Contact(Character.GetComponent<CircleCollider2D>(), other);
+        Host.Step();
+    }
+
+    private static void LandOnPlatforms(int count)
+    {
+        for (int k = 0; k < count; k++)
+        {
+            Touch(Item(ItemType.Platform, k), true);
+        }
+    }
+
+    private static ResultsPanelController AwaitResults()
+    {
+        Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f), "no results");
+        return Object.FindObjectOfType<ResultsPanelController>();
+    }
+
+    /// <summary>
+    /// Touches the goal and waits for the results; then calls what the panel's open animation calls,
+    /// which fills one star bar per call.
+    /// </summary>
+    internal static ResultsPanelController Finish()
+    {
+        Touch(LevelManager.Instance.FinalPoint);
+        ResultsPanelController results = AwaitResults();
+        for (int i = 0; i < 3; i++)
+        {
+            Host.Run(0.6f);
+            Object.FindObjectOfType<ResultsPanelAnimator>().ResultsPanelProgressBarFill();
+        }
+        Host.Run(0.6f);
+        return results;
+    }
+
+    internal static void Press(Component panel, string button)
+    {
+        panel.GetComponentsInChildren<Button>().Single(b => b.name == button).onClick.Invoke();
+        Host.Step();
+    }
+
+    [Fact]
+    public void RunBuildsTheLevelAndItsContactsCountOrKill()
+    {
+        GameWorld.Start();
+        CharacterMover mover = Play("w1_l11", 11, 0);
+
+        GIULevelData level = LevelManager.Instance.ActualLevel;
+        Assert.Equal(new object[] { "w1_l11", 11, 0 }, new object[] { level.levelName, level.levelNumber, level.worldIndex });
+        // Same-type cells are merged: the floor row into one ground, stacked platform cells into one platform.
+        LevelItem ground = Item(ItemType.Ground);
+        Assert.Equal(new[] { 52, 1 }, new[] { ground.Width, ground.Height });
+        Assert.Equal(2, Item(ItemType.Platform, 1).Height);
+        Assert.Equal(new[] { 5, 5 }, new[] { level.numberOfPlatfroms, level.numberOfCoins });
+        Assert.Same(Data.OwnBlobs[Data.selectedBlobId].blobRecipe.character, mover.bodySprite.sprite);
+
+        Touch(Item(ItemType.PickupCoin));
+        Touch(Item(ItemType.PickupVial4));
+        Touch(Item(ItemType.Platform), true);
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { Game.ActualCoin, Game.vial4, Game.ActualPlatforms });
+        Assert.False(Item(ItemType.PickupCoin).gameObject.activeSelf);
+
+        Touch(Item(ItemType.Spike), true);
+        Assert.Equal(GameState.GameEnded, Game.currentGameState);
+        int percent = Game.percent;
+        Assert.True(percent > 0);
+
+        // A death without a checkpoint starts the run again, storing the best percent.
+        Assert.True(Host.RunUntil(() => Character != null && Character != mover, 5f));
+        Assert.Equal(percent, ProtectedPlayerPrefs.GetInt("w1_l11_percent", 0));
+        Assert.Equal(0, Game.ActualCoin);
+        Host.Run(1.2f);
+        Touch(Item(ItemType.CircuralSaw), true);
+        Assert.Equal(GameState.GameEnded, Game.currentGameState);
+        Assert.True(Game.percent < percent);
+        Assert.True(Host.RunUntil(() => Character != null && Game.currentGameState == GameState.GameStarted, 5f));
+        Host.Run(1.2f);
+        Assert.Equal(percent, ProtectedPlayerPrefs.GetInt("w1_l11_percent", 0));
+
+        Character.transform.position += new Vector3(0f, 60f, 0f);
+        Host.Step();
+        Assert.Null(Character);
+        Assert.Equal(GameState.GameEnded, Game.currentGameState);
+    }
+
+    [Fact]
+    public void CheckpointContinueCostsRisingCoinsOrATokenAndRespawnsThere()
+    {
+        GameWorld.Start();
+        GameStateController.restarts = 1;
+        Data.coin = 30;
+        Play("w1_l04", 4, 0);
+        Touch(Item(ItemType.PickupCoin));
+        Touch(Item(ItemType.Platform), true);
+        CheckPoint checkpoint = (CheckPoint)Item(ItemType.Checkpoint);
+        Touch(checkpoint);
+        Touch(Item(ItemType.PickupCoin, 1));
+        Touch(Item(ItemType.Platform, 1), true);
+        Touch(Item(ItemType.Spike), true);
+
+        ResultsPanelController results = AwaitResults();
+        Assert.True(results.continuePanel.activeSelf);
+        Assert.Equal("20", results.checkpointCostText.text);
+        Press(results, "ContinueCoins");
+        Assert.Equal(new[] { 10, 1, 1 }, new[] { Data.coin, Game.ActualCoin, Game.ActualPlatforms });
+        Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Host.Run(1.2f);
+        Assert.Equal(checkpoint.spawnPoint.position, Character.transform.position);
+
+        Data.reviveToken = 1;
+        Touch(Item(ItemType.Spike), true);
+        results = AwaitResults();
+        Assert.Equal("21", results.checkpointCostText.text);
+        Press(results, "ContinueCoins");
+        Assert.Equal("Results Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Press(results, "ContinueRevive");
+        Assert.Equal(new[] { 0, 10 }, new[] { Data.reviveToken, Data.coin });
+        Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+    }
+
+    [Fact]
+    public void GoalSucksTheCreatureInAndTheWinKeepsStarsAndRewards()
+    {
+        GameWorld.Start();
+        int coins = Data.coin;
+        float blue = Data.blueLiquid;
+        CharacterMover mover = Play("w1_l04", 4, 0);
+        Touch(Item(ItemType.PickupCoin));
+        Touch(Item(ItemType.PickupVial1));
+        LandOnPlatforms(LevelManager.Instance.ActualLevel.numberOfPlatfroms);
+        Touch(LevelManager.Instance.FinalPoint);
+
+        Assert.False(mover.GetComponent<Rigidbody2D>().simulated);
+        Assert.True(TubeSuckCamera.Instance.tubeSuckCamera.gameObject.activeSelf);
+        ResultsPanelController results = Finish();
+        Assert.True(results.winPanel.activeSelf);
+        Assert.Equal(3, results.Stars.Count(s => s.activeSelf));
+        Assert.Equal(3, ProtectedPlayerPrefs.GetInt("w1_l04_stars", 0));
+        Assert.Equal(100, ProtectedPlayerPrefs.GetInt("w1_l04_percent", 0));
+        Assert.Equal(coins + 1, Data.coin);
+        Assert.Equal(blue + 1, Data.blueLiquid);
+        Assert.Equal(3, Data.stars);
+    }
+
+    /// <summary>
+    /// w2_l10 has 6 platforms (two of them two cells high): all give 3 stars, more than
+    /// ceil(5 * 0.75) = 4 give 2, fewer 1, none 0; the best stays saved. It is its world's last
+    /// level: no Next.
+    /// </summary>
+    [Fact]
+    public void StarsFollowThePlatformCountAndTheLastLevelHasNoNext()
+    {
+        GameWorld.Start();
+        Play("w2_l10", 10, 1);
+        int all = LevelManager.Instance.ActualLevel.numberOfPlatfroms;
+        foreach (int[] landedStars in new[] { new[] { all - 1, 2 }, new[] { all - 2, 1 }, new[] { 0, 0 } })
+        {
+            LandOnPlatforms(landedStars[0]);
+            ResultsPanelController results = Finish();
+            Assert.Equal(landedStars[1], results.Stars.Count(s => s.activeSelf));
+            Assert.Equal(2, ProtectedPlayerPrefs.GetInt("w2_l10_stars", 0));
+            Assert.False(results.nextButton.gameObject.activeSelf);
+            Press(results, "Restart");
+            AwaitRun();
+        }
+    }
+
+    [Fact]
+    public void PauseStopsTimeResumeRestoresRestartIsCleanAndMapOpensTheLevelSelector()
+    {
+        GameWorld.Start();
+        CharacterMover mover = Play("w1_l04", 4, 0);
+        Touch(Item(ItemType.PickupCoin));
+        Touch(Item(ItemType.Platform), true);
+        IngamePanelController ingame = Object.FindObjectOfType<IngamePanelController>();
+
+        ingame.pauseButton.GetComponent<Button>().onClick.Invoke();
+        Host.Step();
+        PausePanelController pause = Object.FindObjectOfType<PausePanelController>();
+        Assert.Equal("Pause Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.Equal(0f, Time.timeScale);
+        Press(pause, "Resume");
+        Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.Equal(1f, Time.timeScale);
+
+        // Leaving the app pauses the same way.
+        Host.ApplicationPause(true);
+        Host.Step();
+        Assert.Equal("Pause Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Press(pause, "Restart");
+        Assert.NotSame(mover, Character);
+        Assert.Equal(CharacterHandler.Instance.firstSpawnPosition, Character.transform.position);
+        Assert.Equal(new[] { 0, 0 }, new[] { Game.ActualCoin, Game.ActualPlatforms });
+        Assert.True(Item(ItemType.PickupCoin).gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+
+        ingame.pauseButton.GetComponent<Button>().onClick.Invoke();
+        Host.Step();
+        Press(pause, "Map");
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu
+            && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 20f));
+        Assert.Equal(1f, Time.timeScale);
+    }
+}

@@ -1,0 +1,55 @@
+using System.Linq;
+using ALLETOR.GuiManager;
+using Protection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>J1: the start, from splash to the main menu, as the player runs it.</summary>
+public class StartTests
+{
+    [Fact]
+    public void SplashLeadsToOneMainMenuWithItsSingletonsAndTheFirstLaunchDate()
+    {
+        GameWorld.Start();
+
+        Assert.Equal("mainMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal("Main Menu panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.True(ProtectedPlayerPrefs.HasKey("date_of_first_launch"));
+        AssertOneOfEach();
+
+        SceneManager.LoadScene("mainMenu");
+        Assert.True(Host.RunUntil(Program.MainMenuIsUp, 10f));
+        AssertOneOfEach();
+    }
+
+    [Fact]
+    public void SecondStartWithTheSameDataLogsTheLaunchDay()
+    {
+        GameWorld.Start();
+        Host.ApplicationQuit();
+        string dataDir = GameWorld.DataDir;
+
+        var log = new System.IO.StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            GameWorld.Start(dataDir);
+        }
+        finally
+        {
+            System.Console.SetOut(stdout);
+        }
+        Assert.Contains("launch-on-day-X", log.ToString());
+        Assert.DoesNotContain("first-launch", log.ToString());
+    }
+
+    private static void AssertOneOfEach()
+    {
+        Assert.Single(Object.FindObjectsOfType<Profile>());
+        Assert.Single(Object.FindObjectsOfType<PluginManager>());
+        Assert.Single(Object.FindObjectsOfType<OnlineLevelManager>());
+    }
+}
