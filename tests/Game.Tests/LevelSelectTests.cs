@@ -67,8 +67,6 @@ public class LevelSelectTests
         GameWorld.Start();
         PlayTests.Press(Object.FindObjectOfType<MainMenuPanelController>(), "PlayButton");
         WorldButton world2 = LevelPackSelectorPanel.Instance.worldButtons[1];
-        world2.targetStars = 1;
-        world2.SetState();
         Assert.False(world2.GetComponent<Button>().interactable);
         world2.OpenPack();
         Host.Run(3f);
