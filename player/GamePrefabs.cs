@@ -1,7 +1,5 @@
 // Builds the Game scene's prefabs: a level item per ItemType (the editor palette), the character, the splash, suck and trail effects, UI templates and the "LevelEditor" prefab.
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -79,7 +77,7 @@ public static class GamePrefabs
         TapIndicator = TapIndicatorPrefab();
         FlyUpImage = UiPrefab<Image>("FlyUpImage");
         SpinSector = UiPrefab<Image>("SpinSector");
-        SpinText = UiPrefab<RectTransform>("SpinText");
+        SpinText = Build.UiPrefab("SpinText");
         Build.Child<Text>(SpinText.transform, "Text");
         Background = Host.NewPrefab("Background");
         Build.Add<BackGround>(Background);
@@ -91,7 +89,6 @@ public static class GamePrefabs
         config.suckParticle = Host.NewPrefab("SuckParticle");
         SpriteArt(config.suckParticle, new Vector2(0.5f, 0.5f));
         GameObject trail = Host.NewPrefab("BlobTrail");
-        trail.AddComponent<ParticleSystem>();
         foreach (Recipe recipe in config.mRepices)
         {
             recipe.trailObject = trail;
@@ -102,17 +99,16 @@ public static class GamePrefabs
 
     // ---- wiring helpers (used by GameScene too) ----
 
-    /// <summary>AddComponent, the given field/value pairs, then Fill and placeholder art for the rest.</summary>
+    /// <summary>Build.Add with the given field/value pairs set.</summary>
     public static T Wire<T>(GameObject go, params object[] fields) where T : Component
     {
-        T component = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
+        return Add<T>(go, component =>
         {
-            Set(component, (string)fields[i], fields[i + 1]);
-        }
-        Host.Fill(component);
-        Build.Art(component);
-        return component;
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                Set(component, (string)fields[i], fields[i + 1]);
+            }
+        });
     }
 
     /// <summary>A SpriteRenderer showing a blank sprite, tiled to size.</summary>
@@ -129,19 +125,10 @@ public static class GamePrefabs
         return renderer;
     }
 
-    public static Sprite Sprite(string name)
-    {
-        return (Sprite)Build.Placeholder(typeof(Sprite), name);
-    }
-
     private static GameObject UiPrefab<T>(string name) where T : Component
     {
-        GameObject go = Host.NewPrefab(name);
-        go.AddComponent<RectTransform>();
-        if (typeof(T) != typeof(RectTransform))
-        {
-            go.AddComponent<T>();
-        }
+        GameObject go = Build.UiPrefab(name);
+        go.AddComponent<T>();
         return go;
     }
 
@@ -394,9 +381,7 @@ public static class GamePrefabs
     /// <summary>The editor canvas GameStateController instantiates in edit mode.</summary>
     private static GameObject LevelEditorPrefab()
     {
-        GameObject go = Host.NewPrefab("LevelEditor");
-        go.AddComponent<RectTransform>();
-        go.AddComponent<Canvas>();
+        GameObject go = Build.UiPrefab("LevelEditor");
         Transform t = go.transform;
 
         GameObject dropdown = Ui(t, "startSelector");
@@ -407,15 +392,14 @@ public static class GamePrefabs
         }
         Dropdown startSelector = dropdown.AddComponent<Dropdown>();
 
-        GameObject cameraSet = Ui(t, "cameraSet");
-        cameraSet.AddComponent<Button>();
+        ToggleButton cameraSet = Toggle(t, "cameraSet");
 
         GameObject toolBar = Ui(t, "Tools");
         GameObject categories = Ui(t, "Categories");
-        Switch environment = Tool(categories.transform, "Environment");
+        Switch environment = Ui<Switch>(categories.transform, "Environment");
         foreach (string category in new[] { "Pickups", "Spikes", "Platforms", "Checkpoint" })
         {
-            Tool(categories.transform, category);
+            Ui<Switch>(categories.transform, category);
         }
 
         GameObject itemSelector = Host.NewPrefab("ItemSelector");
@@ -425,13 +409,13 @@ public static class GamePrefabs
             "musicSelector", Selector<MusicSelectorSetup>(t, "MusicSelector"),
             "colorSelector", Selector<ColorSelectorSetup>(t, "ColorSelector"),
             "startSelector", startSelector,
-            "cameraSet", Build.Add<ToggleButton>(cameraSet),
-            "paintToggle", Tool(toolBar.transform, "Paint"),
-            "fillToggle", Tool(toolBar.transform, "Fill"),
-            "eraseToggle", Tool(toolBar.transform, "Erase"),
-            "moveToggle", Tool(toolBar.transform, "Move"),
-            "selectToggle", Tool(toolBar.transform, "Select"),
-            "adjustToggle", Tool(toolBar.transform, "AdjustEnd"),
+            "cameraSet", cameraSet,
+            "paintToggle", Ui<Switch>(toolBar.transform, "Paint"),
+            "fillToggle", Ui<Switch>(toolBar.transform, "Fill"),
+            "eraseToggle", Ui<Switch>(toolBar.transform, "Erase"),
+            "moveToggle", Ui<Switch>(toolBar.transform, "Move"),
+            "selectToggle", Ui<Switch>(toolBar.transform, "Select"),
+            "adjustToggle", Ui<Switch>(toolBar.transform, "AdjustEnd"),
             "paintPanel", Wire<ElementAdderPanel>(Ui(t, "ElementAdderPanel"), "ElemItem", ElemItemPrefab(), "toggleGroup", categories,
                 "EnviromentToggle", environment, "PanelItemList", new List<GameObject>()),
             "patternPanel", Wire<PatternPanel>(Ui(t, "PatternPanel"), "levelPattern", LevelPatternPrefab()),
@@ -443,11 +427,6 @@ public static class GamePrefabs
         return go;
     }
 
-    private static Switch Tool(Transform parent, string name)
-    {
-        return Build.Add<Switch>(Ui(parent, name));
-    }
-
     /// <summary>A paged ScrollSnap whose content holds the setup component T (music or colour pages).</summary>
     private static T Selector<T>(Transform parent, string name) where T : Component
     {
@@ -456,7 +435,7 @@ public static class GamePrefabs
         GameObject content = Ui(view.transform, "Content");
         scrollRect.content = (RectTransform)content.transform;
         ScrollSnap snap = view.AddComponent<ScrollSnap>();
-        GameObject page = UiPrefab<RectTransform>(name + "Page");
+        GameObject page = Build.UiPrefab(name + "Page");
         Build.Child<Text>(page.transform, "Text");
         return Wire<T>(content, "scrollSnap", snap, "item", page);
     }
@@ -465,7 +444,6 @@ public static class GamePrefabs
     private static GameObject ElemItemPrefab()
     {
         GameObject go = UiPrefab<Button>("ItemElem");
-        go.AddComponent<Image>();
         Image preview = Build.Child<Image>(go.transform, "preview");
         Wire<itemElem>(go, "previewImages", new[] { preview }, "selectButton", go.GetComponent<Button>());
         return go;

@@ -21,7 +21,6 @@ public static class GameScene
         cameraObject.tag = "MainCamera";
         cameraObject.transform.position = new Vector3(11f, 10f, -10f);
         cameraObject.AddComponent<Camera>();
-        cameraObject.AddComponent<AudioListener>();
         // Its target is found at run time (CharacterHandler's character), so nothing is filled in.
         cameraObject.AddComponent<CameraFollowTarget>();
 
@@ -148,7 +147,7 @@ public static class GameScene
         Button pause = global::Build.Button(go.transform, "PauseButton", null);
         back = global::Build.Button(go.transform, "BackButton", null);
         IngamePanelController ingame = GamePrefabs.Wire<IngamePanelController>(go, "id", "Ingame Panel",
-            "tapIndicator", GamePrefabs.TapIndicator, "levelPercent", Progress(go.transform, "levelPercent"), "pauseButton", pause.gameObject);
+            "tapIndicator", GamePrefabs.TapIndicator, "levelPercent", global::Build.Ui<ProgressBar>(go.transform, "levelPercent"), "pauseButton", pause.gameObject);
         Host.AddPersistentListener(pause.onClick, ingame.PauseButton);
         Host.AddPersistentListener(back.onClick, ingame.BackToEdit);
         return ingame;
@@ -161,8 +160,8 @@ public static class GameScene
         // UIHandler shows and hides the world name through its parent.
         Text worldText = global::Build.Child<Text>(global::Build.Ui(t, "WorldHeader").transform, "worldText");
         GamePrefabs.Wire<UIHandler>(global::Build.Ui(t, "HUD"), "worldText", worldText, "pauseButton", ingame.pauseButton,
-            "backButton", back.gameObject, "star1Progress", Progress(t, "star1"), "star2Progress", Progress(t, "star2"),
-            "star3Progress", Progress(t, "star3"));
+            "backButton", back.gameObject, "star1Progress", global::Build.Ui<ProgressBar>(t, "star1"),
+            "star2Progress", global::Build.Ui<ProgressBar>(t, "star2"), "star3Progress", global::Build.Ui<ProgressBar>(t, "star3"));
 
         foreach (FlyUpTypes type in System.Enum.GetValues(typeof(FlyUpTypes)))
         {
@@ -178,7 +177,7 @@ public static class GameScene
     {
         GameObject go = global::Build.Ui(panels, "PausePanel", false);
         PausePanelController pause = GamePrefabs.Wire<PausePanelController>(go, "id", "Pause Panel",
-            "musicToggle", Toggle(go.transform, "Music"), "soundToggle", Toggle(go.transform, "Sound"),
+            "musicToggle", global::Build.Toggle(go.transform, "Music"), "soundToggle", global::Build.Toggle(go.transform, "Sound"),
             "audioMixer", AudioConfigDatabase.Instance.audioMixer);
         global::Build.Button(go.transform, "Resume", pause.ResumeButton);
         Button restart = global::Build.Button(go.transform, "Restart", pause.RestartButton);
@@ -207,9 +206,9 @@ public static class GameScene
         {
             // Hidden until the star bars reveal them.
             stars[i] = global::Build.Ui(winPanel.transform, "Star" + (i + 1), false);
-            bars[i] = Progress(winPanel.transform, "StarBar" + (i + 1));
+            bars[i] = global::Build.Ui<ProgressBar>(winPanel.transform, "StarBar" + (i + 1));
             onlineStars[i] = global::Build.Ui(t, "OnlineStar" + (i + 1));
-            onlineBars[i] = Progress(t, "OnlineStarBar" + (i + 1));
+            onlineBars[i] = global::Build.Ui<ProgressBar>(t, "OnlineStarBar" + (i + 1));
         }
 
         Button next = global::Build.Button(winPanel.transform, "Next", null);
@@ -225,7 +224,7 @@ public static class GameScene
             "stars", stars, "progressbars", bars, "onlineStars", onlineStars, "onlineProgressbars", onlineBars,
             "nextButton", next, "restartButton", restart.gameObject, "mainMenuButton", menu.gameObject, "spinButton", spinButton,
             "continueVideo", video.gameObject, "continueRevive", revive.gameObject, "spin", spin,
-            "energy", Progress(winPanel.transform, "energy"),
+            "energy", global::Build.Ui<ProgressBar>(winPanel.transform, "energy"),
             "collectedCoinsCounterText", Counter(winPanel.transform, "Coins"),
             "collectedVial1CounterText", Counter(winPanel.transform, "Vial1"),
             "collectedVial2CounterText", Counter(winPanel.transform, "Vial2"),
@@ -289,21 +288,9 @@ public static class GameScene
 
     // ---- parts ----
 
-    private static ProgressBar Progress(Transform parent, string name)
-    {
-        return global::Build.Add<ProgressBar>(global::Build.Ui(parent, name));
-    }
-
     private static RollingCounterText Counter(Transform parent, string name)
     {
-        return global::Build.Add<RollingCounterText>(global::Build.Ui(parent, name + "Counter"));
-    }
-
-    private static ToggleButton Toggle(Transform parent, string name)
-    {
-        GameObject go = global::Build.Ui(parent, name);
-        go.AddComponent<Button>();
-        return global::Build.Add<ToggleButton>(go);
+        return global::Build.Ui<RollingCounterText>(parent, name + "Counter");
     }
 
     private static GameObject Animated(Transform parent, string name)

@@ -10,7 +10,6 @@ public static class LoadingSceneBuilder
     public static void Build()
     {
         GameObject canvas = global::Build.Ui(null, "Canvas");
-        canvas.AddComponent<Canvas>();
         global::Build.Add<LoadingScene>(canvas, loading =>
         {
             loading.hintText = global::Build.Ui<Text>(canvas.transform, "Hint").gameObject;

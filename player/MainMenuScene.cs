@@ -2,7 +2,6 @@
 // star cameras, and the DashPanelManager with the menu's panels and popups.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using ALLETOR.GuiManager;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -38,7 +37,6 @@ public static class MainMenuScene
         GameObject canvas = Ui(gui.transform, "Canvas");
         canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(1920f, 1080f);
         canvas.AddComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
-        canvas.AddComponent<CanvasScaler>();
         MenuBackGroundColorer background = Ui<MenuBackGroundColorer>(canvas.transform, "Background");
         background.composedBackground.material = (Material)global::Build.Placeholder(typeof(Material), "MenuBackground");
 
@@ -84,7 +82,6 @@ public static class MainMenuScene
         Add<InputName>(Panel<DashGuiPopup>(panels, "Input Name Popup").gameObject);
         Panel<TutorialPopup>(panels, "TutorialPopup");
         Panel<DashGuiPopup>(panels, "Blocker Popup");
-        Panel<ReviewPopupController>(panels, "Review Popup");
     }
 
     private static MainMenuPanelController MainMenuPanel(Transform panels)
@@ -357,7 +354,7 @@ public static class MainMenuScene
             for (int i = 0; i < types.Length; i++)
             {
                 OnlineRewardType type = (OnlineRewardType)types.GetValue(i);
-                item.db[i] = new OnlineRewardItem.OnlineRewardGraphicDatabase { type = type, spriteToUse = (Sprite)global::Build.Placeholder(typeof(Sprite), type.ToString()) };
+                item.db[i] = new OnlineRewardItem.OnlineRewardGraphicDatabase { type = type, spriteToUse = global::Build.Sprite(type.ToString()) };
             }
         });
     }
@@ -388,13 +385,6 @@ public static class MainMenuScene
             Button(options.transform, "ResetDailyRewardButton", options.ResetDailyReward);
             Button(options.transform, "ResetProgressButton", options.ButtonResetProgress);
         });
-    }
-
-    private static ToggleButton Toggle(Transform parent, string name)
-    {
-        GameObject toggle = Ui(parent, name);
-        toggle.AddComponent<Button>();
-        return Add<ToggleButton>(toggle);
     }
 
     /// <summary>
@@ -467,18 +457,7 @@ public static class MainMenuScene
         };
     }
 
-    // ---- building blocks, also used by the other builders ----
-
-    /// <summary>A UI object: a GameObject with a RectTransform.</summary>
-    internal static GameObject[] Objects(Transform parent, string name, int count)
-    {
-        GameObject[] objects = new GameObject[count];
-        for (int i = 0; i < count; i++)
-        {
-            objects[i] = Ui(parent, name + (i + 1));
-        }
-        return objects;
-    }
+    // ---- building blocks ----
 
     private static Text[] Texts(Transform parent, string name, int count)
     {
@@ -495,7 +474,7 @@ public static class MainMenuScene
         Sprite[] sprites = new Sprite[count];
         for (int i = 0; i < count; i++)
         {
-            sprites[i] = (Sprite)global::Build.Placeholder(typeof(Sprite), name + (i + 1));
+            sprites[i] = global::Build.Sprite(name + (i + 1));
         }
         return sprites;
     }

@@ -39,22 +39,22 @@ public static class MenuPrefabs
 
         foreach (Recipe recipe in ConfigDatabase.Instance.mRepices)
         {
-            recipe.UICharacter = Creature(UiPrefab("UI_" + recipe.Name), recipe.character);
+            recipe.UICharacter = Creature(Build.UiPrefab("UI_" + recipe.Name), recipe.character);
         }
 
         FontManager fonts = Build.Add<FontManager>(Host.NewPrefab("Font Manager"), f => f.fonts = new FontManager.FontEntry[0]);
         Host.RegisterPrefab("Font Manager", fonts.gameObject);
 
         LevelButtonPrefab = LevelButton();
-        BlueprintPrefab = Build.Add<Blueprint_UI>(UiPrefab("Blueprint")).gameObject;
+        BlueprintPrefab = Build.Add<Blueprint_UI>(Build.UiPrefab("Blueprint")).gameObject;
         GlassPrefab = Glass();
-        PageLeftPrefab = Build.Add<PageLeft>(UiPrefab("PageLeft")).gameObject;
+        PageLeftPrefab = Build.Add<PageLeft>(Build.UiPrefab("PageLeft")).gameObject;
         PageRightPrefab = PageRight();
-        BookCoverPrefab = UiPrefab("BookCover");
-        BookEndPrefab = UiPrefab("BookEnd");
+        BookCoverPrefab = Build.UiPrefab("BookCover");
+        BookEndPrefab = Build.UiPrefab("BookEnd");
         LevelItemPrefab = LevelItem();
         StarPrefab = Host.NewPrefab("Star").AddComponent<SpriteRenderer>();
-        StarPrefab.sprite = (Sprite)Build.Placeholder(typeof(Sprite), "Star");
+        StarPrefab.sprite = Build.Sprite("Star");
     }
 
     /// <summary>A creature in the UI: the controller on the (UI) root, its animated body below it.</summary>
@@ -65,13 +65,6 @@ public static class MenuPrefabs
         body.AddComponent<Image>().sprite = sprite;
         body.AddComponent<Animator>();
         return creature;
-    }
-
-    private static GameObject UiPrefab(string name)
-    {
-        GameObject prefab = Host.NewPrefab(name);
-        prefab.AddComponent<RectTransform>();
-        return prefab;
     }
 
     private static GameObject Single<T>(string name) where T : Component
@@ -110,15 +103,15 @@ public static class MenuPrefabs
     /// </summary>
     private static LevelButton LevelButton()
     {
-        GameObject prefab = UiPrefab("LevelButton");
+        GameObject prefab = Build.UiPrefab("LevelButton");
         prefab.AddComponent<Button>();
-        return Build.Add<LevelButton>(prefab, b => Build.Set(b, "deko", MainMenuScene.Objects(prefab.transform, "Deko", 3)));
+        return Build.Add<LevelButton>(prefab, b => Build.Set(b, "deko", Build.Objects(prefab.transform, "Deko", 3)));
     }
 
     /// <summary>A glass of the lab's carousel (its click would call Add).</summary>
     private static GameObject Glass()
     {
-        GameObject prefab = UiPrefab("Glass");
+        GameObject prefab = Build.UiPrefab("Glass");
         prefab.AddComponent<Button>();
         Build.Add<BlobHolder>(prefab, glass =>
         {
@@ -130,7 +123,7 @@ public static class MenuPrefabs
             });
             Build.Set(glass, "energyBar", energyBar);
             // Indexed by the liquid the creature asks for.
-            Build.Set(glass, "vials", MainMenuScene.Objects(prefab.transform, "Vial", 5));
+            Build.Set(glass, "vials", Build.Objects(prefab.transform, "Vial", 5));
             // The food request shows once the creature is hungry.
             glass.needFood = Build.Ui(prefab.transform, "NeedFood", false);
         });
@@ -140,14 +133,14 @@ public static class MenuPrefabs
     /// <summary>A recipe's right page (its unlock button would call Unlock).</summary>
     private static GameObject PageRight()
     {
-        GameObject prefab = UiPrefab("PageRight");
+        GameObject prefab = Build.UiPrefab("PageRight");
         return Build.Add<PageRight>(prefab, page => page.unlockButton = Build.Ui<Button>(prefab.transform, "UnlockButton").gameObject).gameObject;
     }
 
     /// <summary>An entry of the own, online and daily-best level lists; its number label holds a Text.</summary>
     private static GameObject LevelItem()
     {
-        GameObject prefab = UiPrefab("LevelEditorItem");
+        GameObject prefab = Build.UiPrefab("LevelEditorItem");
         return Build.Add<LevelEditorItem>(prefab, item =>
         {
             item.stars = new Toggle[3];

@@ -10,7 +10,8 @@ public static class Scenes
 
     public static void Register()
     {
-        Prefabs.Register();
+        MenuPrefabs.Register();
+        GamePrefabs.Register();
         Host.RegisterScene(Splash, 0, SplashScene.Build);
         Host.RegisterScene(MainMenu, 1, MainMenuScene.Build);
         Host.RegisterScene(Loading, 2, LoadingSceneBuilder.Build);

@@ -10,7 +10,6 @@ public static class SplashScene
     public static void Build()
     {
         GameObject canvas = global::Build.Ui(null, "Canvas");
-        canvas.AddComponent<Canvas>();
         global::Build.Add<SplashController>(canvas, splash =>
         {
             splash.splashImages = new List<GameObject>();
@@ -18,7 +17,7 @@ public static class SplashScene
             {
                 // The first splash shows at once; the controller swaps in the others.
                 Image image = global::Build.Ui<Image>(canvas.transform, "Splash" + (i + 1), i == 0);
-                image.sprite = (Sprite)global::Build.Placeholder(typeof(Sprite), "Splash" + (i + 1));
+                image.sprite = global::Build.Sprite("Splash" + (i + 1));
                 splash.splashImages.Add(image.gameObject);
             }
             splash.blackImage = global::Build.Ui<Image>(canvas.transform, "Black", false);

@@ -24,9 +24,9 @@ public class AdManager
     }
 
     /// <summary>
-    /// Answers through result at most once. With no adapter for the network, or no video loaded,
-    /// it answers false at once, so callers that paused the game before the ad resume it. Otherwise
-    /// the adapter answers when the video ends (true when the reward is earned).
+    /// With no adapter for the network, or no video loaded, it answers false at once, so callers
+    /// that paused the game before the ad resume it. Otherwise the adapter answers when the video
+    /// ends (true when the reward is earned).
     /// </summary>
     public void ShowVideoAd(eAdNetwork network, Action<bool> result)
     {
@@ -36,17 +36,7 @@ public class AdManager
             result(false);
             return;
         }
-
-        // Adapters keep the callback and may call it again on a later close; only the first
-        // answer reaches the caller.
-        bool answered = false;
-        adapter.ShowVideoAd(rewarded =>
-        {
-            if (answered)
-                return;
-            answered = true;
-            result(rewarded);
-        });
+        adapter.ShowVideoAd(result);
     }
 
     public bool IsFullscreenAdAvailable(eAdNetwork network)

@@ -25,19 +25,6 @@ public class AudioPeer : MonoBehaviour
 
     private AudioSource audioSource;
 
-    void Awake()
-    {
-        instance = this;
-    }
-
-    void OnDestroy()
-    {
-        if (instance == this)
-        {
-            instance = null;
-        }
-    }
-
     /// <summary>
     /// The source whose music the visuals follow from now on.
     /// </summary>

@@ -45,19 +45,6 @@ public class LocalNotification : MonoBehaviour
         get { return scheduled.AsReadOnly(); }
     }
 
-    private void Awake()
-    {
-        // The first one wins; a later copy (for example from a reloaded scene) removes itself.
-        if (instance != null && instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-
-        instance = this;
-        DontDestroyOnLoad(gameObject);
-    }
-
     private void OnApplicationPause(bool paused)
     {
         if (paused)

@@ -5,6 +5,7 @@
 // "6c1b07bc7bbc4be347939ac4a93c437a" for "The quick brown fox jumps over the lazy dog", seed 0.
 using System;
 using System.Buffers.Binary;
+using System.Numerics;
 
 public static class MurmurHash
 {
@@ -56,11 +57,11 @@ public static class MurmurHash
                 ulong k2 = BinaryPrimitives.ReadUInt64LittleEndian(new ReadOnlySpan<byte>(key, i + 8, 8));
 
                 h1 ^= MixK1(k1);
-                h1 = RotateLeft(h1, 27) + h2;
+                h1 = BitOperations.RotateLeft(h1, 27) + h2;
                 h1 = h1 * 5 + 0x52dce729;
 
                 h2 ^= MixK2(k2);
-                h2 = RotateLeft(h2, 31) + h1;
+                h2 = BitOperations.RotateLeft(h2, 31) + h1;
                 h2 = h2 * 5 + 0x38495ab5;
             }
 
@@ -108,7 +109,7 @@ public static class MurmurHash
     {
         unchecked
         {
-            return RotateLeft(k1 * C1, 31) * C2;
+            return BitOperations.RotateLeft(k1 * C1, 31) * C2;
         }
     }
 
@@ -116,7 +117,7 @@ public static class MurmurHash
     {
         unchecked
         {
-            return RotateLeft(k2 * C2, 33) * C1;
+            return BitOperations.RotateLeft(k2 * C2, 33) * C1;
         }
     }
 
@@ -131,10 +132,5 @@ public static class MurmurHash
             k ^= k >> 33;
             return k;
         }
-    }
-
-    private static ulong RotateLeft(ulong x, int r)
-    {
-        return (x << r) | (x >> (64 - r));
     }
 }

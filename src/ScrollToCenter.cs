@@ -20,16 +20,11 @@ public class ScrollToCenter : MonoBehaviour
 
     private Coroutine snapping;
 
-    public void SnapTo(RectTransform target)
-    {
-        SnapTo(target, null);
-    }
-
     /// <summary>
     /// Starts moving the content; onDone runs once the target is centred. A new snap replaces one
     /// still running, whose onDone is then dropped.
     /// </summary>
-    public void SnapTo(RectTransform target, Action onDone)
+    public void SnapTo(RectTransform target, Action onDone = null)
     {
         if (snapping != null)
         {

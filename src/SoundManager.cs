@@ -5,8 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Persistent sound player. One-shots play on a small pool of voices; loops are kept by tag (for
 /// example "BackgroundMusic") until stopped or destroyed. Every voice is an AudioSource on a child
-/// object. The first instance wins and survives scene loads; Instance creates one when none exists
-/// yet, and a destroyed manager is replaced on the next use.
+/// object. Instance creates the manager on first use, on its own object that survives scene loads.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
@@ -22,8 +21,9 @@ public class SoundManager : MonoBehaviour
         {
             if (instance == null)
             {
-                // Awake registers the new component as the instance.
-                new GameObject("SoundManager").AddComponent<SoundManager>();
+                GameObject holder = new GameObject("SoundManager");
+                DontDestroyOnLoad(holder);
+                instance = holder.AddComponent<SoundManager>();
             }
             return instance;
         }
@@ -33,25 +33,6 @@ public class SoundManager : MonoBehaviour
     private readonly Dictionary<string, Coroutine> fades = new Dictionary<string, Coroutine>();
     private readonly List<AudioSource> oneShotVoices = new List<AudioSource>();
     private int nextStolenVoice;
-
-    void Awake()
-    {
-        if (instance != null && instance != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-        instance = this;
-        DontDestroyOnLoad(gameObject);
-    }
-
-    void OnDestroy()
-    {
-        if (instance == this)
-        {
-            instance = null;
-        }
-    }
 
     /// <summary>
     /// Plays the clip once. A null clip (no sound configured, e.g. SoundTypes.none) plays nothing.

@@ -88,10 +88,7 @@ public class StarCamera : MonoBehaviour
         }
 
         Destroy(star.gameObject);
-        if (onArrived != null)
-        {
-            onArrived();
-        }
+        onArrived();
     }
 
     private Vector3 ToWorld(Vector3 screenPoint)

@@ -75,12 +75,7 @@ public class TransitionEffectHandler : MonoBehaviour
         StartFade(1, onDone);
     }
 
-    public void Hide()
-    {
-        Hide(null);
-    }
-
-    public void Hide(Action onDone)
+    public void Hide(Action onDone = null)
     {
         StartFade(0, onDone);
     }

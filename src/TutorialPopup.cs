@@ -63,12 +63,7 @@ public class TutorialPopup : DashGuiPopup
         }
     }
 
-    public void ShowTutorial(GameObject target, int clicks)
-    {
-        ShowTutorial(new TutorialStruct(target, clicks, true));
-    }
-
-    public void ShowTutorial(GameObject target, int clicks, bool withHand)
+    public void ShowTutorial(GameObject target, int clicks, bool withHand = true)
     {
         ShowTutorial(new TutorialStruct(target, clicks, withHand));
     }

@@ -14,12 +14,7 @@ public class TutorialStruct
     public GameObject[] additionals;
     public Action closeFunction;
 
-    public TutorialStruct(GameObject target, int clicks, bool withHand)
-        : this(target, clicks, withHand, null)
-    {
-    }
-
-    public TutorialStruct(GameObject target, int clicks, bool withHand, GameObject[] additionals)
+    public TutorialStruct(GameObject target, int clicks, bool withHand, GameObject[] additionals = null)
     {
         this.target = target;
         this.clicks = clicks;

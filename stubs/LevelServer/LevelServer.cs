@@ -104,7 +104,7 @@ public sealed class LevelServer
             using (JsonDocument document = JsonDocument.Parse(body))
             {
                 JsonElement root = document.RootElement;
-                string once = root.TryGetProperty("once", out JsonElement o) && o.ValueKind == JsonValueKind.String ? o.GetString() : "";
+                string once = Text(root, "once");
                 JsonElement list;
                 if (root.TryGetProperty("storemap", out list) && list.ValueKind == JsonValueKind.Array)
                 {

@@ -3,15 +3,11 @@ using Protection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static GameWorld;
 
 /// <summary>J21: the profile saved to and loaded from the Play services cloud save.</summary>
 public class CloudSaveTests
 {
-    private static PlayerData Data
-    {
-        get { return Profile.Instance.GetPlayerData(); }
-    }
-
     /// <summary>A fresh install with auto sync turned on in the options.</summary>
     private static void StartWithAutoSync()
     {

@@ -11,6 +11,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
+using static GameWorld;
 
 /// <summary>J12-J14: the level editor (LevelEditor prefab in the Game scene), its patterns and its item unlocks.</summary>
 public class EditorTests
@@ -33,9 +34,7 @@ public class EditorTests
     {
         GameWorld.Start();
         GuiPanelManager.Instance.OpenPanel("OwnLevels Panel");
-        InputName nickname = UnityEngine.Object.FindObjectOfType<InputName>();
-        nickname.inputField.text = "Ann";
-        nickname.submitButton.onClick.Invoke();
+        OnlineLevelTests.EnterNickname("Ann");
         OwnLevelPanelController.Instance.AddNewLevel();
         Enter(UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>().GetComponentInChildren<InputField>(), "Track");
         Build();
@@ -57,13 +56,6 @@ public class EditorTests
     {
         UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>().Build();
         Assert.True(Host.RunUntil(() => Canvas != null && Canvas.isActiveAndEnabled, 20f), "the editor did not open");
-    }
-
-    private static void Enter(InputField field, string text)
-    {
-        field.text = text;
-        field.onEndEdit.Invoke(text);
-        Host.Step();
     }
 
     /// <summary>Presses on the first cell (x, y pairs), moves through the others and lets go.</summary>
@@ -233,19 +225,12 @@ public class EditorTests
 
         OpenEditor();
         Click("Fill");
-        var log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try
+        string log = Logged(() =>
         {
             Drag(Level.Width, 0);
             Drag(0, Level.Height);
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
+        });
+        Assert.DoesNotContain("Exception", log);
         Assert.Equal(new string('.', Level.Width), Row(0, 0, Level.Width));
     }
 
@@ -307,34 +292,27 @@ public class EditorTests
         Assert.Equal("P.", Row(1, 15, 2));
     }
 
-    /// <summary>
-    /// LevelTesting is what the editor's Test button calls; the stand-in copies no listener of a
-    /// prefab's button, so the test calls it.
-    /// </summary>
     [Fact]
     public void TestPlayNeedsThreePlatformsAndAThreeStarRunValidatesUntilTheNextSavedEdit()
     {
         OpenEditor();
         Pick("Platforms", "Platform");
         Drag(2, 1, 3, 1);
-        Canvas.LevelTesting();
+        Press("Test");
         Assert.True(Canvas.MessagePopup.gameObject.activeSelf);
         Assert.Equal(SceneMode.Edit, GameStateController.Instance.SceneMode);
         Press("positiveButton", Canvas.MessagePopup);
 
         Drag(5, 2);
-        Canvas.LevelTesting();
+        Press("Test");
         Assert.Equal(SceneMode.Test, GameStateController.Instance.SceneMode);
         Assert.True(File.Exists(Path.Combine(GameWorld.DataDir, "Track.bytes")));
         Host.Run(1.2f);
-        CharacterMover character = CharacterHandler.Instance.ActualCharacter;
-        foreach (Collider2D platform in Level.GetComponentsInChildren<LevelItemPlatform>().Select(p => p.GetComponent<Collider2D>()))
+        foreach (LevelItemPlatform platform in Level.GetComponentsInChildren<LevelItemPlatform>())
         {
-            character.transform.position = new Vector3(platform.bounds.center.x, platform.bounds.max.y + 0.8f, 0f);
-            Host.Contact(character.GetComponent<CircleCollider2D>(), platform);
-            Host.Step();
+            Touch(platform, true);
         }
-        Host.Contact(character.GetComponent<CircleCollider2D>(), Level.FinalPoint.GetComponent<Collider2D>());
+        Touch(Level.FinalPoint);
         Assert.True(Host.RunUntil(() => GameStateController.Instance.SceneMode == SceneMode.Edit, 5f));
         Assert.True(Validated);
         Assert.Equal(3, ProtectedPlayerPrefs.GetInt("Track_stars", 0));

@@ -7,6 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static GameWorld;
 
 /// <summary>
 /// J9 energy, J10 the creature lab and J11 feeding, through the lab panels of the player's main menu
@@ -15,11 +16,6 @@ using Xunit;
 /// </summary>
 public class LabTests
 {
-    private static PlayerData Data
-    {
-        get { return Profile.Instance.GetPlayerData(); }
-    }
-
     [Fact]
     public void ARecipesMixFillsTheSelectedGlassWithAFullCreatureThatThenRuns()
     {
@@ -39,6 +35,7 @@ public class LabTests
         // Trying a creature needs an ad too.
         machine.TryBlob();
         Assert.Equal(HolderState.Empty, glass.State);
+        Assert.Equal(3, Data.OwnBlobs.Count);
 
         // Bloop is ten green; a drop taken out goes back to the stock.
         Click(machine, "VialButton1", 10);
@@ -166,6 +163,10 @@ public class LabTests
 
         level.onClick.Invoke();
         Assert.Equal("Energy Popup", GuiPanelManager.Instance.GetTopPopup());
+        // The map stays, and the loader itself refuses the level too.
+        Assert.False(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Loading, 5f));
+        Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
+        Assert.False(LevelLoader.LoadLevel("w1_l01", 1, 0));
         EnergyPopupController popup = UnityEngine.Object.FindObjectOfType<EnergyPopupController>();
         popup.BuyEnergyWithVideo();
         Host.Run(1f);
@@ -232,7 +233,7 @@ public class LabTests
     {
         for (int i = 0; i < times; i++)
         {
-            Child<Button>(parent, button).onClick.Invoke();
+            Press(parent, button);
         }
         Host.Run(wait);
     }

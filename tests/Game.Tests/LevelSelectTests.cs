@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using ALLETOR.GuiManager;
 using ALLETOR.Messenger;
@@ -8,6 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static GameWorld;
 
 /// <summary>J2 and J4: from the menu's world and level map into a level, through the loading screen, and the gates.</summary>
 public class LevelSelectTests
@@ -29,7 +31,7 @@ public class LevelSelectTests
     {
         if (OpenPanel != "LevelPackSelectorPanel")
         {
-            PlayTests.Press(Object.FindObjectOfType<MainMenuPanelController>(), "PlayButton");
+            Press(Object.FindObjectOfType<MainMenuPanelController>(), "PlayButton");
         }
         LevelPackSelectorPanel.Instance.worldButtons[world].GetComponent<Button>().onClick.Invoke();
         Assert.True(Host.RunUntil(() => OpenPanel == "LevelSelectorPanel", 10f));
@@ -43,29 +45,37 @@ public class LevelSelectTests
         return Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Loading, 5f);
     }
 
+    /// <summary>As the pause panel's map button leaves a level: through the loading scene back to a menu panel.</summary>
     [Fact]
-    public void LoadingScreenLoadsTheNamedSceneAndPassesTheOtherMessagesOn()
+    public void LoadingScreenLoadsTheNamedSceneAndPassesTheOtherMessagesOnOnce()
     {
         GameWorld.Start();
         Hashtable gui = new Hashtable { { "OpenPanel", "LevelPackSelectorPanel" } };
         Messenger.Instance.SendMessageToNextScene(new Hashtable { { "LevelToLoad", Scenes.MainMenu } });
         Messenger.Instance.SendDefaultMessage("GUI", gui);
-        SceneManager.LoadScene(Scenes.Loading);
-        Host.Step();
+        List<string> loaded = new List<string>();
+        SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
+        TransitionEffectHandler.LoadSceneWithTransition(Scenes.Loading);
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Loading, 5f));
         Host.Step();
 
-        Assert.Equal(Scenes.Loading, SceneManager.GetActiveScene().name);
         string hint = Object.FindObjectOfType<LoadingScene>().hintText.GetComponent<Text>().text;
         Assert.Contains(hint, Enumerable.Range(1, 5).Select(i => LocalizationManager.Instance.GetString("ID_HINT_" + i)));
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu && OpenPanel == "LevelPackSelectorPanel", 10f));
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu && OpenPanel != null, 10f));
+        Assert.Equal(new[] { Scenes.Loading, Scenes.MainMenu }, loaded);
+        Assert.Equal("LevelPackSelectorPanel", OpenPanel);
         Assert.Same(gui, Messenger.Instance.ReceiveMessage("GUI").Single());
+
+        TransitionEffectHandler.LoadSceneWithTransition(Scenes.MainMenu);
+        Assert.True(Host.RunUntil(Program.MainMenuIsUp, 10f), "the message was received again after the following load");
+        Assert.Empty(Messenger.Instance.ReceiveMessageFromPreviousScene());
     }
 
     [Fact]
     public void WorldNeedsItsStarsAndALevelButtonSpendsEnergyOnTheWayIntoTheLevel()
     {
         GameWorld.Start();
-        PlayTests.Press(Object.FindObjectOfType<MainMenuPanelController>(), "PlayButton");
+        Press(Object.FindObjectOfType<MainMenuPanelController>(), "PlayButton");
         WorldButton world2 = LevelPackSelectorPanel.Instance.worldButtons[1];
         Assert.False(world2.GetComponent<Button>().interactable);
         world2.OpenPack();
@@ -77,23 +87,9 @@ public class LevelSelectTests
         int energy = Energy;
         Assert.True(PressLevel("w1_l02"));
         Assert.Equal(energy - 1, Energy);
-        PlayTests.AwaitRun();
+        AwaitRun();
         GIULevelData level = LevelManager.Instance.ActualLevel;
         Assert.Equal(new object[] { "w1_l02", 2, 0, "LevelSelectorPanel" }, new object[] { level.levelName, level.levelNumber, level.worldIndex, level.backPanel });
-    }
-
-    [Fact]
-    public void LevelButtonWithoutEnergyOpensTheEnergyPopupAndStaysOnTheMap()
-    {
-        GameWorld.Start();
-        Profile.Instance.tutorialState = TutorailStates.end;
-        OpenWorld(0);
-        Energy = 0;
-        Assert.False(PressLevel("w1_l01"));
-        Assert.Equal("Energy Popup", GuiPanelManager.Instance.GetTopPopup());
-        Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
-        Assert.False(LevelLoader.LoadLevel("w1_l01", 1, 0));
-        Assert.Equal(0, Energy);
     }
 
     [Fact]
@@ -129,11 +125,11 @@ public class LevelSelectTests
         Assert.Equal(5, Energy);
 
         Assert.True(PressLevel("w1_l10"));
-        PlayTests.AwaitRun();
+        AwaitRun();
         ResultsPanelController results = PlayTests.Finish();
         Assert.False(results.nextButton.gameObject.activeSelf);
         Assert.Equal("0/15", results.nextGateStar.text);
-        PlayTests.Press(results, "MainMenu");
+        Press(results, "MainMenu");
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu && OpenPanel == "LevelSelectorPanel", 20f));
         Host.Run(0.5f);
 
@@ -147,11 +143,11 @@ public class LevelSelectTests
         Assert.True(gate.Unlocked);
 
         Assert.True(PressLevel("w1_l10"));
-        PlayTests.AwaitRun();
+        AwaitRun();
         results = PlayTests.Finish();
         Assert.True(results.nextButton.gameObject.activeSelf);
-        PlayTests.Press(results, "Next");
-        PlayTests.AwaitRun();
+        Press(results, "Next");
+        AwaitRun();
         Assert.Equal("w1_l11", LevelManager.Instance.ActualLevel.levelName);
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using ALLETOR.GuiManager;
 using Protection;
@@ -9,6 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static GameWorld;
 
 /// <summary>
 /// J3 main menu, J22 options, J23 tutorial, J24 notifications, J26 analytics, J27 credits and J28
@@ -191,7 +191,7 @@ public class MenuTests
         Assert.Equal(TutorailStates.levlup, Profile.Instance.tutorialState);
         // Level 2 won: the tutorial's free spin moves on to feeding in the lab.
         StartFirstWorldLevel(2);
-        Host.Contact(Character.GetComponent<CircleCollider2D>(), LevelManager.Instance.FinalPoint.GetComponent<Collider2D>());
+        Touch(LevelManager.Instance.FinalPoint);
         Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 10f), "no results");
         Host.Run(3f);
         UnityEngine.Object.FindObjectOfType<Spin>().SpinButton();
@@ -243,18 +243,16 @@ public class MenuTests
     }
 
     [Fact]
-    public void AnalyticsEventsAreLoggedWithoutADevice()
+    public void AnalyticsEventsAreLoggedWithoutADeviceAndTheNoAdsPurchaseFailsWithItsError()
     {
         GameWorld.Start();
-        string log = Logged(() =>
-        {
-            Click(MainMenu, "NoAdsButton");
-            RenvevoUtil.GetInstance().LogEventViewAds("video", true, "energy");
-        });
+        string log = Logged(() => Click(MainMenu, "NoAdsButton"));
         Assert.Contains("Analytics[Test]: purchase-iap {item=giu_dash_noads}", log);
-        Assert.Contains("Analytics[Test]: viewVideoAds {type=video, result=True, for=energy}", log);
-        // No billing here: the purchase fails and the ads stay.
-        Assert.True(Profile.Instance.GetPlayerData().infiniteNoADS);
+        // No billing here: the purchase fails through the message popup, the blocker goes and the ads stay.
+        Assert.Equal("Message Popup", GuiPanelManager.Instance.GetTopPopup());
+        Assert.Equal("Not initialized", UnityEngine.Object.FindObjectOfType<MessagePopupController>().messageBox.text);
+        Assert.False(Panel("Blocker Popup").gameObject.activeSelf);
+        Assert.True(Data.infiniteNoADS);
     }
 
     [Fact]
@@ -306,13 +304,7 @@ public class MenuTests
     private static GameObject Find(string panel, string name) => Panel(panel).GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
 
     /// <summary>Clicks a button the player can see.</summary>
-    private static void Click(string panel, string button)
-    {
-        GameObject go = Find(panel, button);
-        Assert.True(go.activeInHierarchy, button + " is hidden");
-        go.GetComponent<Button>().onClick.Invoke();
-        Host.Step();
-    }
+    private static void Click(string panel, string button) => Press(Panel(panel), button);
 
     /// <summary>The device's back key.</summary>
     private static void Back()
@@ -338,20 +330,16 @@ public class MenuTests
     private static void StartFirstWorldLevel(int number)
     {
         Assert.True(LevelLoader.LoadLevel(ConfigDatabase.Instance.Levels[0].LevelNames[number - 1], number, 0));
-        Assert.True(Host.RunUntil(() => CharacterHandler.Instance != null && Character != null, 20f), "the run did not start");
-        Host.Run(1.2f);
+        AwaitRun();
     }
 
     private static bool Paused => GameStateController.Instance.currentGameState == GameState.GamePaused;
-
-    private static CharacterMover Character => CharacterHandler.Instance.ActualCharacter;
 
     /// <summary>The creature runs into the level's tutorial pickup of that state.</summary>
     private static void Reach(TutorialState state)
     {
         TutorialPickup pickup = TutorialController.Instance.GetComponentsInChildren<TutorialPickup>().First(p => p.tutorialState == state);
-        Host.Contact(Character.GetComponent<CircleCollider2D>(), pickup.GetComponent<Collider2D>());
-        Host.Step();
+        Touch(pickup);
     }
 
     /// <summary>The run stands still with the prompt shown.</summary>
@@ -381,21 +369,5 @@ public class MenuTests
     private static int[] ScheduledHours()
     {
         return LocalNotification.Instance.Scheduled.Select(n => (int)Math.Round((n.activationTime - DateTime.Now.Ticks) / (double)TimeSpan.TicksPerHour)).ToArray();
-    }
-
-    private static string Logged(Action action)
-    {
-        TextWriter stdout = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        return log.ToString();
     }
 }

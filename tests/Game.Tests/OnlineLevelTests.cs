@@ -105,10 +105,9 @@ public class OnlineLevelTests : IDisposable
         Assert.Equal("LevelDescriptionPanel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
 
         Object.FindObjectOfType<LevelDescriptionPanelController>().Play();
-        Assert.True(Host.RunUntil(() => CharacterHandler.Instance != null && CharacterHandler.Instance.ActualCharacter != null, 20f));
+        GameWorld.AwaitRun();
         Assert.Equal(-1, LevelManager.Instance.ActualLevel.levelNumber);
-        Host.Run(1.2f);
-        Host.Contact(CharacterHandler.Instance.ActualCharacter.GetComponent<CircleCollider2D>(), LevelManager.Instance.FinalPoint.GetComponent<Collider2D>());
+        GameWorld.Touch(LevelManager.Instance.FinalPoint);
         Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f));
         ResultsPanelController results = Object.FindObjectOfType<ResultsPanelController>();
         Assert.True(results.rateLevel.activeSelf);
@@ -234,7 +233,7 @@ public class OnlineLevelTests : IDisposable
         }
     }
 
-    private static void EnterNickname(string name)
+    internal static void EnterNickname(string name)
     {
         InputName input = Object.FindObjectOfType<InputName>();
         input.inputField.text = name;
@@ -245,9 +244,7 @@ public class OnlineLevelTests : IDisposable
     private static void BuildLevel(string name)
     {
         LevelDescriptionPanelController description = Object.FindObjectOfType<LevelDescriptionPanelController>();
-        UnityEngine.UI.InputField field = description.GetComponentInChildren<UnityEngine.UI.InputField>();
-        field.text = name;
-        field.onEndEdit.Invoke(name);
+        GameWorld.Enter(description.GetComponentInChildren<UnityEngine.UI.InputField>(), name);
         description.Build();
     }
 

@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static GameWorld;
 
 /// <summary>J5-J8: a run in the Game scene on the built-in levels, from its start to the results.</summary>
 public class PlayTests
@@ -13,16 +14,6 @@ public class PlayTests
     private static GameStateController Game
     {
         get { return GameStateController.Instance; }
-    }
-
-    private static PlayerData Data
-    {
-        get { return Profile.Instance.GetPlayerData(); }
-    }
-
-    private static CharacterMover Character
-    {
-        get { return CharacterHandler.Instance == null ? null : CharacterHandler.Instance.ActualCharacter; }
     }
 
     /// <summary>Starts a level as its level button does, for a player past the tutorial with full energy.</summary>
@@ -34,33 +25,10 @@ public class PlayTests
         return AwaitRun();
     }
 
-    /// <summary>Waits through the loading screen for the new run's creature, past its first immortal second.</summary>
-    internal static CharacterMover AwaitRun()
-    {
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Loading, 5f), "no loading screen");
-        Assert.True(Host.RunUntil(() => Character != null, 20f), "the run did not start");
-        Host.Run(1.2f);
-        return Character;
-    }
-
     /// <summary>The k-th item of the type from the left.</summary>
     private static LevelItem Item(ItemType type, int k = 0)
     {
         return LevelManager.Instance.GetComponentsInChildren<LevelItem>(true).Where(i => i.Type == type).OrderBy(i => i.PosX).ElementAt(k);
-    }
-
-    /// <summary>The creature touches the collider, first landing on its top when asked (the follow camera keeps up).</summary>
-    private static void Touch(Component target, bool landOnTop = false)
-    {
-        Collider2D other = target.GetComponent<Collider2D>();
-        if (landOnTop)
-        {
-            Character.transform.position = new Vector3(other.bounds.center.x, other.bounds.max.y + 0.8f, 0f);
-            Transform camera = Camera.main.transform;
-            camera.position = new Vector3(Character.transform.position.x, camera.position.y, camera.position.z);
-        }
-        Host.Contact(Character.GetComponent<CircleCollider2D>(), other);
-        Host.Step();
     }
 
     private static void LandOnPlatforms(int count)
@@ -92,12 +60,6 @@ public class PlayTests
         }
         Host.Run(0.6f);
         return results;
-    }
-
-    internal static void Press(Component panel, string button)
-    {
-        panel.GetComponentsInChildren<Button>().Single(b => b.name == button).onClick.Invoke();
-        Host.Step();
     }
 
     [Fact]

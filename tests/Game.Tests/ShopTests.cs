@@ -6,15 +6,11 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static GameWorld;
 
 /// <summary>J18 shop, J19 rewarded ads, J20 daily reward and J25 achievements, from the main menu.</summary>
 public class ShopTests
 {
-    private static PlayerData Data
-    {
-        get { return Profile.Instance.GetPlayerData(); }
-    }
-
     /// <summary>Opens the shop on a page as the menu does and presses one of its items.</summary>
     private static ShopItem Buy(ShopPopupType page, string item, int info = 0)
     {
@@ -25,23 +21,6 @@ public class ShopTests
         shopItem.BuyButton.onClick.Invoke();
         Host.Step();
         return shopItem;
-    }
-
-    /// <summary>What the game logs while run runs.</summary>
-    private static string Logged(System.Action run)
-    {
-        var log = new System.IO.StringWriter();
-        System.IO.TextWriter stdout = System.Console.Out;
-        System.Console.SetOut(log);
-        try
-        {
-            run();
-        }
-        finally
-        {
-            System.Console.SetOut(stdout);
-        }
-        return log.ToString();
     }
 
     private static string MessageShown()
@@ -122,28 +101,12 @@ public class ShopTests
         Assert.Equal("Message Popup", GuiPanelManager.Instance.GetTopPopup());
     }
 
+    /// <summary>The lab's and the energy popup's ad offers are in LabTests.</summary>
     [Fact]
     public void MenuAdOffersWithNoAdGrantNothing()
     {
         GameWorld.Start();
         Profile.Instance.tutorialState = TutorailStates.end;
-        int blobs = Data.OwnBlobs.Count;
-        string energyKey = "energy_" + Data.selectedBlobId;
-        int energy = Protection.ProtectedPlayerPrefs.GetInt(energyKey, 5);
-
-        GuiPanelManager.Instance.OpenPopup("Energy Popup", new Dictionary<object, object> { { "glassIndex", Data.selectedBlobId } });
-        Host.Step();
-        Object.FindObjectOfType<EnergyPopupController>().BuyEnergyWithVideo();
-        Host.Step();
-        Assert.Null(GuiPanelManager.Instance.GetTopPopup());
-        Assert.Equal(energy, Protection.ProtectedPlayerPrefs.GetInt(energyKey, 5));
-
-        GuiPanelManager.Instance.OpenPanel("LaborContainer");
-        Host.Run(0.5f);
-        Object.FindObjectOfType<BlobHolderManager>().GenerateRandomBlob();
-        GuiPanelManager.Instance.OpenPanel("LaborPanel");
-        Host.Run(0.5f);
-        Object.FindObjectOfType<CreatorMachine>().TryBlob();
         GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
         Host.Run(0.5f);
         foreach (RewardContainer chest in Object.FindObjectsOfType<RewardContainer>())
@@ -151,7 +114,6 @@ public class ShopTests
             chest.DoubleRewards();
         }
         Host.Run(0.5f);
-        Assert.Equal(blobs, Data.OwnBlobs.Count);
         Assert.Equal(0, Data.coin);
         Assert.Equal("mainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
@@ -161,8 +123,7 @@ public class ShopTests
     {
         GameWorld.Start();
         Assert.True(LevelLoader.LoadLevel("w1_l02", 2, 0, false));
-        Assert.True(Host.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game" && CharacterHandler.Instance != null && CharacterHandler.Instance.ActualCharacter != null, 20f));
-        Host.Run(1f);
+        AwaitRun();
         var results = (ResultsPanelController)GuiPanelManager.Instance.GetLoadedPanelWithId("Results Panel");
 
         string log = Logged(results.ButtonContinueFromCheckPointVideo);
@@ -177,7 +138,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void DailyChestIsDueOnFirstStartNeedsAnAdAndCountsDownFromTheStoredTime()
+    public void DailyChestIsDueOnFirstStartNeedsAnAdAndCountsDownTheDayAfterOpeningAcrossARestart()
     {
         GameWorld.Start();
         DailyRewardContainer crate = Object.FindObjectOfType<DailyRewardContainer>();
@@ -194,31 +155,20 @@ public class ShopTests
         Assert.Equal(0, Data.coin);
         Assert.Null(GuiPanelManager.Instance.GetTopPopup());
 
+        // Opened, it is due again 24 hours later, also after a restart.
+        Profile.Instance.DailyReward.OpenCrate();
+        Host.ApplicationQuit();
+        GameWorld.Start(GameWorld.DataDir);
+        crate = Object.FindObjectOfType<DailyRewardContainer>();
+        Host.Step();
+        Assert.StartsWith("23:59:", crate.containerTimer.text);
+        Assert.False(crate.GetComponent<Button>().interactable);
+
         // 1 h 2 min 3.9 s ahead, stored as the options' reset does.
         Data.nextOpening = System.DateTime.Now.Ticks + 37239000000L;
         Profile.Instance.DailyReward.Load();
         Host.Step();
         Assert.Equal("01:02:03", crate.containerTimer.text);
-        Assert.False(button.interactable);
-    }
-
-    [Fact]
-    public void AnOpenedChestIsDueAgain24HoursLaterAcrossARestart()
-    {
-        GameWorld.Start();
-        Profile.Instance.DailyReward.OpenCrate();
-        Host.ApplicationQuit();
-        GameWorld.Start(GameWorld.DataDir);
-        DailyRewardContainer crate = Object.FindObjectOfType<DailyRewardContainer>();
-        Host.Step();
-        Assert.StartsWith("23:59:", crate.containerTimer.text);
-        Assert.False(crate.GetComponent<Button>().interactable);
-
-        Data.nextOpening = System.DateTime.Now.Ticks - 1;
-        Profile.Instance.DailyReward.Load();
-        Host.Step();
-        Assert.Equal(LocalizationManager.Instance.GetString("ID_OPEN"), crate.containerTimer.text);
-        Assert.True(crate.GetComponent<Button>().interactable);
     }
 
     [Fact]

@@ -31,19 +31,9 @@ public class StartTests
         Host.ApplicationQuit();
         string dataDir = GameWorld.DataDir;
 
-        var log = new System.IO.StringWriter();
-        var stdout = System.Console.Out;
-        System.Console.SetOut(log);
-        try
-        {
-            GameWorld.Start(dataDir);
-        }
-        finally
-        {
-            System.Console.SetOut(stdout);
-        }
-        Assert.Contains("launch-on-day-X", log.ToString());
-        Assert.DoesNotContain("first-launch", log.ToString());
+        string log = GameWorld.Logged(() => GameWorld.Start(dataDir));
+        Assert.Contains("launch-on-day-X", log);
+        Assert.DoesNotContain("first-launch", log);
     }
 
     private static void AssertOneOfEach()

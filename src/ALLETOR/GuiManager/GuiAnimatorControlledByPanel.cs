@@ -25,12 +25,6 @@ namespace ALLETOR.GuiManager
         public string openAnimationState;
 
         /// <summary>
-        /// Animator state played when the panel closes; none is played when it is empty.
-        /// </summary>
-        [SerializeField]
-        private string closeAnimationState;
-
-        /// <summary>
         /// Ends the running open or close animation. It is assigned just before each
         /// StartOpenedAnimation/StartClosedAnimation call, so an override may call it at once or
         /// later (for example at the end of its own coroutine).
@@ -77,14 +71,10 @@ namespace ALLETOR.GuiManager
         }
 
         /// <summary>
-        /// Plays the close state. Without an animation clock the state counts as finished at once.
+        /// The panels have no close state, so closing counts as finished at once.
         /// </summary>
         protected virtual void StartClosedAnimation()
         {
-            if (animator != null && !string.IsNullOrEmpty(closeAnimationState))
-            {
-                animator.Play(closeAnimationState);
-            }
             onAnmationEnded();
         }
 

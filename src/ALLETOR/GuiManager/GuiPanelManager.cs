@@ -93,11 +93,6 @@ namespace ALLETOR.GuiManager
         /// </summary>
         protected void PanelsPreloader()
         {
-            loadedPanels.Clear();
-            openPopups.Clear();
-            currentPanel = null;
-            previousPanelId = null;
-
             foreach (GuiAnimatorControlledByPanel panel in GetComponentsInChildren<GuiAnimatorControlledByPanel>(true))
             {
                 // Two panels with one id make Add throw.

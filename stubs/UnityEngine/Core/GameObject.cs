@@ -2,7 +2,6 @@
 // carries a Transform and other components.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -25,16 +24,8 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            Engine.Register(this, Engine.SceneForNewObjects);
+            Engine.Register(this, Engine.ActiveScene);
             Attach(new Transform());
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         public Transform transform => transformRef;
@@ -63,11 +54,6 @@ namespace UnityEngine
             get => tagValue;
             set => tagValue = value;
         }
-
-        public int layer { get; set; }
-
-        /// <summary>The scene of the root object; an invalid Scene for a prefab asset.</summary>
-        public Scene scene => Engine.Root(this).ownerScene is SceneData data && !data.isAsset ? new Scene(data.handle) : default;
 
         public bool CompareTag(string tag) => tagValue == tag;
 
@@ -169,8 +155,6 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = new List<T>();
@@ -198,68 +182,6 @@ namespace UnityEngine
                     child.go.CollectInChildren(includeInactive, result);
                 }
             }
-        }
-
-        /// <summary>An active object of a loaded scene by name; a name with '/' is a path
-        /// "parent/child/grandchild" (a leading '/' means the first part is a root).</summary>
-        public static GameObject Find(string name)
-        {
-            bool fromRoot = name.StartsWith("/");
-            string[] path = name.TrimStart('/').Split('/');
-            foreach (GameObject candidate in Engine.LiveObjects())
-            {
-                if (candidate.name != path[0] || !candidate.activeInHierarchy || (fromRoot && candidate.transformRef.parentRef != null))
-                {
-                    continue;
-                }
-                GameObject found = candidate.FindPath(path, 1);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
-        private GameObject FindPath(string[] path, int index)
-        {
-            if (index == path.Length)
-            {
-                return this;
-            }
-            foreach (Transform child in transformRef.children)
-            {
-                if (child.go.name == path[index] && child.go.activeSelfFlag)
-                {
-                    GameObject found = child.go.FindPath(path, index + 1);
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var found = new List<GameObject>();
-            foreach (GameObject candidate in Engine.LiveObjects())
-            {
-                if (candidate.tagValue == tag && candidate.activeInHierarchy)
-                {
-                    found.Add(candidate);
-                }
-            }
-            return found.ToArray();
         }
 
         /// <summary>Adds a component object to this GameObject without any message.</summary>

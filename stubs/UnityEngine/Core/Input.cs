@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine: UnityEngine.Input, read by the game from the state the host sets
-// (UnityEngine.StandIn.Host). A press or release shows as Down / Up during exactly one frame: the
-// first frame the host steps after setting it.
+// Stand-in for the Unity engine: UnityEngine.Input, read by the game from the mouse and key state
+// the host sets (UnityEngine.StandIn.Host). A press or release shows as Down / Up during exactly one
+// frame: the first frame the host steps after setting it. There is no touch screen, axis device or
+// virtual button here.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,20 +15,17 @@ namespace UnityEngine
         private static readonly bool[] heldThisFrame = new bool[MouseButtons];
         private static readonly bool[] downThisFrame = new bool[MouseButtons];
         private static readonly bool[] upThisFrame = new bool[MouseButtons];
-        private static readonly List<Touch> touches = new List<Touch>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
         private static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        private static HashSet<string> buttonsPressed = new HashSet<string>();
-        private static HashSet<string> buttonsDown = new HashSet<string>();
 
         public static Vector3 mousePosition { get; internal set; }
 
         public static bool multiTouchEnabled { get; set; } = true;
 
-        public static int touchCount => touches.Count;
+        public static int touchCount => 0;
 
-        public static Touch GetTouch(int index) => touches[index];
+        /// <summary>There is no touch to get (touchCount is 0): an index out of range, as Unity reports it.</summary>
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 
         public static bool GetMouseButton(int button) => heldThisFrame[button];
 
@@ -36,22 +35,13 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-        public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
+        public static bool GetButtonDown(string buttonName) => false;
 
-        /// <summary>The value the host set for the axis (0 if none).</summary>
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0f;
+        public static float GetAxis(string axisName) => 0f;
 
         internal static void SetMouseButton(int button, bool down) => held[button] = down;
 
         internal static void PressKey(KeyCode key) => keysPressed.Add(key);
-
-        internal static void PressButton(string buttonName) => buttonsPressed.Add(buttonName);
-
-        internal static void SetAxis(string axisName, float value) => axes[axisName] = value;
-
-        internal static void AddTouch(Touch touch) => touches.Add(touch);
-
-        internal static void ClearTouches() => touches.Clear();
 
         /// <summary>Start of a frame: turns what the host set since the last frame into this frame's state.</summary>
         internal static void BeginFrame()
@@ -64,8 +54,6 @@ namespace UnityEngine
             }
             keysDown = keysPressed;
             keysPressed = new HashSet<KeyCode>();
-            buttonsDown = buttonsPressed;
-            buttonsPressed = new HashSet<string>();
         }
 
         internal static void Reset()
@@ -74,12 +62,8 @@ namespace UnityEngine
             {
                 held[i] = heldThisFrame[i] = downThisFrame[i] = upThisFrame[i] = false;
             }
-            touches.Clear();
-            axes.Clear();
             keysPressed.Clear();
             keysDown.Clear();
-            buttonsPressed.Clear();
-            buttonsDown.Clear();
             mousePosition = Vector3.zero;
             multiTouchEnabled = true;
         }

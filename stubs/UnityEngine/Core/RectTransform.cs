@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: UnityEngine.RectTransform, the Transform of UI elements. Plain
-// layout data: anchoredPosition is kept relative to the anchor reference point in the parent's
-// rect and localPosition derives from it; rect, offsetMin and offsetMax follow Unity's relations.
-// A RectTransform made with `new` (no GameObject) works as a detached holder of these values.
+// layout data with both anchors at the centre of the parent's rect (Unity's default; nothing here
+// moves them): anchoredPosition is relative to that centre and localPosition derives from it;
+// rect, offsetMin and offsetMax follow Unity's relations. A RectTransform made with `new` (no
+// GameObject) works as a detached holder of these values.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
@@ -20,10 +21,6 @@ namespace UnityEngine
             get => anchoredValue;
             set => anchoredValue = value;
         }
-
-        public Vector2 anchorMin { get; set; } = Center;
-
-        public Vector2 anchorMax { get; set; } = Center;
 
         public Vector2 pivot { get; set; } = Center;
 
@@ -53,16 +50,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The rectangle in local space: its size is sizeDelta plus the anchors' share of the parent's size.</summary>
-        public Rect rect
-        {
-            get
-            {
-                Vector2 parentSize = parentRef is RectTransform p ? p.rect.size : Vector2.zero;
-                Vector2 size = sizeDelta + Scale(anchorMax - anchorMin, parentSize);
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-            }
-        }
+        /// <summary>The rectangle in local space: sizeDelta around the pivot (the anchors, being
+        /// together, add none of the parent's size).</summary>
+        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 
         internal override Vector3 LocalPosition
         {
@@ -84,8 +74,6 @@ namespace UnityEngine
             base.CopyLocal(source);
             if (source is RectTransform r)
             {
-                anchorMin = r.anchorMin;
-                anchorMax = r.anchorMax;
                 pivot = r.pivot;
                 sizeDelta = r.sizeDelta;
                 anchoredValue = r.anchoredValue;
@@ -116,18 +104,8 @@ namespace UnityEngine
             CopyLocal(old);
         }
 
-        /// <summary>The point of the parent's rect that the anchors and the pivot select (parent's local space).</summary>
-        private Vector2 AnchorReference()
-        {
-            if (!(parentRef is RectTransform p))
-            {
-                return Vector2.zero;
-            }
-            Rect area = p.rect;
-            return new Vector2(
-                area.x + area.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x),
-                area.y + area.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y));
-        }
+        /// <summary>Where the anchors sit: the centre of the parent's rect (parent's local space).</summary>
+        private Vector2 AnchorReference() => parentRef is RectTransform p ? p.rect.center : Vector2.zero;
 
         private static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: resets the static state of the data components (main-camera list,
+// Stand-in for the Unity engine: resets the static state of the data components (camera callback,
 // shader globals, gravity, listener volume, event systems, shared UI material, gizmo colour) for
 // UnityEngine.StandIn.Host.Reset().
 namespace UnityEngine

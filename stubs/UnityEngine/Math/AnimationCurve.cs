@@ -10,25 +10,16 @@ namespace UnityEngine
     {
         [SerializeField, JsonProperty("m_Curve")] private Keyframe[] m_Curve;
 
+        /// <summary>A curve through copies of the keys, sorted by time.</summary>
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
+            m_Curve = (Keyframe[])keys.Clone();
+            Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time));
         }
 
         public AnimationCurve()
         {
             m_Curve = new Keyframe[0];
-        }
-
-        /// <summary>A copy of the keys, sorted by time; setting replaces all keys.</summary>
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])(m_Curve ?? new Keyframe[0]).Clone();
-            set
-            {
-                m_Curve = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time));
-            }
         }
 
         public float Evaluate(float time)

@@ -20,13 +20,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        /// <summary>Each channel clamped to 0..1 and rounded to 0..255.</summary>
-        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        private static byte ToByte(float v) => (byte)MathF.Round(Mathf.Clamp01(v) * 255f);
-
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }

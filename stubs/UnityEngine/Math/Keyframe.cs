@@ -13,16 +13,12 @@ namespace UnityEngine
         [SerializeField, JsonProperty("inSlope")] private float m_InTangent;
         [SerializeField, JsonProperty("outSlope")] private float m_OutTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
+        public Keyframe(float time, float value)
         {
             m_Time = time;
             m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
+            m_InTangent = 0f;
+            m_OutTangent = 0f;
         }
 
         public float time { get => m_Time; set => m_Time = value; }

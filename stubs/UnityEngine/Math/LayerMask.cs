@@ -22,38 +22,33 @@ namespace UnityEngine
             layers[5] = "UI";
         }
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         /// <summary>Layer index of a layer name; -1 for an empty name or when all 32 slots are taken.</summary>
-        public static int NameToLayer(string layerName)
+        private static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName))
             {
                 return -1;
             }
-            lock (layers)
+            int free = -1;
+            for (int i = 0; i < 32; i++)
             {
-                int free = -1;
-                for (int i = 0; i < 32; i++)
+                if (layers[i] == layerName)
                 {
-                    if (layers[i] == layerName)
-                    {
-                        return i;
-                    }
-                    if (free < 0 && i >= 8 && layers[i] == null)
-                    {
-                        free = i;
-                    }
+                    return i;
                 }
-                if (free >= 0)
+                if (free < 0 && i >= 8 && layers[i] == null)
                 {
-                    layers[free] = layerName;
+                    free = i;
                 }
-                return free;
             }
+            if (free >= 0)
+            {
+                layers[free] = layerName;
+            }
+            return free;
         }
 
         /// <summary>Mask with the bit of each named layer set.</summary>

@@ -171,27 +171,6 @@ namespace UnityEngine
             return Normalize(q);
         }
 
-        /// <summary>Spherical interpolation (t clamped to 0..1) along the shorter way.</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float cos = Dot(a, b);
-            if (cos < 0f)
-            {
-                cos = -cos;
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            }
-            if (cos > 0.9995f)
-            {
-                return Lerp(a, b, t);
-            }
-            float angle = MathF.Acos(cos);
-            float sin = MathF.Sin(angle);
-            float wa = MathF.Sin((1f - t) * angle) / sin;
-            float wb = MathF.Sin(t * angle) / sin;
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-        }
-
         private static Quaternion Normalize(Quaternion q)
         {
             float m = MathF.Sqrt(Dot(q, q));

@@ -14,10 +14,7 @@ namespace UnityEngine
             {
                 return min;
             }
-            lock (rng)
-            {
-                return rng.Next(min, max);
-            }
+            return rng.Next(min, max);
         }
 
         /// <summary>Float in [min, max], both ends included.</summary>
@@ -29,10 +26,7 @@ namespace UnityEngine
             get
             {
                 const int steps = 1 << 24;
-                lock (rng)
-                {
-                    return rng.Next(0, steps + 1) / (float)steps;
-                }
+                return rng.Next(0, steps + 1) / (float)steps;
             }
         }
     }

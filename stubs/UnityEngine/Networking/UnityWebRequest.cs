@@ -22,25 +22,15 @@ namespace UnityEngine.Networking
         private volatile int status;
         private volatile bool networkError;
 
-        public UnityWebRequest()
-        {
-        }
-
         public UnityWebRequest(string url)
         {
             this.url = url;
         }
 
-        public UnityWebRequest(string url, string method)
-        {
-            this.url = url;
-            this.method = method;
-        }
-
         /// <summary>A GET request whose body goes to a DownloadHandlerBuffer.</summary>
         public static UnityWebRequest Get(string uri)
         {
-            return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+            return new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
         }
 
         public string url { get; set; }
@@ -60,15 +50,13 @@ namespace UnityEngine.Networking
         /// <summary>Why the request failed; null when it did not.</summary>
         public string error => errorText;
 
-        public bool isDone => operation != null && operation.isDone;
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null)
             {
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
             }
-            operation = new UnityWebRequestAsyncOperation(this);
+            operation = new UnityWebRequestAsyncOperation();
             Task.Run(Run);
             return operation;
         }
@@ -79,7 +67,8 @@ namespace UnityEngine.Networking
             if (uploadHandler != null && uploadHandler.data != null)
             {
                 message.Content = new ByteArrayContent(uploadHandler.data);
-                message.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(uploadHandler.contentType);
+                // Unity's content type for a raw upload when the request sets none.
+                message.Content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
             }
             return message;
         }
@@ -135,8 +124,6 @@ namespace UnityEngine.Networking
         public void Dispose()
         {
             cancel.Cancel();
-            uploadHandler?.Dispose();
-            downloadHandler?.Dispose();
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class Application
     {
         private static string persistentPath;
-        private static volatile NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static string persistentDataPath
         {
@@ -49,8 +48,8 @@ namespace UnityEngine
 
         public static SystemLanguage systemLanguage => SystemLanguage.English;
 
-        /// <summary>Network state; ReachableViaLocalAreaNetwork unless the host sets another.</summary>
-        public static NetworkReachability internetReachability => reachability;
+        /// <summary>This player runs on a machine with a local network.</summary>
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static bool isPlaying => true;
 
@@ -68,12 +67,6 @@ namespace UnityEngine
             AsyncOperation op = new AsyncOperation();
             op.Complete();
             return op;
-        }
-
-        /// <summary>Host hook: sets what internetReachability reports.</summary>
-        internal static void SetInternetReachability(NetworkReachability value)
-        {
-            reachability = value;
         }
 
         /// <summary>Host hook: persistentDataPath reads GAME_DATA_DIR again on next use.</summary>

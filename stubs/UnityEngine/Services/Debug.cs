@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public static void Log(object message) => unityLogger.Log(LogType.Log, message);
 
-        public static void LogWarning(object message) => unityLogger.Log(LogType.Warning, message);
-
         public static void LogError(object message) => unityLogger.Log(LogType.Error, message);
 
         public static void LogException(Exception exception) => unityLogger.LogException(exception, null);

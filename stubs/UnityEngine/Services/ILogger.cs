@@ -1,11 +1,15 @@
 // Stand-in for the Unity engine: UnityEngine.ILogger (the logger behind Debug).
+using System;
+
 namespace UnityEngine
 {
-    public interface ILogger : ILogHandler
+    public interface ILogger
     {
         /// <summary>When false, Debug's messages are dropped.</summary>
         bool logEnabled { get; set; }
 
         void Log(LogType logType, object message);
+
+        void LogException(Exception exception, Object context);
     }
 }

@@ -11,7 +11,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
@@ -69,7 +68,7 @@ namespace UnityEngine
             {
                 return type.IsValueType ? Activator.CreateInstance(type) : null;
             }
-            object target = UnityContractResolver.NewInstance(type);
+            object target = SerializedFields.NewInstance(type);
             Populate(json, target);
             return target;
         }
@@ -113,16 +112,6 @@ namespace UnityEngine
                 this.forWriting = forWriting;
             }
 
-            internal static object NewInstance(Type type)
-            {
-                if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-                        null, Type.EmptyTypes, null) != null)
-                {
-                    return Activator.CreateInstance(type, true);
-                }
-                return RuntimeHelpers.GetUninitializedObject(type);
-            }
-
             protected override JsonContract CreateContract(Type objectType)
             {
                 if (objectType.IsPrimitive || objectType == typeof(string) || objectType.IsEnum
@@ -137,7 +126,7 @@ namespace UnityEngine
             {
                 JsonObjectContract contract = base.CreateObjectContract(objectType);
                 contract.OverrideCreator = null;
-                contract.DefaultCreator = () => NewInstance(objectType);
+                contract.DefaultCreator = () => SerializedFields.NewInstance(objectType);
                 contract.DefaultCreatorNonPublic = false;
                 return contract;
             }
@@ -212,16 +201,7 @@ namespace UnityEngine
                 {
                     return value;
                 }
-                Type t = field.FieldType;
-                if (t == typeof(string))
-                {
-                    return "";
-                }
-                if (t.IsArray)
-                {
-                    return Array.CreateInstance(t.GetElementType(), 0);
-                }
-                return UnityContractResolver.NewInstance(t);
+                return SerializedFields.NewEmpty(field.FieldType) ?? SerializedFields.NewInstance(field.FieldType);
             }
 
             public void SetValue(object target, object value) => field.SetValue(target, value);

@@ -17,7 +17,6 @@ namespace UnityEngine
             [JsonProperty("string")] public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
-        private static readonly object gate = new object();
         private static Store store;
 
         internal static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
@@ -37,107 +36,59 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key) => GetInt(key, 0);
-
         public static int GetInt(string key, int defaultValue)
         {
-            lock (gate)
-            {
-                return Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
-            }
+            return Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
         }
-
-        public static float GetFloat(string key) => GetFloat(key, 0f);
 
         public static float GetFloat(string key, float defaultValue)
         {
-            lock (gate)
-            {
-                return Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
-            }
+            return Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
         }
 
         public static string GetString(string key) => GetString(key, "");
 
         public static string GetString(string key, string defaultValue)
         {
-            lock (gate)
-            {
-                return Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
-            }
+            return Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
         }
 
         public static void SetInt(string key, int value)
         {
-            lock (gate)
-            {
-                Remove(key);
-                Data.ints[key] = value;
-            }
+            Remove(key);
+            Data.ints[key] = value;
         }
 
         public static void SetFloat(string key, float value)
         {
-            lock (gate)
-            {
-                Remove(key);
-                Data.floats[key] = value;
-            }
+            Remove(key);
+            Data.floats[key] = value;
         }
 
         public static void SetString(string key, string value)
         {
-            lock (gate)
-            {
-                Remove(key);
-                Data.strings[key] = value;
-            }
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (gate)
-            {
-                Store d = Data;
-                return d.ints.ContainsKey(key) || d.floats.ContainsKey(key) || d.strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate)
-            {
-                Remove(key);
-            }
+            Remove(key);
+            Data.strings[key] = value;
         }
 
         public static void DeleteAll()
         {
-            lock (gate)
-            {
-                store = new Store();
-            }
+            store = new Store();
         }
 
         /// <summary>Writes all keys to the prefs file.</summary>
         public static void Save()
         {
-            lock (gate)
-            {
-                string path = FilePath;
-                string tmp = path + ".tmp";
-                File.WriteAllText(tmp, JsonConvert.SerializeObject(Data, Formatting.Indented));
-                File.Move(tmp, path, true);
-            }
+            string path = FilePath;
+            string tmp = path + ".tmp";
+            File.WriteAllText(tmp, JsonConvert.SerializeObject(Data, Formatting.Indented));
+            File.Move(tmp, path, true);
         }
 
         /// <summary>Host hook: forgets the in-memory keys; the next call reads the file again.</summary>
         internal static void Reload()
         {
-            lock (gate)
-            {
-                store = null;
-            }
+            store = null;
         }
 
         private static void Remove(string key)

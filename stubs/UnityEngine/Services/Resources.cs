@@ -23,12 +23,9 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
-        public static Object Load(string path, Type systemTypeInstance)
+        private static Object Load(string path, Type type)
         {
             path = path.Replace('\\', '/').Trim('/');
-            Type type = systemTypeInstance;
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = StandIn.Host.FindPrefab(path);
@@ -38,30 +35,17 @@ namespace UnityEngine
                 }
                 return prefab.GetComponent(type);
             }
-            if (type == typeof(Object))
+            if (cache.TryGetValue((path, type), out Object cached) && cached != null)
             {
-                // Untyped: a registered prefab first, else a file.
-                GameObject prefab = StandIn.Host.FindPrefab(path);
-                if (prefab != null)
-                {
-                    return prefab;
-                }
-                type = typeof(TextAsset);
+                return cached;
             }
-            lock (cache)
+            Object asset = Create(path, type);
+            if (asset != null)
             {
-                if (cache.TryGetValue((path, type), out Object cached) && cached != null)
-                {
-                    return cached;
-                }
-                Object asset = Create(path, type);
-                if (asset != null)
-                {
-                    asset.name = Path.GetFileName(path);
-                    cache[(path, type)] = asset;
-                }
-                return asset;
+                asset.name = Path.GetFileName(path);
+                cache[(path, type)] = asset;
             }
+            return asset;
         }
 
         private static Object Create(string path, Type type)
@@ -113,10 +97,7 @@ namespace UnityEngine
         /// <summary>Host hook: forgets every loaded asset, so the next Load reads the files again.</summary>
         internal static void Reset()
         {
-            lock (cache)
-            {
-                cache.Clear();
-            }
+            cache.Clear();
         }
     }
 }

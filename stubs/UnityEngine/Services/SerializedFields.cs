@@ -1,11 +1,12 @@
-// Stand-in for the Unity engine: Unity's serialization field rules, shared by JsonUtility (and
-// usable by Instantiate's field copy). A field is serialized when it is an instance field, not
+// Stand-in for the Unity engine: Unity's serialization field rules, shared by JsonUtility,
+// Instantiate's field copy and Host.Fill. A field is serialized when it is an instance field, not
 // readonly, not [NonSerialized], and either public or marked [SerializeField]; base class
 // fields come first. Its type must be serializable too (see IsSerializableType).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -28,15 +29,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
-                    {
-                        continue;
-                    }
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
-                    {
-                        continue;
-                    }
-                    if (IsSerializableType(f.FieldType))
+                    if (IsSerialized(f))
                     {
                         fields.Add(f);
                     }
@@ -44,6 +37,11 @@ namespace UnityEngine
             }
             return fields.ToArray();
         }
+
+        /// <summary>Whether Unity serializes this instance field (see the rule above).</summary>
+        public static bool IsSerialized(FieldInfo f)
+            => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+            && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializableType(f.FieldType);
 
         /// <summary>
         /// Primitive numbers, bool, char, string, enums, UnityEngine.Object references, [Serializable]
@@ -113,7 +111,9 @@ namespace UnityEngine
             }
         }
 
-        private static object NewEmpty(Type t)
+        /// <summary>The empty value of a null serialized field: "", an empty array or list, or a new
+        /// instance of a class with a parameterless constructor (else null).</summary>
+        public static object NewEmpty(Type t)
         {
             if (t == typeof(string))
             {
@@ -131,6 +131,13 @@ namespace UnityEngine
                 ? Activator.CreateInstance(t, true)
                 : null;
         }
+
+        /// <summary>A new object through its parameterless constructor (field initializers run), or a
+        /// blank one if the type has none.</summary>
+        public static object NewInstance(Type type)
+            => type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true)
+                : RuntimeHelpers.GetUninitializedObject(type);
 
         /// <summary>Element type of T[] or List&lt;T&gt;; null for anything else.</summary>
         public static Type ElementType(Type t)

@@ -18,11 +18,6 @@ namespace UnityEngine
             Console.WriteLine(Prefix(logType) + text);
         }
 
-        public void LogFormat(LogType logType, Object context, string format, params object[] args)
-        {
-            Log(logType, string.Format(format, args));
-        }
-
         public void LogException(Exception exception, Object context)
         {
             if (logEnabled)
@@ -37,7 +32,6 @@ namespace UnityEngine
             {
                 case LogType.Warning: return "Warning: ";
                 case LogType.Error: return "Error: ";
-                case LogType.Assert: return "Assert: ";
                 case LogType.Exception: return "Exception: ";
                 default: return "";
             }

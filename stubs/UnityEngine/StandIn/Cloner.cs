@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, internal: Object.Instantiate. A GameObject (or a component's
-// GameObject) is cloned with its whole hierarchy: names, active flags, tags, layers, local
+// GameObject) is cloned with its whole hierarchy: names, active flags, tags, local
 // transforms and components. Component fields are copied as Unity's serialization would: for the
 // game's classes the public and [SerializeField] fields of serializable types (lists, arrays and
 // [Serializable] objects copied, not shared); for the stand-in's own engine classes every field
@@ -11,7 +11,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine.StandIn
 {
@@ -84,7 +83,6 @@ namespace UnityEngine.StandIn
             }
             go.activeSelfFlag = source.activeSelfFlag;
             go.tagValue = source.tagValue;
-            go.layer = source.layer;
             go.transform.CopyLocal(source.transform);
             if (parent != null)
             {
@@ -112,7 +110,7 @@ namespace UnityEngine.StandIn
 
         private static Object CloneAsset(Object original, Dictionary<Object, Object> map)
         {
-            var copy = (Object)NewInstance(original.GetType());
+            var copy = (Object)SerializedFields.NewInstance(original.GetType());
             if (copy.instanceId == 0)
             {
                 copy.InitIdentity();
@@ -136,17 +134,13 @@ namespace UnityEngine.StandIn
                 bool engine = t.Assembly == StandIn;
                 foreach (FieldInfo f in t.GetFields(DeclaredFields))
                 {
-                    if (engine || IsSerialized(f))
+                    if (engine || SerializedFields.IsSerialized(f))
                     {
                         f.SetValue(copy, CopyValue(f.GetValue(source), map, engine, 0));
                     }
                 }
             }
         }
-
-        private static bool IsSerialized(FieldInfo f)
-            => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-            && SerializedFields.IsSerializableType(f.FieldType);
 
         private static object CopyValue(object value, Dictionary<Object, Object> map, bool engine, int depth)
         {
@@ -202,13 +196,13 @@ namespace UnityEngine.StandIn
                 return value;
             }
             // A [Serializable] game object, or a data object of the stand-in, copied field by field.
-            object result = type.IsValueType ? value : NewInstance(type);
+            object result = type.IsValueType ? value : SerializedFields.NewInstance(type);
             for (Type t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
             {
                 bool allFields = engine || ownType || t.Assembly == StandIn;
                 foreach (FieldInfo f in t.GetFields(DeclaredFields))
                 {
-                    if (allFields || IsSerialized(f))
+                    if (allFields || SerializedFields.IsSerialized(f))
                     {
                         f.SetValue(result, CopyValue(f.GetValue(value), map, allFields, depth + 1));
                     }
@@ -216,13 +210,6 @@ namespace UnityEngine.StandIn
             }
             return result;
         }
-
-        /// <summary>A new object through its parameterless constructor (field initializers run), or a
-        /// blank one if the type has none (all its copied fields are set afterwards).</summary>
-        private static object NewInstance(Type type)
-            => type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(type, true)
-                : RuntimeHelpers.GetUninitializedObject(type);
 
         /// <summary>A delegate that calls an Object inside the clone calls the clone's counterpart.</summary>
         private static Delegate Repoint(Delegate d, Dictionary<Object, Object> map)

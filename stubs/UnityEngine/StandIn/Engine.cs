@@ -30,10 +30,8 @@ namespace UnityEngine.StandIn
 
         internal static int FrameCount { get; private set; }
 
+        /// <summary>The scene new GameObjects go to (the new one while its builder runs).</summary>
         internal static SceneData ActiveScene { get; private set; }
-
-        /// <summary>Where a new GameObject goes: the active scene (the new one while a builder runs).</summary>
-        internal static SceneData SceneForNewObjects => ActiveScene;
 
         internal static SceneData AssetScene => assetScene;
 
@@ -134,19 +132,30 @@ namespace UnityEngine.StandIn
             }
             if (behaviour.enabledSelf && !behaviour.enableDelivered && !behaviour.destroyed && behaviour.go.activeInHierarchy)
             {
-                behaviour.enableDelivered = true;
-                NoteFirstEnable(behaviour);
-                Messages.Send(behaviour, "OnEnable");
+                SendOnEnable(behaviour);
             }
         }
 
         private static long enableCount;
 
-        private static void NoteFirstEnable(MonoBehaviour behaviour)
+        /// <summary>OnEnable; the first one also fixes the behaviour's place in the Start queue.</summary>
+        private static void SendOnEnable(MonoBehaviour behaviour)
         {
+            behaviour.enableDelivered = true;
             if (behaviour.enableOrder == 0)
             {
                 behaviour.enableOrder = ++enableCount;
+            }
+            Messages.Send(behaviour, "OnEnable");
+        }
+
+        /// <summary>OnDisable, if OnEnable was the last of the two it got.</summary>
+        private static void SendOnDisable(MonoBehaviour behaviour)
+        {
+            if (behaviour.enableDelivered)
+            {
+                behaviour.enableDelivered = false;
+                Messages.Send(behaviour, "OnDisable");
             }
         }
 
@@ -172,19 +181,29 @@ namespace UnityEngine.StandIn
             }
             if (behaviour.enabledSelf && !behaviour.enableDelivered)
             {
-                behaviour.enableDelivered = true;
-                NoteFirstEnable(behaviour);
-                Messages.Send(behaviour, "OnEnable");
+                SendOnEnable(behaviour);
             }
-            else if (!behaviour.enabledSelf && behaviour.enableDelivered)
+            else if (!behaviour.enabledSelf)
             {
-                behaviour.enableDelivered = false;
-                Messages.Send(behaviour, "OnDisable");
+                SendOnDisable(behaviour);
             }
         }
 
         /// <summary>Wakes the MonoBehaviours of an object that became active, and of its active children.</summary>
         internal static void Awaken(GameObject go)
+        {
+            WakeComponents(go);
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                if (child.go.activeSelfFlag && go.activeInHierarchy)
+                {
+                    Awaken(child.go);
+                }
+            }
+        }
+
+        /// <summary>Wakes the MonoBehaviours of one object, while it stays active.</summary>
+        private static void WakeComponents(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
             {
@@ -197,13 +216,6 @@ namespace UnityEngine.StandIn
                     Wake(behaviour);
                 }
             }
-            foreach (Transform child in go.transform.children.ToArray())
-            {
-                if (child.go.activeSelfFlag && go.activeInHierarchy)
-                {
-                    Awaken(child.go);
-                }
-            }
         }
 
         /// <summary>OnDisable for the enabled MonoBehaviours of the object and its children; stops their coroutines.</summary>
@@ -214,11 +226,7 @@ namespace UnityEngine.StandIn
                 if (c is MonoBehaviour behaviour)
                 {
                     Coroutines.StopAll(behaviour);
-                    if (behaviour.enableDelivered)
-                    {
-                        behaviour.enableDelivered = false;
-                        Messages.Send(behaviour, "OnDisable");
-                    }
+                    SendOnDisable(behaviour);
                 }
             }
             foreach (Transform child in go.transform.children.ToArray())
@@ -269,11 +277,7 @@ namespace UnityEngine.StandIn
                     if (c is MonoBehaviour behaviour)
                     {
                         Coroutines.StopAll(behaviour);
-                        if (behaviour.enableDelivered)
-                        {
-                            behaviour.enableDelivered = false;
-                            Messages.Send(behaviour, "OnDisable");
-                        }
+                        SendOnDisable(behaviour);
                         if (behaviour.awoken)
                         {
                             Messages.Send(behaviour, "OnDestroy");
@@ -370,21 +374,28 @@ namespace UnityEngine.StandIn
             return null;
         }
 
-        internal static void RequestLoad(SceneDefinition definition, string asked)
+        /// <summary>False, with Unity's error, when the host registered no scene for <paramref name="asked"/>.</summary>
+        internal static bool Defined(SceneDefinition definition, string asked)
         {
             if (definition == null)
             {
                 Debug.LogError("Scene '" + asked + "' couldn't be loaded because it has not been added to the build settings.");
-                return;
             }
-            pendingLoad = definition;
+            return definition != null;
+        }
+
+        internal static void RequestLoad(SceneDefinition definition, string asked)
+        {
+            if (Defined(definition, asked))
+            {
+                pendingLoad = definition;
+            }
         }
 
         internal static AsyncOperation RequestLoadAsync(SceneDefinition definition, string asked)
         {
-            if (definition == null)
+            if (!Defined(definition, asked))
             {
-                Debug.LogError("Scene '" + asked + "' couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
             var operation = new AsyncOperation();
@@ -431,16 +442,9 @@ namespace UnityEngine.StandIn
             }
             foreach (GameObject go in objects.ToArray())
             {
-                if (go.serial < firstSerial || !ActiveWithMessages(go))
+                if (go.serial >= firstSerial && ActiveWithMessages(go))
                 {
-                    continue;
-                }
-                foreach (Component c in go.components.ToArray())
-                {
-                    if (c is MonoBehaviour behaviour && !behaviour.destroyed && go.activeInHierarchy)
-                    {
-                        Wake(behaviour);
-                    }
+                    WakeComponents(go);
                 }
             }
             RaiseSceneLoaded(new Scene(scene.handle));

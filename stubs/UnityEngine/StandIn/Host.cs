@@ -13,8 +13,8 @@ namespace UnityEngine.StandIn
     {
         private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
-        /// <summary>Unscaled length of one frame, in seconds (default 1/60).</summary>
-        public static float FrameTime { get; set; } = 1f / 60f;
+        /// <summary>Unscaled length of one frame, in seconds.</summary>
+        private const float FrameTime = 1f / 60f;
 
         /// <summary>Registers the builder of a scene: it creates the scene's objects in place of the scene file.</summary>
         public static void RegisterScene(string name, int buildIndex, Action build) => Engine.Define(name, buildIndex, build);
@@ -26,7 +26,7 @@ namespace UnityEngine.StandIn
         internal static GameObject FindPrefab(string path) => prefabs.TryGetValue(path, out GameObject prefab) ? prefab : null;
 
         /// <summary>A GameObject that is an asset, outside every scene: it and everything parented
-        /// under it get no messages, are not found by Find*/FindObjectOfType and survive scene loads.
+        /// under it get no messages, are not found by FindObjectOfType(s) and survive scene loads.
         /// Parent a new child first, then add its components.</summary>
         public static GameObject NewPrefab(string name)
         {
@@ -36,25 +36,19 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>Loads the scene with build index 0 now.</summary>
-        public static void LoadFirstScene() => LoadNow(Engine.FindDefinition(0), "#0");
-
-        /// <summary>Loads the named scene now (the game's own SceneManager.LoadScene waits for the end of the frame).</summary>
-        public static void LoadScene(string name) => LoadNow(Engine.FindDefinition(name), name);
-
-        private static void LoadNow(SceneDefinition definition, string asked)
+        public static void LoadFirstScene()
         {
-            if (definition == null)
+            SceneDefinition first = Engine.FindDefinition(0);
+            if (Engine.Defined(first, "#0"))
             {
-                Debug.LogError("Scene '" + asked + "' couldn't be loaded because it has not been added to the build settings.");
-                return;
+                Engine.Load(first);
             }
-            Engine.Load(definition);
         }
 
         /// <summary>Runs one frame of FrameTime.</summary>
         public static void Step() => Engine.Step(FrameTime);
 
-        /// <summary>Runs one frame of <paramref name="dt"/> unscaled seconds.</summary>
+        /// <summary>One frame of the given length.</summary>
         public static void Step(float dt) => Engine.Step(dt);
 
         /// <summary>Runs frames of FrameTime until <paramref name="seconds"/> of unscaled time have passed.</summary>
@@ -88,12 +82,7 @@ namespace UnityEngine.StandIn
         /// OnTriggerEnter2D(the other collider) on both sides, else OnCollisionEnter2D(Collision2D) on
         /// both sides. A side is the collider's GameObject and, if different, its Rigidbody2D's.
         /// Nothing happens if a collider is disabled or its object inactive.</summary>
-        public static void Contact(Collider2D a, Collider2D b) => Touch(a, b, "OnTriggerEnter2D", "OnCollisionEnter2D");
-
-        /// <summary>The two colliders stop touching: OnTriggerExit2D / OnCollisionExit2D on both sides.</summary>
-        public static void Separate(Collider2D a, Collider2D b) => Touch(a, b, "OnTriggerExit2D", "OnCollisionExit2D");
-
-        private static void Touch(Collider2D a, Collider2D b, string triggerMessage, string collisionMessage)
+        public static void Contact(Collider2D a, Collider2D b)
         {
             if (!CanTouch(a) || !CanTouch(b))
             {
@@ -101,13 +90,13 @@ namespace UnityEngine.StandIn
             }
             if (a.isTrigger || b.isTrigger)
             {
-                SendToSide(a, triggerMessage, b);
-                SendToSide(b, triggerMessage, a);
+                SendToSide(a, "OnTriggerEnter2D", b);
+                SendToSide(b, "OnTriggerEnter2D", a);
             }
             else
             {
-                SendToSide(a, collisionMessage, new Collision2D(b, a));
-                SendToSide(b, collisionMessage, new Collision2D(a, b));
+                SendToSide(a, "OnCollisionEnter2D", new Collision2D(b, a));
+                SendToSide(b, "OnCollisionEnter2D", new Collision2D(a, b));
             }
         }
 
@@ -138,9 +127,6 @@ namespace UnityEngine.StandIn
         /// <summary>OnApplicationPause(paused) on every awake MonoBehaviour of an active live object.</summary>
         public static void ApplicationPause(bool paused) => Engine.Broadcast("OnApplicationPause", paused);
 
-        /// <summary>OnApplicationFocus(focused) on every awake MonoBehaviour of an active live object.</summary>
-        public static void ApplicationFocus(bool focused) => Engine.Broadcast("OnApplicationFocus", focused);
-
         /// <summary>OnApplicationQuit on every awake MonoBehaviour of an active live object, then saves PlayerPrefs.</summary>
         public static void ApplicationQuit()
         {
@@ -156,25 +142,8 @@ namespace UnityEngine.StandIn
         /// during the next frame only.</summary>
         public static void SetMouseButton(int button, bool down) => Input.SetMouseButton(button, down);
 
-        /// <summary>A finger on the screen, until ClearTouches; set the phase per frame as the game expects.</summary>
-        public static void AddTouch(Vector2 position, TouchPhase phase) => Input.AddTouch(new Touch { position = position, phase = phase });
-
-        public static void ClearTouches() => Input.ClearTouches();
-
         /// <summary>GetKeyDown(key) is true during the next frame.</summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);
-
-        /// <summary>GetButtonDown(name) is true during the next frame.</summary>
-        public static void PressButton(string buttonName) => Input.PressButton(buttonName);
-
-        /// <summary>GetAxis(name) returns the value until it is set again.</summary>
-        public static void SetAxis(string axisName, float value) => Input.SetAxis(axisName, value);
-
-        // ---- device state kept by the other stand-in parts ----
-
-        public static void SetScreenSize(int width, int height) => Screen.SetSize(width, height);
-
-        public static void SetInternetReachability(NetworkReachability reachability) => Application.SetInternetReachability(reachability);
 
         // ---- wiring ----
 
@@ -192,8 +161,7 @@ namespace UnityEngine.StandIn
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(HideInInspector), false)
-                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    if (!SerializedFields.IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)
                         || (f.GetValue(component) as Object) != null)
                     {
                         continue;
@@ -228,7 +196,6 @@ namespace UnityEngine.StandIn
         {
             Engine.Reset();
             prefabs.Clear();
-            FrameTime = 1f / 60f;
             Time.Reset(FrameTime);
             Input.Reset();
             SceneManager.ClearSceneLoaded();

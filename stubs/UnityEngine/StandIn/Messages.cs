@@ -12,8 +12,6 @@ namespace UnityEngine.StandIn
     {
         private static readonly Dictionary<(Type, string, Type), MethodInfo> cache = new Dictionary<(Type, string, Type), MethodInfo>();
 
-        internal static bool Has(Object target, string message) => Find(target.GetType(), message, null) != null;
-
         internal static void Send(Object target, string message) => Invoke(target, Find(target.GetType(), message, null), null);
 
         internal static void Send(Object target, string message, object argument)

@@ -1,6 +1,6 @@
-// Stand-in for the QR code asset's writer (CodeWriter): encodes for real with ZXing.Net into a
-// Texture2D, black modules on white, and reports the picture through onCodeEncodeFinished or the
-// failure through onCodeEncodeError.
+// Stand-in for the QR code asset's writer (CodeWriter): encodes a QR code for real with ZXing.Net
+// into a Texture2D, black modules on white, and reports the picture through onCodeEncodeFinished
+// or the failure through onCodeEncodeError.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,13 +10,12 @@ using ZXing.QrCode.Internal;
 
 public class CodeWriter : MonoBehaviour
 {
+    /// <summary>
+    /// The game only makes QR codes.
+    /// </summary>
     public enum CodeType
     {
-        QRCode,
-        CODE_39,
-        CODE_128,
-        EAN_8,
-        EAN_13
+        QRCode
     }
 
     public delegate void QREncodeFinished(Texture2D tex);
@@ -26,16 +25,14 @@ public class CodeWriter : MonoBehaviour
     public static event QREncodeError onCodeEncodeError;
 
     /// <summary>
-    /// Size of the picture: square for a QR code, a wide strip for the linear barcodes.
+    /// Side of the square picture.
     /// </summary>
-    private const int Width = 512;
-    private const int QrHeight = 512;
-    private const int BarcodeHeight = 256;
+    private const int Size = 512;
 
     /// <summary>
-    /// Encodes content (UTF-8, highest error correction for QR) and hands the picture to
-    /// onCodeEncodeFinished. Content the chosen code cannot hold goes to onCodeEncodeError and
-    /// false is returned.
+    /// Encodes content (UTF-8, highest error correction) and hands the picture to
+    /// onCodeEncodeFinished. Content a QR code cannot hold goes to onCodeEncodeError and false is
+    /// returned.
     /// </summary>
     public bool CreateCode(CodeType type, string content)
     {
@@ -47,8 +44,7 @@ public class CodeWriter : MonoBehaviour
                 { EncodeHintType.CHARACTER_SET, "UTF-8" },
                 { EncodeHintType.ERROR_CORRECTION, ErrorCorrectionLevel.H }
             };
-            int height = type == CodeType.QRCode ? QrHeight : BarcodeHeight;
-            matrix = new MultiFormatWriter().encode(content, Format(type), Width, height, hints);
+            matrix = new MultiFormatWriter().encode(content, BarcodeFormat.QR_CODE, Size, Size, hints);
         }
         catch (Exception e)
         {
@@ -77,17 +73,5 @@ public class CodeWriter : MonoBehaviour
         if (onCodeEncodeFinished != null)
             onCodeEncodeFinished(texture);
         return true;
-    }
-
-    private static BarcodeFormat Format(CodeType type)
-    {
-        switch (type)
-        {
-            case CodeType.CODE_39: return BarcodeFormat.CODE_39;
-            case CodeType.CODE_128: return BarcodeFormat.CODE_128;
-            case CodeType.EAN_8: return BarcodeFormat.EAN_8;
-            case CodeType.EAN_13: return BarcodeFormat.EAN_13;
-            default: return BarcodeFormat.QR_CODE;
-        }
     }
 }

@@ -10,8 +10,7 @@ namespace ZalderexMoreGames
         private static MoreGamesPanelController instance;
 
         /// <summary>
-        /// The panel in the scene, or, when the scene has none, a hidden one created on first use
-        /// that lives across scene loads.
+        /// A hidden panel, created on first use, that lives across scene loads.
         /// </summary>
         public static MoreGamesPanelController Instance
         {
@@ -29,11 +28,6 @@ namespace ZalderexMoreGames
         }
 
         public event Action hidePanelEvent;
-
-        private void Awake()
-        {
-            instance = this;
-        }
 
         public void Show()
         {

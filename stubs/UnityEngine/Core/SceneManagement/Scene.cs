@@ -20,10 +20,6 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex => Data?.buildIndex ?? -1;
 
-        public bool isLoaded => Data != null && Data.loaded;
-
-        public bool IsValid() => Data != null;
-
         /// <summary>The live root objects of the scene, in creation order.</summary>
         public GameObject[] GetRootGameObjects()
         {

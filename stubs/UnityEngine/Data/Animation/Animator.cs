@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Animator (plain data: no clips or controller here).
-// Parameters live in a dictionary keyed by StringToHash; Play records the state per layer, and
-// GetCurrentAnimatorStateInfo reports the last played state. Without clips every state is an empty
-// state, which Unity runs for one second (length 1).
+// Parameters live in dictionaries keyed by StringToHash; Play records the state per layer.
+// Without clips every state is an empty state, which Unity runs for one second (length 1).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,10 +9,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         private readonly Dictionary<int, int> m_Integers = new Dictionary<int, int>();
-        private readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> m_StatePerLayer = new Dictionary<int, int>();
-
-        public float speed { get; set; } = 1f;
 
         /// <summary>A stable 32-bit id for a state or parameter name (FNV-1a of its UTF-16 code units).</summary>
         public static int StringToHash(string name)
@@ -40,16 +36,15 @@ namespace UnityEngine
         }
 
         /// <summary>Layer -1 means the first layer.</summary>
-        public void Play(int stateNameHash, int layer, float normalizedTime)
+        private void Play(int stateNameHash, int layer, float normalizedTime)
         {
             m_StatePerLayer[layer < 0 ? 0 : layer] = stateNameHash;
         }
 
+        /// <summary>Every state here is an empty one: one second long.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            int state;
-            m_StatePerLayer.TryGetValue(layerIndex, out state);
-            return new AnimatorStateInfo(state, 1f);
+            return new AnimatorStateInfo(1f);
         }
 
         public void SetBool(string name, bool value)
@@ -64,13 +59,8 @@ namespace UnityEngine
 
         public bool GetBool(string name)
         {
-            return GetBool(StringToHash(name));
-        }
-
-        public bool GetBool(int id)
-        {
             bool value;
-            return m_Bools.TryGetValue(id, out value) && value;
+            return m_Bools.TryGetValue(StringToHash(name), out value) && value;
         }
 
         /// <summary>A trigger is a bool parameter that stays set until reset.</summary>
@@ -79,31 +69,9 @@ namespace UnityEngine
             SetBool(StringToHash(name), true);
         }
 
-        public void ResetTrigger(string name)
-        {
-            SetBool(StringToHash(name), false);
-        }
-
         public void SetInteger(string name, int value)
         {
             m_Integers[StringToHash(name)] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return m_Integers.TryGetValue(StringToHash(name), out value) ? value : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            m_Floats[StringToHash(name)] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return m_Floats.TryGetValue(StringToHash(name), out value) ? value : 0f;
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.AudioSource (plain data; no sound). A source plays from
-// Play() until Stop()/Pause(); a non-looping one also stops when its clip's length has passed
-// (unscaled time, scaled by pitch).
+// Play() until Stop(); since every clip here is empty, a non-looping one has played its clip through
+// at once, unless its pitch is 0 or its clip was taken away (then playback never reaches the end).
 namespace UnityEngine
 {
     public sealed class AudioSource : AudioBehaviour
@@ -9,7 +9,6 @@ namespace UnityEngine
         private float m_Pitch = 1f;
 
         private bool m_Playing;
-        private float m_StartedAt;
 
         public AudioClip clip { get; set; }
 
@@ -19,32 +18,16 @@ namespace UnityEngine
         /// <summary>Clamped to -3..3, as in Unity.</summary>
         public float pitch { get => m_Pitch; set => m_Pitch = Mathf.Clamp(value, -3f, 3f); }
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         public bool isPlaying
         {
             get
             {
-                if (m_Playing && !loop && Elapsed >= ClipSeconds)
+                if (m_Playing && !loop && clip != null && m_Pitch != 0f)
                 {
                     m_Playing = false;
                 }
                 return m_Playing;
-            }
-        }
-
-        /// <summary>Playback position in seconds within the clip.</summary>
-        public float time
-        {
-            get
-            {
-                if (!isPlaying)
-                {
-                    return 0f;
-                }
-                float seconds = ClipSeconds;
-                return seconds > 0f ? (Elapsed % seconds) * Mathf.Abs(m_Pitch) : 0f;
             }
         }
 
@@ -56,41 +39,11 @@ namespace UnityEngine
                 return;
             }
             m_Playing = true;
-            m_StartedAt = Time.unscaledTime;
         }
 
         public void Stop()
         {
             m_Playing = false;
-        }
-
-        public void Pause()
-        {
-            m_Playing = false;
-        }
-
-        /// <summary>
-        /// Plays a clip once on top of this source without touching its clip or play state (as in
-        /// Unity); no sound is made here, so the call leaves nothing behind.
-        /// </summary>
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
-
-        private float Elapsed
-        {
-            get { return Time.unscaledTime - m_StartedAt; }
-        }
-
-        /// <summary>Real seconds the clip takes at the current pitch.</summary>
-        private float ClipSeconds
-        {
-            get { return clip == null || m_Pitch == 0f ? float.PositiveInfinity : clip.length / Mathf.Abs(m_Pitch); }
         }
     }
 }

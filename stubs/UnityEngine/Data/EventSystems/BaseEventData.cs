@@ -1,13 +1,10 @@
-// Stand-in for the Unity engine: BaseEventData (an event tied to an EventSystem).
+// Stand-in for the Unity engine: BaseEventData (an event of an EventSystem, which nothing here asks about).
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: EventSystem. Pointer events are not dispatched here (tests call
-// the handler methods directly); IsPointerOverGameObject asks the enabled GraphicRaycasters.
+// the handler methods directly); IsPointerOverGameObject asks the enabled GraphicRaycasters about
+// the mouse (there is no touch screen here).
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -9,19 +10,8 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
-        /// <summary>The first enabled EventSystem (the most recently set one moves to the front).</summary>
-        public static EventSystem current
-        {
-            get { return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; }
-            set
-            {
-                s_EventSystems.Remove(value);
-                if (value != null)
-                {
-                    s_EventSystems.Insert(0, value);
-                }
-            }
-        }
+        /// <summary>The first enabled EventSystem.</summary>
+        public static EventSystem current => s_EventSystems.Count > 0 ? s_EventSystems[0] : null;
 
         protected override void OnEnable()
         {
@@ -35,17 +25,11 @@ namespace UnityEngine.EventSystems
             base.OnDisable();
         }
 
-        /// <summary>
-        /// True when a raycast target of an enabled GraphicRaycaster lies under the pointer: touch
-        /// pointerId when that touch exists, else the mouse.
-        /// </summary>
+        /// <summary>True when an enabled GraphicRaycaster finds a Graphic under the mouse.</summary>
         public bool IsPointerOverGameObject(int pointerId)
         {
             var eventData = new PointerEventData(this);
-            eventData.pointerId = pointerId;
-            eventData.position = pointerId >= 0 && pointerId < Input.touchCount
-                ? Input.GetTouch(pointerId).position
-                : (Vector2)Input.mousePosition;
+            eventData.position = Input.mousePosition;
             var results = new List<RaycastResult>();
             foreach (GraphicRaycaster raycaster in FindObjectsOfType<GraphicRaycaster>())
             {

@@ -19,18 +19,13 @@ namespace UnityEngine.Events
         }
 
         // Persistent listeners are the event's data, as a scene or prefab file holds them: a clone
-        // copies them (pointing at the clone's own components), RemoveAllListeners keeps them, and
-        // they run before the runtime listeners.
+        // copies them (pointing at the clone's own components), and they run before the runtime
+        // listeners.
         private List<Delegate> m_PersistentCalls = new List<Delegate>();
 
         internal void AddPersistentCall(Delegate call)
         {
             m_PersistentCalls.Add(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         protected void AddCall(Delegate call)

@@ -1,26 +1,12 @@
 // Stand-in for the Unity engine: UnityEngine.ParticleSystem (plain data; no particles move). A system
-// on an active object plays from Play() until Stop(), or until main.duration has passed (scaled
-// time) when it does not loop; Emit adds to particleCount, Clear empties it. withChildren also
-// reaches child systems. Nothing plays by itself (no playOnAwake).
+// on an active object plays from Play() until Stop() (systems loop, as Unity's default); Emit adds
+// particles, Clear removes them. withChildren also reaches child systems. Nothing plays by itself
+// (no playOnAwake).
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
-        /// <summary>Handle on the system's main settings (a struct whose setters write through, as in Unity).</summary>
-        public struct MainModule
-        {
-            private readonly ParticleSystem m_System;
-
-            internal MainModule(ParticleSystem system)
-            {
-                m_System = system;
-            }
-
-            public bool loop { get => m_System.m_Loop; set => m_System.m_Loop = value; }
-            public float duration { get => m_System.m_Duration; set => m_System.m_Duration = value; }
-        }
-
-        /// <summary>Handle on the emission settings (writes through to the system).</summary>
+        /// <summary>Handle on the emission settings (writes through to the system, as in Unity).</summary>
         public struct EmissionModule
         {
             private readonly ParticleSystem m_System;
@@ -30,38 +16,20 @@ namespace UnityEngine
                 m_System = system;
             }
 
-            public bool enabled { get => m_System.m_EmissionEnabled; set => m_System.m_EmissionEnabled = value; }
             public float rateOverTimeMultiplier { get => m_System.m_RateOverTime; set => m_System.m_RateOverTime = value; }
         }
 
-        private bool m_Loop = true;
-        private float m_Duration = 5f;
-        private bool m_EmissionEnabled = true;
         private float m_RateOverTime = 10f;
 
         private bool m_Playing;
-        private float m_PlayStartedAt;
         private int m_ParticleCount;
 
-        public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
         /// <summary>Obsolete in Unity (main.startColor) but still present; the colour new particles start with.</summary>
         public Color startColor { get; set; } = Color.white;
 
-        public bool isPlaying
-        {
-            get
-            {
-                if (m_Playing && !m_Loop && Time.time - m_PlayStartedAt >= m_Duration)
-                {
-                    m_Playing = false;
-                }
-                return m_Playing;
-            }
-        }
-
-        public int particleCount => m_ParticleCount;
+        public bool isPlaying => m_Playing;
 
         public void Play()
         {
@@ -72,15 +40,10 @@ namespace UnityEngine
         {
             foreach (ParticleSystem system in Systems(withChildren))
             {
-                if (!system.gameObject.activeInHierarchy)
+                if (system.gameObject.activeInHierarchy)
                 {
-                    continue;
+                    system.m_Playing = true;
                 }
-                if (!system.m_Playing)
-                {
-                    system.m_PlayStartedAt = Time.time;
-                }
-                system.m_Playing = true;
             }
         }
 

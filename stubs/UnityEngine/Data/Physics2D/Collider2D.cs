@@ -44,9 +44,13 @@ namespace UnityEngine
         /// <summary>Shape-circle overlap; by default the shape's bounds stand for the shape.</summary>
         internal virtual bool OverlapsCircle(Vector2 center, float radius)
         {
-            Bounds box = bounds;
-            Vector2 closest = new Vector2(Mathf.Clamp(center.x, box.min.x, box.max.x), Mathf.Clamp(center.y, box.min.y, box.max.y));
-            return (closest - center).sqrMagnitude <= radius * radius;
+            return (Closest(bounds, center) - center).sqrMagnitude <= radius * radius;
+        }
+
+        /// <summary>The point of the box (x/y) nearest to <paramref name="point"/>.</summary>
+        internal static Vector2 Closest(Bounds box, Vector2 point)
+        {
+            return new Vector2(Mathf.Clamp(point.x, box.min.x, box.max.x), Mathf.Clamp(point.y, box.min.y, box.max.y));
         }
 
         /// <summary>

@@ -3,18 +3,14 @@ namespace UnityEngine
 {
     public struct ContactPoint2D
     {
-        private readonly Vector2 m_Point;
         private readonly Vector2 m_Normal;
 
-        internal ContactPoint2D(Vector2 point, Vector2 normal)
+        internal ContactPoint2D(Vector2 normal)
         {
-            m_Point = point;
             m_Normal = normal;
         }
 
-        public Vector2 point => m_Point;
-
-        /// <summary>Unit normal pointing from the collision's collider towards its otherCollider.</summary>
+        /// <summary>Unit normal pointing from the collision's collider (what was hit) towards the receiver's own.</summary>
         public Vector2 normal => m_Normal;
     }
 }

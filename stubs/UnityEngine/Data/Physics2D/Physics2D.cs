@@ -1,14 +1,12 @@
 // Stand-in for the Unity engine: UnityEngine.Physics2D. Nothing is simulated; the queries test the
 // enabled colliders on active objects geometrically (circles exactly, other shapes by their world
-// box), skipping the "Ignore Raycast" layer as Unity's default layer mask does.
+// box).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Physics2D
     {
-        private const int IgnoreRaycastLayer = 2;
-
         private static readonly Vector2 DefaultGravity = new Vector2(0f, -9.81f);
 
         public static Vector2 gravity { get; set; } = DefaultGravity;
@@ -47,7 +45,7 @@ namespace UnityEngine
         {
             foreach (Collider2D collider in Object.FindObjectsOfType<Collider2D>())
             {
-                if (collider.isActiveAndEnabled && collider.gameObject.layer != IgnoreRaycastLayer)
+                if (collider.isActiveAndEnabled)
                 {
                     yield return collider;
                 }

@@ -27,11 +27,6 @@ namespace UnityEngine
             m_Paths[index] = (Vector2[])points.Clone();
         }
 
-        public Vector2[] GetPath(int index)
-        {
-            return (Vector2[])m_Paths[index].Clone();
-        }
-
         internal override Vector2[] LocalOutline()
         {
             int count = 0;

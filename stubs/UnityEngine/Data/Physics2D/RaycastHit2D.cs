@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.RaycastHit2D (one hit of a Physics2D query; false when empty).
+// Stand-in for the Unity engine: UnityEngine.RaycastHit2D (one hit of a Physics2D query).
 namespace UnityEngine
 {
     public struct RaycastHit2D
@@ -16,10 +16,5 @@ namespace UnityEngine
         public Transform transform => m_Collider != null ? m_Collider.transform : null;
         public Vector2 point { get; set; }
         public float distance { get; set; }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.m_Collider != null;
-        }
     }
 }

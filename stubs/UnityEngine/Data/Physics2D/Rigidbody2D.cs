@@ -8,13 +8,12 @@ namespace UnityEngine
         public float gravityScale { get; set; } = 1f;
         public bool isKinematic { get; set; }
         public bool simulated { get; set; } = true;
-        public float mass { get; set; } = 1f;
 
         /// <summary>The body's position: the transform's world x/y.</summary>
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 
         /// <summary>
-        /// Force: velocity += force / mass * fixedDeltaTime (one step); Impulse: velocity += force / mass.
+        /// velocity += force / mass * fixedDeltaTime (one step; the mass is Unity's default, 1).
         /// Kinematic or unsimulated bodies ignore forces, as in Unity.
         /// </summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
@@ -23,8 +22,7 @@ namespace UnityEngine
             {
                 return;
             }
-            Vector2 change = force / mass;
-            velocity += mode == ForceMode2D.Impulse ? change : change * Time.fixedDeltaTime;
+            velocity += force * Time.fixedDeltaTime;
         }
     }
 }

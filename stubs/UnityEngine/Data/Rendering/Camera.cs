@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Camera. Nothing is rendered. Screen/world conversions use
 // orthographic maths from the camera's world position (rotation is not applied): the view is
 // 2*orthographicSize high and aspect times that wide, centred on the camera.
-using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -12,25 +12,17 @@ namespace UnityEngine
         /// <summary>Called after any camera renders; kept for subscribers (nothing renders here).</summary>
         public static CameraCallback onPostRender;
 
-        private static readonly List<Camera> s_Cameras = new List<Camera>();
-
         private Shader m_ReplacementShader;
         private string m_ReplacementTag;
-
-        public Camera()
-        {
-            s_Cameras.Add(this);
-        }
 
         /// <summary>The first enabled camera on an active GameObject tagged "MainCamera" (creation order).</summary>
         public static Camera main
         {
             get
             {
-                s_Cameras.RemoveAll(c => c == null);
-                foreach (Camera camera in s_Cameras)
+                foreach (Camera camera in Engine.FindLive<Camera>())
                 {
-                    if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
+                    if (camera.enabled && camera.CompareTag("MainCamera"))
                     {
                         return camera;
                     }
@@ -86,7 +78,6 @@ namespace UnityEngine
         internal static void ResetState()
         {
             onPostRender = null;
-            s_Cameras.Clear();
         }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
-        private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         private readonly Dictionary<string, Vector2> m_TextureOffsets = new Dictionary<string, Vector2>();
 
         public Material(Shader shader)
@@ -30,9 +29,6 @@ namespace UnityEngine
         /// <summary>The "_Color" property.</summary>
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
-        /// <summary>The "_MainTex" texture.</summary>
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-
         /// <summary>The "_MainTex" texture offset.</summary>
         public Vector2 mainTextureOffset
         {
@@ -49,7 +45,6 @@ namespace UnityEngine
             Copy(mat.m_Floats, m_Floats);
             Copy(mat.m_Colors, m_Colors);
             Copy(mat.m_Vectors, m_Vectors);
-            Copy(mat.m_Textures, m_Textures);
             Copy(mat.m_TextureOffsets, m_TextureOffsets);
         }
 
@@ -58,21 +53,10 @@ namespace UnityEngine
             m_Floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            float value;
-            return m_Floats.TryGetValue(name, out value) ? value : 0f;
-        }
-
         /// <summary>Stored as a float, as in Unity.</summary>
         public void SetInt(string name, int value)
         {
             SetFloat(name, value);
-        }
-
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(name);
         }
 
         public void SetColor(string name, Color value)
@@ -89,23 +73,6 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 value)
         {
             m_Vectors[name] = value;
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            Vector4 value;
-            return m_Vectors.TryGetValue(name, out value) ? value : Vector4.zero;
-        }
-
-        public void SetTexture(string name, Texture value)
-        {
-            m_Textures[name] = value;
-        }
-
-        public Texture GetTexture(string name)
-        {
-            Texture value;
-            return m_Textures.TryGetValue(name, out value) ? value : null;
         }
 
         /// <summary>Nothing is drawn here; reports the pass as usable.</summary>

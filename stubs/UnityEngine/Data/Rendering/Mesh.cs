@@ -28,11 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public int[] GetIndices(int submesh)
-        {
-            return (int[])m_Indices.Clone();
-        }
-
         /// <summary>The smallest box holding every vertex (an empty box at the origin when there are none).</summary>
         public void RecalculateBounds()
         {

@@ -14,7 +14,6 @@ namespace Unity.Collections
             m_Buffer = buffer;
         }
 
-        public int Length => MemoryMarshal.Cast<byte, T>(m_Buffer.AsSpan()).Length;
         public T this[int index] { get => MemoryMarshal.Cast<byte, T>(m_Buffer.AsSpan())[index]; set => MemoryMarshal.Cast<byte, T>(m_Buffer.AsSpan())[index] = value; }
     }
 }

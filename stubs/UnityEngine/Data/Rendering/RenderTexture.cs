@@ -1,25 +1,18 @@
-// Stand-in for the Unity engine: UnityEngine.RenderTexture (size and format as data; nothing renders into it).
+// Stand-in for the Unity engine: UnityEngine.RenderTexture (its size as data; nothing renders into
+// it, so depth buffer and format are not kept).
 namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
-        private readonly int m_Depth;
-        private readonly RenderTextureFormat m_Format;
-
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-        {
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
             this.height = height;
-            m_Depth = depth;
-            m_Format = format;
         }
 
-        public int depth => m_Depth;
-        public RenderTextureFormat format => m_Format;
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
+        {
+        }
 
         /// <summary>A new render texture (no pool is kept here).</summary>
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer)

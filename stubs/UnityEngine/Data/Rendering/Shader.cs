@@ -32,32 +32,14 @@ namespace UnityEngine
             s_GlobalFloats[name] = value;
         }
 
-        public static float GetGlobalFloat(string name)
-        {
-            float value;
-            return s_GlobalFloats.TryGetValue(name, out value) ? value : 0f;
-        }
-
         public static void SetGlobalVector(string name, Vector4 value)
         {
             s_GlobalVectors[name] = value;
         }
 
-        public static Vector4 GetGlobalVector(string name)
-        {
-            Vector4 value;
-            return s_GlobalVectors.TryGetValue(name, out value) ? value : Vector4.zero;
-        }
-
         public static void SetGlobalTexture(string name, Texture value)
         {
             s_GlobalTextures[name] = value;
-        }
-
-        public static Texture GetGlobalTexture(string name)
-        {
-            Texture value;
-            return s_GlobalTextures.TryGetValue(name, out value) ? value : null;
         }
 
         /// <summary>Nothing is compiled for a GPU here.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.Sprite (a rect of a texture with a pivot). Its physics
+// Stand-in for the Unity engine: UnityEngine.Sprite. Every sprite here is a blank placeholder
+// (Resources.Load, the host): 100 x 100 pixels, centred pivot, 100 pixels per unit. Its physics
 // shape is the fallback Unity generates: the sprite's rectangle.
 using System.Collections.Generic;
 
@@ -6,41 +7,13 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        private Texture2D m_Texture;
-        private Rect m_Rect;
-        private Vector2 m_Pivot;
-        private float m_PixelsPerUnit;
+        private const float Size = 100f;
 
-        /// <summary>Blank placeholder (Resources.Load, the host): 100 x 100 pixels, centred pivot, 100 pixels per unit.</summary>
-        public Sprite() : this(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f), 100f)
-        {
-        }
-
-        private Sprite(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            m_Texture = texture;
-            m_Rect = rect;
-            m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-            m_PixelsPerUnit = pixelsPerUnit;
-        }
-
-        /// <summary>pivot is relative to the rect (0..1); the sprite's pivot property is in pixels.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return new Sprite(texture, rect, pivot, pixelsPerUnit);
-        }
-
-        public Texture2D texture => m_Texture;
-        public Rect rect => m_Rect;
+        public Rect rect => new Rect(0f, 0f, Size, Size);
 
         /// <summary>In pixels from the rect's bottom-left corner.</summary>
-        public Vector2 pivot => m_Pivot;
-        public float pixelsPerUnit => m_PixelsPerUnit;
+        public Vector2 pivot => new Vector2(Size / 2f, Size / 2f);
+        public float pixelsPerUnit => 100f;
 
         public int GetPhysicsShapeCount()
         {
@@ -50,10 +23,10 @@ namespace UnityEngine
         /// <summary>Fills physicsShape with the rectangle's corners in local units around the pivot; returns the point count.</summary>
         public int GetPhysicsShape(int shapeIdx, List<Vector2> physicsShape)
         {
-            float left = -m_Pivot.x / m_PixelsPerUnit;
-            float bottom = -m_Pivot.y / m_PixelsPerUnit;
-            float right = (m_Rect.width - m_Pivot.x) / m_PixelsPerUnit;
-            float top = (m_Rect.height - m_Pivot.y) / m_PixelsPerUnit;
+            float left = -pivot.x / pixelsPerUnit;
+            float bottom = -pivot.y / pixelsPerUnit;
+            float right = (rect.width - pivot.x) / pixelsPerUnit;
+            float top = (rect.height - pivot.y) / pixelsPerUnit;
             physicsShape.Clear();
             physicsShape.Add(new Vector2(left, bottom));
             physicsShape.Add(new Vector2(right, bottom));

@@ -1,12 +1,11 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Button. onClick is a real UnityEvent; a click
-// (OnPointerClick with the left button) invokes it when the button is active and interactable.
+// Stand-in for the Unity engine: UnityEngine.UI.Button. onClick is a real UnityEvent (clicks are
+// not dispatched here: whoever clicks invokes it).
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -14,14 +13,5 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            onClick.Invoke();
-        }
     }
 }

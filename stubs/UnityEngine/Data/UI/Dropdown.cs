@@ -1,8 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Dropdown (options list and selected index as data;
-// a new value invokes onValueChanged).
+// Stand-in for the Unity engine: UnityEngine.UI.Dropdown (options list and selected index as data).
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -11,21 +9,12 @@ namespace UnityEngine.UI
         [Serializable]
         public class OptionData
         {
-            public OptionData()
-            {
-            }
-
             public OptionData(string text)
             {
                 this.text = text;
             }
 
             public string text { get; set; }
-        }
-
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
         }
 
         [SerializeField] private int m_Value;
@@ -42,17 +31,9 @@ namespace UnityEngine.UI
                 {
                     return;
                 }
-                int newValue = Mathf.Clamp(value, 0, options.Count - 1);
-                if (m_Value == newValue)
-                {
-                    return;
-                }
-                m_Value = newValue;
-                onValueChanged.Invoke(m_Value);
+                m_Value = Mathf.Clamp(value, 0, options.Count - 1);
             }
         }
-
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
         public void AddOptions(List<string> options)
         {

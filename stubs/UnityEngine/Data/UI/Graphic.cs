@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Graphic (plain data: colour, material, raycast target).
+// Stand-in for the Unity engine: UnityEngine.UI.Graphic (plain data: colour, material).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private Material m_Material;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         /// <summary>The shared material used by every Graphic that has none of its own.</summary>
         public static Material defaultGraphicMaterial
@@ -30,7 +29,6 @@ namespace UnityEngine.UI
 
         /// <summary>The assigned material, else the shared default (changing that one changes all).</summary>
         public virtual Material material { get => m_Material != null ? m_Material : defaultGraphicMaterial; set => m_Material = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
 
         internal static void ResetState()

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.UI.InputField. Setting text (cut to characterLimit)
-// invokes onValueChanged when it changes; onEndEdit is invoked by whoever ends the edit (a test).
+// Stand-in for the Unity engine: UnityEngine.UI.InputField. Setting text invokes onValueChanged
+// when it changes; onEndEdit is invoked by whoever ends the edit (a test).
 using System;
 using UnityEngine.Events;
 
@@ -18,7 +18,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private string m_Text = string.Empty;
-        [SerializeField] private int m_CharacterLimit;
 
         public string text
         {
@@ -26,10 +25,6 @@ namespace UnityEngine.UI
             set
             {
                 string newText = value ?? string.Empty;
-                if (m_CharacterLimit > 0 && newText.Length > m_CharacterLimit)
-                {
-                    newText = newText.Substring(0, m_CharacterLimit);
-                }
                 if (m_Text == newText)
                 {
                     return;
@@ -39,7 +34,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = Math.Max(0, value); }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
     }

@@ -13,21 +13,21 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_Value;
 
-        public float value { get => m_Value; set => Set(value, true); }
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-
-        private void Set(float input, bool sendCallback)
+        public float value
         {
-            float newValue = Mathf.Clamp01(input);
-            if (m_Value == newValue)
+            get => m_Value;
+            set
             {
-                return;
-            }
-            m_Value = newValue;
-            if (sendCallback)
-            {
+                float newValue = Mathf.Clamp01(value);
+                if (m_Value == newValue)
+                {
+                    return;
+                }
+                m_Value = newValue;
                 onValueChanged.Invoke(newValue);
             }
         }
+
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
     }
 }

@@ -7,7 +7,5 @@ namespace UnityEngine.UI
 
         /// <summary>Null is stored as the empty string, as in Unity.</summary>
         public virtual string text { get => m_Text; set => m_Text = value ?? string.Empty; }
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 }

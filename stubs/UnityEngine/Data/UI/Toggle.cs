@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: UnityEngine.UI.Toggle. Setting isOn to a new value invokes
-// onValueChanged; a click flips it when the toggle is active and interactable.
+// onValueChanged.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -31,15 +30,6 @@ namespace UnityEngine.UI
             {
                 onValueChanged.Invoke(m_IsOn);
             }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            isOn = !isOn;
         }
     }
 }

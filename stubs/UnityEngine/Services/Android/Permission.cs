@@ -4,8 +4,6 @@ namespace UnityEngine.Android
 {
     public struct Permission
     {
-        public const string Camera = "android.permission.CAMERA";
-
         public static bool HasUserAuthorizedPermission(string permission) => true;
 
         /// <summary>Nothing to ask: the permission is already granted.</summary>

@@ -4,6 +4,5 @@ namespace UnityEngine
     public enum ForceMode2D
     {
         Force = 0,
-        Impulse = 1,
     }
 }

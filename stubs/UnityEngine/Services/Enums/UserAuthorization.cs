@@ -4,6 +4,5 @@ namespace UnityEngine
     public enum UserAuthorization
     {
         WebCam = 1,
-        Microphone = 2,
     }
 }
