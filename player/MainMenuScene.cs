@@ -52,6 +52,8 @@ public static class MainMenuScene
         {
             Set(own, "ownLevelsPrefab", MenuPrefabs.LevelItemPrefab);
             Set(own, "QrCode", qrCode);
+            Button(own.transform, "NewLevelButton", own.AddNewLevel);
+            Button(own.transform, "BackButton", own.OnBackButton);
         });
         // The name typed in its field becomes the level's name when the edit ends.
         Panel<LevelDescriptionPanelController>(panels, "LevelDescriptionPanel", description =>
@@ -59,24 +61,26 @@ public static class MainMenuScene
             InputField levelName = Ui<InputField>(description.transform, "LevelNameField");
             Host.AddPersistentListener(levelName.onEndEdit, description.SetLevelName);
             Set(description, "levelNameField", levelName);
+            Set(description, "play", Button(description.transform, "PlayButton", description.Play));
+            Set(description, "share", Button(description.transform, "ShareButton", description.Share));
+            Set(description, "buildEnable", Button(description.transform, "BuildButton", description.Build).gameObject);
+            Set(description, "buildDisable", Ui(description.transform, "BuildButtonDisabled"));
+            Button(description.transform, "BackButton", description.Back);
         });
         OnlinePanel(panels);
         OptionsPanel(panels);
         Add<CreditsController>(Panel<DashGuiPanel>(panels, "Credits Panel").gameObject);
 
         ShopPopup(panels);
-        Panel<EnergyPopupController>(panels, "Energy Popup", energy =>
-        {
-            Set(energy, "videoButton", Ui<Button>(energy.transform, "VideoButton").gameObject);
-            Set(energy, "labButton", Button(energy.transform, "LabButton", energy.OpenLab).gameObject);
-        });
+        Panel<EnergyPopupController>(panels, "Energy Popup", EnergyButtons);
         Panel<CloudPopupController>(panels, "Cloud Popup");
         Panel<MessagePopupController>(panels, "Message Popup", message =>
         {
-            // The code opens it with no buttons or with Close.
+            // The code opens it with no buttons or with Close; a tap on its background closes it too.
+            Button(message.transform, "Background", message.ClosePopup);
             message.buttonObjects = new List<MessagePopupController.ButtonObject>
             {
-                new MessagePopupController.ButtonObject { type = MessagePopupController.ButtonType.Close, button = Ui<Button>(message.transform, "CloseButton") }
+                new MessagePopupController.ButtonObject { type = MessagePopupController.ButtonType.Close, button = Button(message.transform, "CloseButton", message.ClosePopup) }
             };
         });
         Add<InputName>(Panel<DashGuiPopup>(panels, "Input Name Popup").gameObject);
@@ -102,6 +106,7 @@ public static class MainMenuScene
             Button(panel.transform, "OptionsButton", () => GuiPanelManager.Instance.OpenPanel("Options Panel"));
             Button(panel.transform, "CreditsButton", () => GuiPanelManager.Instance.OpenPanel("Credits Panel"));
             Button(panel.transform, "MoreGamesButton", panel.OnMoreGames);
+            Button(panel.transform, "QuitButton", panel.Quit);
             panel.cloudSaveIndicator = Ui<CloudSaveIndicator>(panel.transform, "CloudSaveIndicator");
             // The daily reward crate: its Button and Animator are on the crate itself.
             GameObject crate = Ui(panel.transform, "DailyReward");
@@ -115,6 +120,12 @@ public static class MainMenuScene
                 daily.vialMin = 2;
                 daily.vialMax = 6;
                 daily.sampleItem = RewardItem(crate.transform);
+                // The reward shown carries the close button, so it goes with the reward; the
+                // double button shows once the crate is opened.
+                Button(daily.sampleItem.transform, "CloseButton", daily.CloseContainer);
+                Button doubleReward = Button(crate.transform, "DoubleButton", daily.DoubleReward);
+                doubleReward.gameObject.SetActive(false);
+                Set(daily, "doubleReward", doubleReward);
                 daily.mainMenuAnimator = panel.animator;
                 // A tap on the crate opens it.
                 Host.AddPersistentListener(crate.GetComponent<Button>().onClick, daily.OpenContainer);
@@ -127,6 +138,8 @@ public static class MainMenuScene
         Panel<LevelPackSelectorPanel>(panels, "LevelPackSelectorPanel", panel =>
         {
             panel.centerScroller = Scroller(panel.transform, "Worlds");
+            panel.back = Button(panel.transform, "BackButton", panel.BackButton);
+            Button(panel.transform, "BlobButton", panel.SelectBlob);
             List<WordData> worlds = ConfigDatabase.Instance.Levels;
             panel.worldButtons = new WorldButton[worlds.Count];
             for (int i = 0; i < worlds.Count; i++)
@@ -172,7 +185,10 @@ public static class MainMenuScene
             panel.scroll = scroller.scroll;
             panel.scrollTransform = scroller.scroll.content;
             panel.viewPortTrarsform = scroller.scroll.viewport;
+            Host.AddPersistentListener(scroller.scroll.onValueChanged, panel.scrollbarCallBack);
             Set(panel, "progressBar", Ui<ProgressBar>(panel.transform, "EnergyBar"));
+            Button(panel.transform, "BackButton", panel.BackButton);
+            Set(panel, "SelectedBlobButton", Button(panel.transform, "BlobButton", panel.SelectBlob).GetComponent<Image>());
 
             RectTransform content = scroller.scroll.content;
             RectTransform backgrounds = Ui(content, "Backgrounds").GetComponent<RectTransform>();
@@ -303,6 +319,11 @@ public static class MainMenuScene
                 manager.previewctr = Ui<PreviewController>(qrCode.transform, "Preview");
             });
             Set(share, "QrCode", qrCode);
+            GameObject buttons = Ui(share.transform, "Buttons");
+            Set(share, "buttonsContainer", buttons);
+            Set(share, "ShareButton", Button(buttons.transform, "ShareButton", share.NativeShareFuction).gameObject);
+            Button(buttons.transform, "SaveButton", share.SaveLevel);
+            Button(buttons.transform, "BackButton", share.OnBackButton);
         });
         return qrCode;
     }
@@ -315,6 +336,11 @@ public static class MainMenuScene
             Set(online, "ownLevelsPrefab", MenuPrefabs.LevelItemPrefab);
             Set(online, "ownLevelsPrefabDaily", MenuPrefabs.LevelItemPrefab);
             Set(online, "sprites", Sprites("Rank", 3));
+            Set(online, "QRCodeButton", Button(online.transform, "QRCodeButton", online.ReadLevelQr));
+            // The list shows the downloaded levels or the server's top levels.
+            Button(online.transform, "DownloadedTab", online.InitMyLevels);
+            Button(online.transform, "TopLevelsTab", online.InitTopLevelButtons);
+            Button(online.transform, "BackButton", online.OnBackButton);
             Set(online, "lootSections", new[]
             {
                 Loot(online.transform, 0, 5, Reward(OnlineRewardType.Coin, 50), Reward(OnlineRewardType.GreenFluid, 3)),
@@ -324,6 +350,15 @@ public static class MainMenuScene
         });
     }
 
+    /// <summary>The energy popup's buttons, as in the menu and the Game scene: video, coins, lab and close.</summary>
+    internal static void EnergyButtons(EnergyPopupController energy)
+    {
+        Set(energy, "videoButton", Button(energy.transform, "VideoButton", energy.BuyEnergyWithVideo).gameObject);
+        Set(energy, "coinButton", Button(energy.transform, "CoinButton", energy.BuyEnergyWithCoin).gameObject);
+        Set(energy, "labButton", Button(energy.transform, "LabButton", energy.OpenLab).gameObject);
+        Button(energy.transform, "CloseButton", energy.Close);
+    }
+
     private static LootSection Loot(Transform parent, int index, int starCount, params RewardContainer.OnlineReward[] rewards)
     {
         LootSection section = new LootSection();
@@ -331,11 +366,17 @@ public static class MainMenuScene
         section.progressbar = Ui<ProgressBar>(parent, "LootBar" + (index + 1));
         GameObject chest = Ui(parent, "Chest" + (index + 1));
         chest.AddComponent<Animator>();
+        chest.AddComponent<Button>();
         section.rContainer = Add<RewardContainer>(chest, container =>
         {
             container.rewardPool = new[] { new RewardContainer.OnlineRewardPack { rewards = rewards, weight = 1 } };
             container.sampleItem = RewardItem(chest.transform);
+            // Its Awake makes this button double the rewards; it shows once the chest is open.
+            Set(container, "doubleReward", Ui<Button>(chest.transform, "DoubleButton", false));
+            Button(chest.transform, "CloseButton", container.Close);
         });
+        // A tap on the chest opens it.
+        Host.AddPersistentListener(chest.GetComponent<Button>().onClick, section.rContainer.Open);
         return section;
     }
 
@@ -373,6 +414,10 @@ public static class MainMenuScene
             Button(options.transform, "LanguageButton", options.ButtonLanugagePressed);
             Button(options.transform, "RestorePurchasesButton", options.ButtonRestorePurchases);
             Button(options.transform, "ResetProfileButton", options.ResetProfile);
+            Button(options.transform, "AchievementsButton", options.OnOpenAchievements);
+            Button(options.transform, "LeaderboardsButton", options.OnOpenLeaderBoards);
+            // Back as the device's back key goes.
+            Button(options.transform, "BackButton", () => GuiPanelManager.Instance.BackToPreviousPanel());
             // The developer buttons.
             Button(options.transform, "AddCoinButton", options.AddCoin);
             Button(options.transform, "AddDNAButton", options.AddDNA);

@@ -137,12 +137,14 @@ public static class MenuPrefabs
         return Build.Add<PageRight>(prefab, page => page.unlockButton = Build.Ui<Button>(prefab.transform, "UnlockButton").gameObject).gameObject;
     }
 
-    /// <summary>An entry of the own, online and daily-best level lists; its number label holds a Text.</summary>
+    /// <summary>An entry of the own, online and daily-best level lists; its number label holds a Text; a tap loads it.</summary>
     private static GameObject LevelItem()
     {
         GameObject prefab = Build.UiPrefab("LevelEditorItem");
+        prefab.AddComponent<Button>();
         return Build.Add<LevelEditorItem>(prefab, item =>
         {
+            Host.AddPersistentListener(prefab.GetComponent<Button>().onClick, item.LoadLevel);
             item.stars = new Toggle[3];
             for (int i = 0; i < item.stars.Length; i++)
             {

@@ -81,6 +81,12 @@ public class LevelSelectTests
         world2.OpenPack();
         Host.Run(3f);
         Assert.Equal("LevelPackSelectorPanel", OpenPanel);
+        Press(LevelPackSelectorPanel.Instance, "BlobButton");
+        Assert.Equal("LaborContainer", OpenPanel);
+        Host.PressKey(KeyCode.Escape);
+        Host.Step();
+        Press(LevelPackSelectorPanel.Instance, "BackButton");
+        Assert.Equal("Main Menu panel", OpenPanel);
 
         OpenWorld(0);
         Assert.Equal(ConfigDatabase.Instance.Levels[0].LevelNames, LevelButtonManager.Instance.initializedLevelButtons.Keys);
@@ -132,6 +138,12 @@ public class LevelSelectTests
         Press(results, "MainMenu");
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu && OpenPanel == "LevelSelectorPanel", 20f));
         Host.Run(0.5f);
+        // Back on the map: its creature button opens the lab, and the back key returns.
+        Press(LevelSelectorPanel.Instance, "BlobButton");
+        Assert.Equal("LaborContainer", OpenPanel);
+        Host.PressKey(KeyCode.Escape);
+        Host.Step();
+        Assert.Equal("LevelSelectorPanel", OpenPanel);
 
         LockGate gate = Object.FindObjectsOfType<LockGate>().Single(g => g.Index == 1);
         Assert.True(gate._UnlockButton.activeSelf);

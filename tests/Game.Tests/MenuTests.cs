@@ -26,17 +26,31 @@ public class MenuTests
         Profile.Instance.tutorialState = TutorailStates.end;
         AddOnlineLevel();
 
-        foreach (var (button, panel) in new[]
+        // Each panel's own back button, or the device's back key where it has none.
+        foreach (var (button, panel, back) in new[]
         {
-            ("PlayButton", "LevelPackSelectorPanel"), ("LabButton", "LaborContainer"), ("OnlineButton", "OnlineLevels Panel"),
-            ("OptionsButton", Options), ("CreditsButton", "Credits Panel")
+            ("PlayButton", "LevelPackSelectorPanel", "BackButton"), ("LabButton", "LaborContainer", null),
+            ("OnlineButton", "OnlineLevels Panel", "BackButton"), ("OptionsButton", Options, "BackButton"), ("CreditsButton", "Credits Panel", null)
         })
         {
             Click(MainMenu, button);
             Assert.Equal(panel, Current);
-            Back();
+            if (back == null)
+            {
+                Back();
+            }
+            else
+            {
+                Click(panel, back);
+            }
             Assert.Equal(MainMenu, Current);
         }
+
+        // Quit saves the profile on the way out.
+        Data.coin = 77;
+        Click(MainMenu, "QuitButton");
+        GameWorld.Start(GameWorld.DataDir);
+        Assert.Equal(77, Data.coin);
     }
 
     [Fact]
@@ -55,7 +69,8 @@ public class MenuTests
             Click(MainMenu, button);
             Assert.Equal(MainMenu, Current);
             Assert.Equal("Message Popup", GuiPanelManager.Instance.GetTopPopup());
-            Back();
+            Click("Message Popup", "Background");
+            Assert.Null(GuiPanelManager.Instance.GetTopPopup());
         }
 
         // Ten stars (levelSelectorUnlockStars) over two worlds; the first opening plays the unlock once.

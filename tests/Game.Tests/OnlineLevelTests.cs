@@ -45,12 +45,13 @@ public class OnlineLevelTests : IDisposable
     public void J15_TheNicknameIsAskedForAndANewLevelWithAUniqueNameIsBuiltAndListed()
     {
         GameWorld.Start();
+        WinOwnLevelsStars();
         GuiPanelManager.Instance.OpenPanel("OwnLevels Panel");
         Assert.Equal("Input Name Popup", GuiPanelManager.Instance.GetTopPopup());
         EnterNickname("Ann");
         Assert.Equal("Ann", PlayerPrefs.GetString("nickName", ""));
 
-        OwnLevelPanelController.Instance.AddNewLevel();
+        GameWorld.Press(OwnLevelPanelController.Instance, "NewLevelButton");
         BuildLevel("Rocket");
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && GameStateController.Instance.SceneMode == SceneMode.Edit, 20f));
         LevelManager.Instance.SaveLevel();
@@ -61,9 +62,20 @@ public class OnlineLevelTests : IDisposable
         LevelEditorItem item = Assert.Single(Object.FindObjectsOfType<LevelEditorItem>());
         Assert.Equal("Rocket", item.level.name);
         Assert.Equal("Ann", item.level.by);
-        OwnLevelPanelController.Instance.AddNewLevel();
+        GameWorld.Press(OwnLevelPanelController.Instance, "NewLevelButton");
         BuildLevel("Rocket");
-        Assert.Equal(LocalizationManager.Instance.GetString("ID_LEVEL_EXISTS"), Object.FindObjectOfType<MessagePopupController>().messageBox.text);
+        MessagePopupController message = Object.FindObjectOfType<MessagePopupController>();
+        Assert.Equal(LocalizationManager.Instance.GetString("ID_LEVEL_EXISTS"), message.messageBox.text);
+
+        GameWorld.Press(message, "CloseButton");
+        GameWorld.Press(Object.FindObjectOfType<LevelDescriptionPanelController>(), "BackButton");
+        Assert.Equal("OwnLevels Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Host.Step();
+        Assert.Equal("Rocket", Object.FindObjectOfType<LevelDescriptionPanelController>().GetComponentInChildren<UnityEngine.UI.InputField>().text);
+        GameWorld.Press(Object.FindObjectOfType<LevelDescriptionPanelController>(), "BackButton");
+        GameWorld.Press(OwnLevelPanelController.Instance, "BackButton");
+        Assert.Equal("Main Menu panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
     }
 
     [Fact]
@@ -72,17 +84,29 @@ public class OnlineLevelTests : IDisposable
         GameWorld.Start();
         string id = ShareRocket(out byte[] level);
         Texture2D code = (Texture2D)Object.FindObjectOfType<QrCodeManager>().QR_code.texture;
+        string log = GameWorld.Logged(() =>
+        {
+            GameWorld.Press(SharePanelController.Instance, "ShareButton");
+            Host.Run(0.2f);
+        });
+        Assert.Contains("NativeShare: not shared (no share sheet here): " + Path.Combine(GameWorld.DataDir, "screenshot.png"), log);
+        GameWorld.Press(SharePanelController.Instance, "BackButton");
+        Assert.Equal("LevelDescriptionPanel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
 
         GameWorld.Start();
         GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
-        OnlineCompetitionPanelController.Instance.ReadLevelQr();
+        GameWorld.Press(OnlineCompetitionPanelController.Instance, "QRCodeButton");
         Assert.Equal("Share Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
         QrCodeManager reader = Object.FindObjectOfType<QrCodeManager>();
         Assert.True(reader.GetComponent<CodeReader>().Decode(code));
         Await(() => reader.successCheck.activeSelf);
 
         Assert.Equal(new[] { id, "Rocket", "Ann" }, new[] { reader.LevelId.text, reader.LevelName.text, reader.CreatorName.text });
-        Assert.Equal(level, File.ReadAllBytes(Path.Combine(GameWorld.DataDir, "Rocket;" + id + ".bytes")));
+        // The download saved the level; Save writes it again from what the code brought.
+        string file = Path.Combine(GameWorld.DataDir, "Rocket;" + id + ".bytes");
+        File.Delete(file);
+        GameWorld.Press(SharePanelController.Instance, "SaveButton");
+        Assert.Equal(level, File.ReadAllBytes(file));
     }
 
     [Fact]
@@ -94,17 +118,21 @@ public class OnlineLevelTests : IDisposable
         GameWorld.Start();
         Await(() => OnlineLevelManager.Instance.TopLevels.Count == 1);
         GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
-        OnlineCompetitionPanelController.Instance.InitTopLevelButtons();
+        GameWorld.Press(OnlineCompetitionPanelController.Instance, "TopLevelsTab");
         LevelEditorItem item = Assert.Single(Object.FindObjectsOfType<LevelEditorItem>());
         Assert.Equal(new[] { "Rocket", "Ann" }, new[] { item.level.name, item.level.by });
-        item.LoadLevel();
+        item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         string file = Path.Combine(GameWorld.DataDir, "Rocket;" + item.level._id + ".bytes");
         Await(() => File.Exists(file));
         Assert.Equal(level, File.ReadAllBytes(file));
-        item.LoadLevel();
+        // The downloaded tab lists it now.
+        GameWorld.Press(OnlineCompetitionPanelController.Instance, "DownloadedTab");
+        item = Assert.Single(Object.FindObjectsOfType<LevelEditorItem>());
+        item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Host.Step();
         Assert.Equal("LevelDescriptionPanel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
 
-        Object.FindObjectOfType<LevelDescriptionPanelController>().Play();
+        GameWorld.Press(Object.FindObjectOfType<LevelDescriptionPanelController>(), "PlayButton");
         GameWorld.AwaitRun();
         Assert.Equal(-1, LevelManager.Instance.ActualLevel.levelNumber);
         GameWorld.Touch(LevelManager.Instance.FinalPoint);
@@ -186,6 +214,7 @@ public class OnlineLevelTests : IDisposable
     public void ANewLevelNamedWithAListedWordIsNotBuilt()
     {
         GameWorld.Start();
+        WinOwnLevelsStars();
         GuiPanelManager.Instance.OpenPanel("LevelDescriptionPanel", new Dictionary<object, object> { { "Author", "Ann" } });
         BuildLevel("insulting");
         Assert.Equal("Message Popup", GuiPanelManager.Instance.GetTopPopup());
@@ -233,6 +262,12 @@ public class OnlineLevelTests : IDisposable
         }
     }
 
+    /// <summary>The stars that unlock own levels and their Build button.</summary>
+    internal static void WinOwnLevelsStars()
+    {
+        Profile.Instance.GetPlayerData().stars = ConfigDatabase.Instance.levelSelectorUnlockStars;
+    }
+
     internal static void EnterNickname(string name)
     {
         InputName input = Object.FindObjectOfType<InputName>();
@@ -245,7 +280,7 @@ public class OnlineLevelTests : IDisposable
     {
         LevelDescriptionPanelController description = Object.FindObjectOfType<LevelDescriptionPanelController>();
         GameWorld.Enter(description.GetComponentInChildren<UnityEngine.UI.InputField>(), name);
-        description.Build();
+        GameWorld.Press(description, "BuildButton");
     }
 
     /// <summary>
@@ -259,7 +294,7 @@ public class OnlineLevelTests : IDisposable
         Profile.Instance.GetPlayerData().NickName = "Ann";
         ProtectedPlayerPrefs.SetBool("Rocket_Validated", true);
         GuiPanelManager.Instance.OpenPanel("LevelDescriptionPanel", new Dictionary<object, object> { { "levelName", "Rocket" }, { "Author", "Ann" } });
-        Object.FindObjectOfType<LevelDescriptionPanelController>().Share();
+        GameWorld.Press(Object.FindObjectOfType<LevelDescriptionPanelController>(), "ShareButton");
         var log = new StringWriter();
         TextWriter stdout = Console.Out;
         Console.SetOut(log);
@@ -276,13 +311,13 @@ public class OnlineLevelTests : IDisposable
         return id;
     }
 
-    /// <summary>Opens the online panel afresh and the first chest, then closes the chest.</summary>
+    /// <summary>Opens the online panel afresh and taps the first chest, then closes the chest.</summary>
     private static void OpenChest()
     {
         GuiPanelManager.Instance.OpenPanel("Main Menu panel");
         GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
         RewardContainer chest = Object.FindObjectsOfType<RewardContainer>().Single(c => c.name == "Chest1");
-        chest.Open();
-        chest.Close();
+        chest.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        GameWorld.Press(chest, "CloseButton");
     }
 }

@@ -175,14 +175,13 @@ public class ShopTests
     public void OptionsAchievementAndLeaderboardButtonsReachPlayServices()
     {
         GameWorld.Start();
-        GuiPanelManager.Instance.OpenPanel("Options Panel");
-        Host.Step();
+        Press(Object.FindObjectOfType<MainMenuPanelController>(), "OptionsButton");
         OptionsPanelController options = Object.FindObjectOfType<OptionsPanelController>();
 
         string log = Logged(() =>
         {
-            options.OnOpenAchievements();
-            options.OnOpenLeaderBoards();
+            Press(options, "AchievementsButton");
+            Press(options, "LeaderboardsButton");
         });
         Assert.Contains("PlayGameServices: achievements: [", log);
         Assert.Contains("PlayGameServices: leaderboards: no scores", log);
