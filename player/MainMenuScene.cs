@@ -222,15 +222,21 @@ public static class MainMenuScene
         });
     }
 
-    /// <summary>"LaborContainer": the glass carousel, the feeder and the random creature button.</summary>
+    /// <summary>
+    /// "LaborContainer": the glass carousel, the feeder, the random creature button, the shop
+    /// buttons by the coin and token counts, the glass hide/show button and Back.
+    /// </summary>
     private static void ContainerPanel(Transform panels)
     {
         Panel<ContainerPanel>(panels, "LaborContainer", panel =>
         {
             ScrollToCenter glasses = Scroller(panel.transform, "Glasses");
             GameObject randomButton = Ui(panel.transform, "RandomBlobButton");
-            randomButton.AddComponent<Button>();
-            Add<RandomBlobTimer>(randomButton);
+            Host.AddPersistentListener(randomButton.AddComponent<Button>().onClick, Add<RandomBlobTimer>(randomButton).OnClick);
+            Button(panel.transform, "CoinShopButton", () => panel.OpenShopPopup((int)ShopPopupType.coin));
+            Button(panel.transform, "TokenShopButton", () => panel.OpenShopPopup((int)ShopPopupType.reviveTokken));
+            Button(panel.transform, "GlassButton", panel.InverseActiveGlassState);
+            Button(panel.transform, "BackButton", panel.Back);
             Add<BlobHolderManager>(glasses.gameObject, holders =>
             {
                 holders.scroller = glasses;
@@ -244,6 +250,7 @@ public static class MainMenuScene
                 // Pipe i + 1 pours liquid i.
                 Set(feeder, "VialButtons", Buttons(feeder.transform, "VialButton", 5, i => feeder.FeedDrop(i + 1)));
                 Set(feeder, "colorTextsOnDashboard", Texts(feeder.transform, "Stock", 5));
+                Set(feeder, "upgradeButton", Button(feeder.transform, "UpgradeButton", feeder.UpgradeLiquid));
                 Set(feeder, "increaseLiquid", 5);
                 Set(feeder, "upgradeLimit", 5);
                 Set(feeder, "increaseUpgradePrice", 50);
@@ -251,7 +258,7 @@ public static class MainMenuScene
         });
     }
 
-    /// <summary>"LaborPanel": the creator machine with its recipe book.</summary>
+    /// <summary>"LaborPanel": the creator machine with its recipe book, its buttons and Close.</summary>
     private static void LaborPanel(Transform panels)
     {
         Panel<LaborPanel>(panels, "LaborPanel", panel =>
@@ -270,7 +277,8 @@ public static class MainMenuScene
                 creator.FluidColors = (Color[])MenuPrefabs.FluidColors.Clone();
                 Set(creator, "colorTextsOnMachine", Texts(machine.transform, "MachineCount", 5));
                 Set(creator, "colorTextsOnDashboard", Texts(machine.transform, "Stock", 5));
-                Set(creator, "machineVials", Objects(machine.transform, "MachineVial", 5));
+                // A vial on the machine shows while its colour has drops in; a tap takes one out.
+                Set(creator, "machineVials", Buttons(machine.transform, "MachineVial", 5, creator.RemoveColor));
                 Set(creator, "recipeBook", recipes);
                 Set(creator, "Book", recipes.gameObject);
                 GameObject drop = Ui(machine.transform, "Drop", false);
@@ -280,6 +288,10 @@ public static class MainMenuScene
                 Set(creator, "vialButtons", Buttons(machine.transform, "VialButton", 5, creator.AddColor));
                 Set(creator, "createButton", Button(machine.transform, "CreateButton", creator.ClickCreateButton).gameObject);
                 Set(creator, "playButton", Button(machine.transform, "PlayButton", creator.Select).gameObject);
+                Set(creator, "tryButton", Button(machine.transform, "TryButton", creator.TryBlob).gameObject);
+                Set(creator, "deleteButton", Button(machine.transform, "DeleteButton", creator.Clear).gameObject);
+                Set(creator, "upgradeButton", Button(machine.transform, "UpgradeButton", creator.UpgradeLiquid));
+                Button(panel.transform, "CloseButton", creator.CloseLabor);
                 Set(creator, "upgradeLimit", 5);
                 Set(creator, "increaseUpgradePrice", 50);
                 Set(creator, "increaseLiquid", 5);

@@ -98,8 +98,7 @@ public static class MenuPrefabs
 
     /// <summary>
     /// The level selector places the copies and gives each its gate and click. Runtime listeners
-    /// are not copied with a prefab, so the Buttons of the copies the game makes (glass, page) carry
-    /// none: a tutorial step still counts their clicks.
+    /// are not copied with a prefab; a prefab's persistent ones are, pointed at the copy (glass, page).
     /// </summary>
     private static LevelButton LevelButton()
     {
@@ -108,13 +107,15 @@ public static class MenuPrefabs
         return Build.Add<LevelButton>(prefab, b => Build.Set(b, "deko", Build.Objects(prefab.transform, "Deko", 3)));
     }
 
-    /// <summary>A glass of the lab's carousel (its click would call Add).</summary>
+    /// <summary>A glass of the lab's carousel: a tap selects it and does what its state offers (Add).</summary>
     private static GameObject Glass()
     {
         GameObject prefab = Build.UiPrefab("Glass");
-        prefab.AddComponent<Button>();
+        Button tap = prefab.AddComponent<Button>();
         Build.Add<BlobHolder>(prefab, glass =>
         {
+            Host.AddPersistentListener(tap.onClick, glass.Select);
+            Host.AddPersistentListener(tap.onClick, glass.Add);
             ImageFiller energyBar = Build.Add<ImageFiller>(Build.Ui(prefab.transform, "EnergyBar"), filler =>
             {
                 Build.Set(filler, "xCurve", new AnimationCurve());
@@ -130,11 +131,16 @@ public static class MenuPrefabs
         return prefab;
     }
 
-    /// <summary>A recipe's right page (its unlock button would call Unlock).</summary>
+    /// <summary>A recipe's right page; its unlock button, part of the locked view, calls Unlock.</summary>
     private static GameObject PageRight()
     {
         GameObject prefab = Build.UiPrefab("PageRight");
-        return Build.Add<PageRight>(prefab, page => page.unlockButton = Build.Ui<Button>(prefab.transform, "UnlockButton").gameObject).gameObject;
+        return Build.Add<PageRight>(prefab, page =>
+        {
+            GameObject locked = Build.Ui(prefab.transform, "lockedPage");
+            Build.Set(page, "lockedPage", locked);
+            page.unlockButton = Build.Button(locked.transform, "UnlockButton", page.Unlock).gameObject;
+        }).gameObject;
     }
 
     /// <summary>An entry of the own, online and daily-best level lists; its number label holds a Text.</summary>

@@ -59,7 +59,7 @@ public class PageRight : MonoBehaviour
         Vial5.text = tempResourceCount[4];
         Price.text = ConfigDatabase.Instance.mRepices[recipeID].maxRecipeSnippet.ToString();
 
-        SetPageState(ConfigDatabase.Instance.mRepices[recipeID].Owned); 
+        SetPageState(!ConfigDatabase.Instance.mRepices[recipeID].Owned); 
     }
 
     /// <summary>

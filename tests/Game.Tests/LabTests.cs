@@ -21,27 +21,21 @@ public class LabTests
     {
         BlobHolderManager lab = OpenLab();
         // No ad: the random creature is not made and its cooldown does not start.
-        UnityEngine.Object.FindObjectOfType<RandomBlobTimer>().OnClick();
-        Host.Run(1.5f);
+        Click(lab.transform.parent, "RandomBlobButton", 1, 1.5f);
         Assert.Equal("LaborContainer", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
         Assert.False(ProtectedPlayerPrefs.HasKey("cooldown"));
 
         BlobHolder glass = lab.BlobHolders[1];
         CreatorMachine machine = OpenCreator(glass);
-        // The book sells the Splash page for its 10 DNA.
-        machine.recipeBook.book.GetComponentsInChildren<PageRight>(true).Single(p => p.recipeID == 1).Unlock();
-        Assert.True(ConfigDatabase.Instance.mRepices[1].Owned);
-        Assert.Equal(0, Data.recipeSnippet);
-        // Trying a creature needs an ad too.
-        machine.TryBlob();
+        // Bloop is ten green; a drop taken out goes back to the stock.
+        TurnTo(machine, 1);
+        Click(machine, "VialButton1", 10);
+        Click(machine, "MachineVial1");
+        Assert.Equal(1f, Data.greenLiquid);
+        // Trying the open page's creature needs an ad too.
+        Click(machine, "TryButton");
         Assert.Equal(HolderState.Empty, glass.State);
         Assert.Equal(3, Data.OwnBlobs.Count);
-
-        // Bloop is ten green; a drop taken out goes back to the stock.
-        Click(machine, "VialButton1", 10);
-        machine.RemoveColor(0);
-        Host.Run(1f);
-        Assert.Equal(1f, Data.greenLiquid);
         Click(machine, "VialButton1");
         Click(machine, "CreateButton", 1, 4f);
 
@@ -64,7 +58,7 @@ public class LabTests
         Click(machine, "VialButton4", 5);
         Click(machine, "CreateButton", 1, 4f);
         Assert.Equal("deadBlob", Child<Image>(machine, "Blob").sprite.name);
-        machine.Clear();
+        Click(machine, "DeleteButton");
         Assert.Equal(HolderState.Empty, glass.State);
         Assert.Equal(0f, Data.blueLiquid);
         Assert.Equal(0f, Data.redLiquid);
@@ -77,20 +71,41 @@ public class LabTests
         Click(machine, "CreateButton", 1, 4f);
         Assert.Equal(1, ProtectedPlayerPrefs.GetInt("recipeId1", -1));
         Assert.Equal(6, ProtectedPlayerPrefs.GetInt("energy_1", -1));
+        Click(LaborPanel.Instance, "CloseButton");
+        Assert.Equal("LaborContainer", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.Equal(HolderState.Used, glass.State);
+    }
+
+    [Fact]
+    public void AnOwnedRecipesPageShowsItsOpenViewAndAPageBoughtWithDnaTurnsOpen()
+    {
+        CreatorMachine machine = OpenCreator(OpenLab().BlobHolders[1]);
+        // Bloop is owned from the start; the book sells the Splash page for its 10 DNA.
+        TurnTo(machine, 1);
+        Assert.True(PageIsOpen(machine));
+        TurnTo(machine, 2);
+        Assert.False(PageIsOpen(machine));
+        Click(machine, "UnlockButton");
+        Assert.True(ConfigDatabase.Instance.mRepices[1].Owned);
+        Assert.Equal(0, Data.recipeSnippet);
+        Assert.True(PageIsOpen(machine));
     }
 
     [Fact]
     public void ANewGlassCostsOneHundredPlusFiftyForEachGlassBeyondTwoAtMostThreeHundred()
     {
         BlobHolderManager lab = OpenLab();
+        // The button by the token count opens the shop at its tokens.
+        Click(lab.transform.parent, "TokenShopButton");
+        Assert.True(Child<Transform>(ShopPopupPanel.Instance, "reviveTokken").gameObject.activeSelf);
         BlobHolder slot = lab.BlobHolders.Last();
         Assert.Equal("150", Price(slot));
-        slot.Add();
-        Assert.Equal("Shop Popup", GuiPanelManager.Instance.GetTopPopup());
+        Tap(slot);
+        Assert.True(Child<Transform>(ShopPopupPanel.Instance, "coin").gameObject.activeSelf);
         Assert.Equal(HolderState.None, slot.State);
 
         Profile.Instance.AddCoin(150);
-        slot.Add();
+        Tap(slot);
         Assert.Equal(0, Data.coin);
         Assert.Equal(HolderState.Empty, slot.State);
         Assert.Equal(4, ProtectedPlayerPrefs.GetInt("numberOfBlobHolders", 0));
@@ -99,8 +114,8 @@ public class LabTests
         foreach (var glassesAndPrice in new[] { Tuple.Create(1, "100"), Tuple.Create(7, "300") })
         {
             Data.numberOfBlobHolders = glassesAndPrice.Item1;
-            GuiPanelManager.Instance.OpenPanel("Main Menu panel");
-            GuiPanelManager.Instance.OpenPanel("LaborContainer");
+            Click(lab.transform.parent, "BackButton");
+            Click(UnityEngine.Object.FindObjectOfType<MainMenuPanelController>(), "LabButton");
             Assert.Equal(glassesAndPrice.Item2, Price(lab.BlobHolders.Last()));
         }
     }
@@ -108,7 +123,8 @@ public class LabTests
     [Fact]
     public void FeedingAHungryCreatureItsLiquidRefillsItAndTheUpgradeRaisesEveryMaximum()
     {
-        BlobHolder bloop = OpenLab().BlobHolders[0];
+        BlobHolderManager lab = OpenLab();
+        BlobHolder bloop = lab.BlobHolders[0];
         FeederMachine feeder = FeederMachine.instance;
         // Three below its maximum Bloop asks for green; blue is spent and does not count.
         Assert.True(bloop.needFood.activeSelf);
@@ -121,13 +137,22 @@ public class LabTests
         Assert.False(bloop.needFood.activeSelf);
         Click(feeder, "VialButton1");
         Assert.Equal(7f, Data.greenLiquid);
+        // The glass button hides the selected glass, to show its creature bare.
+        Click(lab.transform.parent, "GlassButton");
+        Assert.False(Child<Transform>(bloop, "glass").gameObject.activeSelf);
 
         Profile.Instance.AddCoin(150);
-        feeder.UpgradeLiquid();
+        Click(feeder, "UpgradeButton");
         Assert.Equal(0, Data.coin);
         Assert.Equal(new[] { 15f, 15f, 20f, 15f, 15f }, new[] { Data.maxGreenLiquid, Data.maxBlueLiquid, Data.maxBlackLiquid, Data.maxRedLiquid, Data.maxWhiteLiquid });
         Assert.Equal(200, Data.liquidUpgradePrice);
         Assert.Equal(2, ProtectedPlayerPrefs.GetInt("currentLiquidLevel", 0));
+        // The creator machine sells the same upgrade.
+        CreatorMachine machine = OpenCreator(lab.BlobHolders[1]);
+        Profile.Instance.AddCoin(200);
+        Click(machine, "UpgradeButton");
+        Assert.Equal(20f, Data.maxGreenLiquid);
+        Assert.Equal(250, Data.liquidUpgradePrice);
     }
 
     [Fact]
@@ -209,24 +234,40 @@ public class LabTests
         Assert.Equal(5, Data.OwnBlobs[0].energy);
     }
 
-    /// <summary>Starts the game after the tutorial and opens the lab's glass carousel.</summary>
+    /// <summary>Starts the game after the tutorial and opens the lab's glass carousel from the main menu.</summary>
     private static BlobHolderManager OpenLab()
     {
         GameWorld.Start();
         Profile.Instance.tutorialState = TutorailStates.end;
-        GuiPanelManager.Instance.OpenPanel("LaborContainer");
-        Host.Run(0.5f);
+        Click(UnityEngine.Object.FindObjectOfType<MainMenuPanelController>(), "LabButton", 1, 0.5f);
         return BlobHolderManager.blobHolderManager;
     }
 
-    /// <summary>Selects the glass and opens the creator machine that fills it.</summary>
+    /// <summary>Taps the empty glass to select it, and again to open the creator machine that fills it.</summary>
     private static CreatorMachine OpenCreator(BlobHolder glass)
     {
-        glass.Select();
-        Host.Run(0.5f);
-        GuiPanelManager.Instance.OpenPanel("LaborPanel");
-        Host.Run(0.5f);
+        Tap(glass);
+        Tap(glass);
         return LaborPanel.Instance.creatorMachine;
+    }
+
+    private static void Tap(BlobHolder glass)
+    {
+        glass.GetComponent<Button>().onClick.Invoke();
+        Host.Run(0.5f);
+    }
+
+    /// <summary>The page-curl stand-in has no drag: the book is opened at the paper as a flip would.</summary>
+    private static void TurnTo(CreatorMachine machine, int paper)
+    {
+        machine.recipeBook.book.currentPaper = paper;
+        machine.recipeBook.book.UpdatePages();
+    }
+
+    /// <summary>Whether the right page in view shows its open (unlocked) view.</summary>
+    private static bool PageIsOpen(CreatorMachine machine)
+    {
+        return Child<Transform>(machine.GetComponentsInChildren<PageRight>().Single(), "unlockedPage").gameObject.activeSelf;
     }
 
     private static void Click(Component parent, string button, int times = 1, float wait = 1f)
