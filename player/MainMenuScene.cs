@@ -259,6 +259,8 @@ public static class MainMenuScene
                 Set(holders, "glassPrefab", MenuPrefabs.GlassPrefab);
                 Set(holders, "container", glasses.scroll.content);
                 Set(holders, "randomBlobBtn", randomButton);
+                // A slow glide of the carousel snaps to the nearest glass.
+                Host.AddPersistentListener(glasses.scroll.onValueChanged, position => holders.ValueChange());
             });
             Add<FeederMachine>(Ui(panel.transform, "FeederMachine"), feeder =>
             {
@@ -312,6 +314,11 @@ public static class MainMenuScene
                 Set(creator, "increaseUpgradePrice", 50);
                 Set(creator, "increaseLiquid", 5);
             });
+            // A page turn counts towards hiding the flip hint, moves the creator tutorial on and
+            // shows Try for the recipe page now open.
+            Host.AddPersistentListener(recipes.book.OnFlip, recipes.BookFliped);
+            Host.AddPersistentListener(recipes.book.OnFlip, panel.creatorMachine.HideSlideTutorial);
+            Host.AddPersistentListener(recipes.book.OnFlip, panel.creatorMachine.TryButtonSetter);
         });
     }
 

@@ -257,11 +257,15 @@ public class LabTests
         Host.Run(0.5f);
     }
 
-    /// <summary>The page-curl stand-in has no drag: the book is opened at the paper as a flip would.</summary>
+    /// <summary>Turns the book's pages, one swipe each, until the paper is open.</summary>
     private static void TurnTo(CreatorMachine machine, int paper)
     {
-        machine.recipeBook.book.currentPaper = paper;
-        machine.recipeBook.book.UpdatePages();
+        BookPro book = machine.recipeBook.book;
+        while (book.currentPaper != paper)
+        {
+            book.Flip(paper > book.currentPaper);
+        }
+        Host.Step();
     }
 
     /// <summary>Whether the right page in view shows its open (unlocked) view.</summary>

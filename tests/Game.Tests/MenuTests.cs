@@ -29,7 +29,7 @@ public class MenuTests
         // Each panel's own back button, or the device's back key where it has none.
         foreach (var (button, panel, back) in new[]
         {
-            ("PlayButton", "LevelPackSelectorPanel", "BackButton"), ("LabButton", "LaborContainer", null),
+            ("PlayButton", "LevelPackSelectorPanel", "BackButton"), ("LabButton", "LaborContainer", "BackButton"),
             ("OnlineButton", "OnlineLevels Panel", "BackButton"), ("OptionsButton", Options, "BackButton"), ("CreditsButton", "Credits Panel", null)
         })
         {
