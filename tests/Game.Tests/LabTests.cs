@@ -91,6 +91,22 @@ public class LabTests
         Assert.True(PageIsOpen(machine));
     }
 
+    /// <summary>J23: in the creator step, turning to the second recipe points at its unlock, and the unlock at its liquids.</summary>
+    [Fact]
+    public void TheCreatorTutorialGoesFromTheSecondRecipesPageToItsUnlockAndItsLiquids()
+    {
+        BlobHolderManager lab = OpenLab();
+        Profile.Instance.tutorialState = TutorailStates.laborCreator;
+        CreatorMachine machine = OpenCreator(lab.BlobHolders[1]);
+        TurnTo(machine, 2);
+        Host.Run(0.5f);
+        Assert.Equal("TutorialPopup", GuiPanelManager.Instance.GetTopPopup());
+        Assert.True(Highlighted(machine.GetComponentsInChildren<PageRight>().Single().unlockButton.transform));
+        Click(machine, "UnlockButton");
+        // Splash is three blue.
+        Assert.True(Highlighted(Child<Button>(machine, "VialButton2")));
+    }
+
     [Fact]
     public void ANewGlassCostsOneHundredPlusFiftyForEachGlassBeyondTwoAtMostThreeHundred()
     {
@@ -272,6 +288,12 @@ public class LabTests
     private static bool PageIsOpen(CreatorMachine machine)
     {
         return Child<Transform>(machine.GetComponentsInChildren<PageRight>().Single(), "unlockedPage").gameObject.activeSelf;
+    }
+
+    /// <summary>The tutorial lifts what it points at above the rest with a sorting Canvas.</summary>
+    private static bool Highlighted(Component target)
+    {
+        return target.GetComponent<Canvas>() != null;
     }
 
     private static void Click(Component parent, string button, int times = 1, float wait = 1f)
