@@ -405,9 +405,16 @@ public static class GamePrefabs
         GameObject itemSelector = Host.NewPrefab("ItemSelector");
         SpriteArt(itemSelector, new Vector2(Cell, Cell));
 
+        // The music and colour selectors sit in a panel that the Settings button opens (and
+        // closes), so that they show the loaded level's music and colour.
+        GameObject settings = Ui(t, "SettingsPanel", false);
+        GameObject settingsButton = Ui(t, "Settings");
+        settingsButton.AddComponent<Button>();
+        Wire<ToggleButton>(settingsButton, "onObject", settings, "state", 0);
+
         LevelCanvas canvas = Wire<LevelCanvas>(go,
-            "musicSelector", Selector<MusicSelectorSetup>(t, "MusicSelector"),
-            "colorSelector", Selector<ColorSelectorSetup>(t, "ColorSelector"),
+            "musicSelector", Selector<MusicSelectorSetup>(settings.transform, "MusicSelector"),
+            "colorSelector", Selector<ColorSelectorSetup>(settings.transform, "ColorSelector"),
             "startSelector", startSelector,
             "cameraSet", cameraSet,
             "paintToggle", Ui<Switch>(toolBar.transform, "Paint"),

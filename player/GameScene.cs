@@ -21,8 +21,9 @@ public static class GameScene
         cameraObject.tag = "MainCamera";
         cameraObject.transform.position = new Vector3(11f, 10f, -10f);
         cameraObject.AddComponent<Camera>();
-        // Its target is found at run time (CharacterHandler's character), so nothing is filled in.
-        cameraObject.AddComponent<CameraFollowTarget>();
+        // Its target is found at run time (CharacterHandler's character), so nothing is filled in;
+        // vertDamp paces the editor camera's pans.
+        cameraObject.AddComponent<CameraFollowTarget>().vertDamp = 1f;
 
         TubeSuckCamera tube = global::Build.Add<TubeSuckCamera>(global::Build.Object("TubeSuckCamera"));
         tube.tubeSuckCamera.gameObject.SetActive(false);
@@ -39,9 +40,11 @@ public static class GameScene
         PausePanel(panels);
         EnergyPopup(panels);
         MessagePopup(panels);
+        MainMenuScene.ShopPopup(panels);
         GamePrefabs.Wire<TutorialPopup>(global::Build.Ui(panels, "TutorialPopup", false), "id", "TutorialPopup");
-        GamePrefabs.Wire<DashIngamePanelManager>(gui, "initiallyOpen",
-            GamePrefabs.Wire<IntroAnimationPanel>(intro, "id", "Intro Panel"));
+        IntroAnimationPanel introPanel = GamePrefabs.Wire<IntroAnimationPanel>(intro, "id", "Intro Panel");
+        global::Build.Button(intro.transform, "SkipButton", introPanel.SkipIntroAnimation);
+        GamePrefabs.Wire<DashIngamePanelManager>(gui, "initiallyOpen", introPanel);
 
         // Tutorial and background before the objects their OnDisable reaches: a scene unload
         // destroys roots in creation order.
@@ -219,7 +222,8 @@ public static class GameScene
         Button revive = global::Build.Button(continuePanel.transform, "ContinueRevive", null);
         Spin spin = SpinWheel(winPanel.transform, new[] { spinButton, next, restart, menu });
 
-        ResultsPanelController results = GamePrefabs.Wire<ResultsPanelController>(go, "id", "Results Panel",
+        Animator animator = go.AddComponent<Animator>();
+        ResultsPanelController results = GamePrefabs.Wire<ResultsPanelController>(go, "id", "Results Panel", "animator", animator, "openAnimationState", "Open",
             "winPanel", winPanel, "continuePanel", continuePanel, "totalCandyText", totalCandy, "blueprintContainer", blueprints,
             "stars", stars, "progressbars", bars, "onlineStars", onlineStars, "onlineProgressbars", onlineBars,
             "nextButton", next, "restartButton", restart.gameObject, "mainMenuButton", menu.gameObject, "spinButton", spinButton,
@@ -231,8 +235,18 @@ public static class GameScene
             "collectedVial3CounterText", Counter(winPanel.transform, "Vial3"),
             "collectedVial4CounterText", Counter(winPanel.transform, "Vial4"),
             "collectedDnaCounterText", Counter(winPanel.transform, "Dna"));
-        global::Build.Add<ResultsPanelAnimator>(go);
-        global::Build.Set(go.GetComponent<ResultsPanelAnimator>(), "resultsPanelController", results);
+        ResultsPanelAnimator starBars = GamePrefabs.Wire<ResultsPanelAnimator>(go, "resultsPanelController", results);
+        // The open animation fills the next star bar at each of its events (OnOpened fills the first).
+        foreach (float time in new[] { 0.6f, 1.2f, 1.8f })
+        {
+            Host.AddAnimationEvent(animator, "Open", time, starBars.ResultsPanelProgressBarFill);
+        }
+        // An online level is rated from one to three before its menu button shows.
+        for (int score = 1; score <= 3; score++)
+        {
+            int rating = score;
+            global::Build.Button(results.rateLevel.transform, "Rate" + rating, () => results.Rate(rating));
+        }
 
         Host.AddPersistentListener(next.onClick, results.ButtonNextLevel);
         Host.AddPersistentListener(restart.onClick, results.ButtonReload);

@@ -97,6 +97,9 @@ public static class MainMenuScene
             Set(panel, "onlineDisable", Ui(panel.transform, "OnlineButtonDisabled"));
             Set(panel, "levelButton", Button(panel.transform, "MyLevelsButton", () => GuiPanelManager.Instance.OpenPanel("OwnLevels Panel")));
             Set(panel, "levelButtonDisable", Ui<Button>(panel.transform, "MyLevelsButtonDisabled"));
+            // The unlock animation, played when MyLevelsUnlocked turns true, swaps the buttons.
+            Host.AddAnimationEvent(panel.animator, "MyLevelsUnlocked", 0.5f, panel.SetMyLevels);
+            Host.AddAnimationEvent(panel.animator, "MyLevelsUnlocked", 1f, panel.SetMyLevelsDisable);
             Set(panel, "NoAdsBUtton", Button(panel.transform, "NoAdsButton", panel.NoAds).gameObject);
             Button(panel.transform, "CloudSaveButton", panel.CloudSave);
             Button(panel.transform, "OptionsButton", () => GuiPanelManager.Instance.OpenPanel("Options Panel"));
@@ -391,7 +394,7 @@ public static class MainMenuScene
     /// "Shop Popup": one section per page the code opens (coins, revive tokens, a liquid, a gate, a
     /// recipe), each with its ShopItems; an item's buy button calls OnBuy.
     /// </summary>
-    private static void ShopPopup(Transform panels)
+    public static void ShopPopup(Transform panels)
     {
         Panel<ShopPopupPanel>(panels, "Shop Popup", shop =>
         {

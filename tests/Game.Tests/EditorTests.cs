@@ -29,11 +29,19 @@ public class EditorTests
 
     private static bool Validated => ProtectedPlayerPrefs.GetBool("Track_Validated", false);
 
-    /// <summary>From the main menu: own levels, a nickname, a new level "Track" typed into the description panel, Build.</summary>
+    /// <summary>
+    /// From the main menu: My levels (unlocked by the options' developer button, shown by the menu's
+    /// unlock animation), a nickname, a new level "Track" typed into the description panel, Build.
+    /// </summary>
     private static void OpenEditor()
     {
         GameWorld.Start();
-        GuiPanelManager.Instance.OpenPanel("OwnLevels Panel");
+        MainMenuPanelController menu = UnityEngine.Object.FindObjectOfType<MainMenuPanelController>();
+        GameWorld.Press(menu, "OptionsButton");
+        GameWorld.Press(UnityEngine.Object.FindObjectOfType<OptionsPanelController>(), "UnlockMyLevelsButton");
+        Host.PressKey(KeyCode.Escape);
+        Host.Run(1f);
+        GameWorld.Press(menu, "MyLevelsButton");
         OnlineLevelTests.EnterNickname("Ann");
         OwnLevelPanelController.Instance.AddNewLevel();
         Enter(UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>().GetComponentInChildren<InputField>(), "Track");
@@ -124,6 +132,7 @@ public class EditorTests
         Drag(5, 6);
         Drag(5, 7);
         Assert.Equal(6 * Cell, Level.FinalPoint.position.y, 3);
+        Press("Settings");
         Canvas.GetComponentInChildren<MusicSelectorSetup>().GetComponentInParent<ScrollSnap>().ChangePage(2);
         Canvas.GetComponentInChildren<ColorSelectorSetup>().GetComponentInParent<ScrollSnap>().ChangePage(3);
         Press("save");
@@ -143,6 +152,8 @@ public class EditorTests
 
         Build();
         Assert.Equal(".PPP..", Row(1, 1, 6));
+        // The selectors show the reopened level's music and colour, and leave them as they were.
+        Press("Settings");
         Assert.Equal(new[] { 2, 3 }, new[] { Level.ActualLevel.music, Level.ActualLevel.color });
         Assert.Equal(6 * Cell, Level.FinalPoint.position.y, 3);
         Press("save");
@@ -232,6 +243,27 @@ public class EditorTests
         });
         Assert.DoesNotContain("Exception", log);
         Assert.Equal(new string('.', Level.Width), Row(0, 0, Level.Width));
+    }
+
+    /// <summary>A finger dragged across the screen in camera mode pans the view past the first screen's columns.</summary>
+    [Fact]
+    public void ACameraModeDragPansTheViewToFartherColumns()
+    {
+        OpenEditor();
+        Press("cameraSet");
+        Host.SetTouch(new Vector2(Screen.width * 0.9f, Screen.height / 2f), true);
+        Host.Step();
+        Host.SetTouch(new Vector2(Screen.width * 0.1f, Screen.height / 2f), true);
+        Host.Step();
+        Host.SetTouch(new Vector2(Screen.width * 0.1f, Screen.height / 2f), false);
+        Host.Run(1f);
+        Press("cameraSet");
+
+        Vector3 column14 = Camera.main.WorldToScreenPoint(Level.transform.position + new Vector3(14.5f * Cell, 1.5f * Cell));
+        Assert.InRange(column14.x, 0f, Screen.width);
+        Pick("Platforms", "Platform");
+        Drag(14, 1);
+        Assert.Equal("P", Row(1, 14, 1));
     }
 
     [Fact]

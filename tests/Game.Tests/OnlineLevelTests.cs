@@ -111,7 +111,7 @@ public class OnlineLevelTests : IDisposable
         Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f));
         ResultsPanelController results = Object.FindObjectOfType<ResultsPanelController>();
         Assert.True(results.rateLevel.activeSelf);
-        results.Rate(3);
+        GameWorld.Press(results, "Rate3");
         Assert.Equal(item.level._id + ",3,10*", Profile.Instance.GetPlayerData().ratedLevels);
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "mainMenu" && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelDescriptionPanel", 20f));
     }

@@ -45,20 +45,12 @@ public class PlayTests
         return Object.FindObjectOfType<ResultsPanelController>();
     }
 
-    /// <summary>
-    /// Touches the goal and waits for the results; then calls what the panel's open animation calls,
-    /// which fills one star bar per call.
-    /// </summary>
+    /// <summary>Touches the goal and waits for the results and the star bars their open animation fills.</summary>
     internal static ResultsPanelController Finish()
     {
         Touch(LevelManager.Instance.FinalPoint);
         ResultsPanelController results = AwaitResults();
-        for (int i = 0; i < 3; i++)
-        {
-            Host.Run(0.6f);
-            Object.FindObjectOfType<ResultsPanelAnimator>().ResultsPanelProgressBarFill();
-        }
-        Host.Run(0.6f);
+        Host.Run(2.4f);
         return results;
     }
 
@@ -107,6 +99,27 @@ public class PlayTests
     }
 
     [Fact]
+    public void TheIntroCanBeSkippedAndATapMakesTheCreatureJump()
+    {
+        GameWorld.Start();
+        Profile.Instance.tutorialState = TutorailStates.end;
+        Assert.True(LevelLoader.LoadLevel("w1_l04", 4, 0));
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "Game", 20f), "no Game scene");
+        Host.Step();
+        Assert.Equal("Intro Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Press(Object.FindObjectOfType<IntroAnimationPanel>(), "SkipButton");
+        Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+
+        Host.Run(1.2f);
+        Touch(Item(ItemType.Platform), true);
+        Assert.False(Character.jumped);
+        Host.SetTouch(new Vector2(Screen.width / 2f, Screen.height / 2f), true);
+        Host.Step();
+        Assert.True(Character.jumped);
+        Assert.True(Character.GetComponent<Rigidbody2D>().velocity.y > 0f);
+    }
+
+    [Fact]
     public void CheckpointContinueCostsRisingCoinsOrATokenAndRespawnsThere()
     {
         GameWorld.Start();
@@ -136,6 +149,7 @@ public class PlayTests
         Assert.Equal("21", results.checkpointCostText.text);
         Press(results, "ContinueCoins");
         Assert.Equal("Results Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.Equal("Shop Popup", GuiPanelManager.Instance.GetTopPopup());
         Press(results, "ContinueRevive");
         Assert.Equal(new[] { 0, 10 }, new[] { Data.reviveToken, Data.coin });
         Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());

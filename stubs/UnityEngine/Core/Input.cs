@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine: UnityEngine.Input, read by the game from the mouse and key state
-// the host sets (UnityEngine.StandIn.Host). A press or release shows as Down / Up during exactly one
-// frame: the first frame the host steps after setting it. There is no touch screen, axis device or
-// virtual button here.
+// Stand-in for the Unity engine: UnityEngine.Input, read by the game from the mouse, touch and key
+// state the host sets (UnityEngine.StandIn.Host). A press or release shows as Down / Up during exactly
+// one frame: the first frame the host steps after setting it. One finger: its touch is Began in that
+// first frame, then Moved or Stationary while held, Ended in the frame after the lift. There is no
+// axis device or virtual button here.
 using System;
 using System.Collections.Generic;
 
@@ -17,15 +18,19 @@ namespace UnityEngine
         private static readonly bool[] upThisFrame = new bool[MouseButtons];
         private static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
         private static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        private static bool fingerDown;
+        private static Vector2 fingerPosition;
+        private static int touches;
+        private static Touch touch;
 
         public static Vector3 mousePosition { get; internal set; }
 
         public static bool multiTouchEnabled { get; set; } = true;
 
-        public static int touchCount => 0;
+        public static int touchCount => touches;
 
-        /// <summary>There is no touch to get (touchCount is 0): an index out of range, as Unity reports it.</summary>
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        /// <summary>An index past touchCount is out of range, as Unity reports it.</summary>
+        public static Touch GetTouch(int index) => index >= 0 && index < touches ? touch : throw new ArgumentException("Index out of bounds.");
 
         public static bool GetMouseButton(int button) => heldThisFrame[button];
 
@@ -43,6 +48,12 @@ namespace UnityEngine
 
         internal static void PressKey(KeyCode key) => keysPressed.Add(key);
 
+        internal static void SetTouch(Vector2 position, bool down)
+        {
+            fingerPosition = position;
+            fingerDown = down;
+        }
+
         /// <summary>Start of a frame: turns what the host set since the last frame into this frame's state.</summary>
         internal static void BeginFrame()
         {
@@ -54,6 +65,11 @@ namespace UnityEngine
             }
             keysDown = keysPressed;
             keysPressed = new HashSet<KeyCode>();
+            bool wasDown = touches > 0 && touch.phase != TouchPhase.Ended;
+            TouchPhase phase = !fingerDown ? TouchPhase.Ended : !wasDown ? TouchPhase.Began
+                : fingerPosition != touch.position ? TouchPhase.Moved : TouchPhase.Stationary;
+            touches = fingerDown || wasDown ? 1 : 0;
+            touch = new Touch { position = fingerPosition, phase = phase };
         }
 
         internal static void Reset()
@@ -64,6 +80,8 @@ namespace UnityEngine
             }
             keysPressed.Clear();
             keysDown.Clear();
+            fingerDown = false;
+            touches = 0;
             mousePosition = Vector3.zero;
             multiTouchEnabled = true;
         }

@@ -501,7 +501,7 @@ namespace UnityEngine.StandIn
         private const int MaxFixedStepsPerFrame = 17;
 
         /// <summary>One frame: time and input, pending Starts, FixedUpdate (per fixedDeltaTime of game time passed), Update, coroutines,
-        /// LateUpdate, end-of-frame coroutines, destroys, then a pending scene load.</summary>
+        /// animation events, LateUpdate, end-of-frame coroutines, destroys, then a pending scene load.</summary>
         internal static void Step(float frameTime)
         {
             // What the host called between frames ran after the last frame's end: its destroys are
@@ -528,6 +528,7 @@ namespace UnityEngine.StandIn
             fixedTimeOwed = Math.Min(fixedTimeOwed, Time.fixedDeltaTime);
             SendToRunning("Update");
             Coroutines.Resume(false);
+            Animator.Advance();
             SendToRunning("LateUpdate");
             Coroutines.Resume(true);
             ProcessDestroys();

@@ -1,6 +1,6 @@
 // Stand-in host API: NOT part of Unity. What the Unity player does around the game's scripts,
 // for the start program (player/) and the tests: scene builders in place of scene files, prefab
-// registration, frame stepping, physics contacts, application events and input.
+// registration, frame stepping, physics contacts, application events, input and animation events.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -144,6 +144,16 @@ namespace UnityEngine.StandIn
 
         /// <summary>GetKeyDown(key) is true during the next frame.</summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);
+
+        /// <summary>Puts the finger on the screen at position (down true; again while down, moves it) or
+        /// lifts it (false): from the next frame on, touchCount and GetTouch(0) report it until the
+        /// frame after the lift.</summary>
+        public static void SetTouch(Vector2 position, bool down) => Input.SetTouch(position, down);
+
+        /// <summary>An event of the clip that plays on the animator's state, or when its bool parameter
+        /// turns true: call runs once time seconds of that clip have passed, as the clip's event would.</summary>
+        public static void AddAnimationEvent(Animator animator, string stateOrParameter, float time, Action call)
+            => animator.AddEvent(stateOrParameter, time, call);
 
         // ---- wiring ----
 

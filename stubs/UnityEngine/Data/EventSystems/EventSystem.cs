@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: EventSystem. Pointer events are not dispatched here (tests call
 // the handler methods directly); IsPointerOverGameObject asks the enabled GraphicRaycasters about
-// the mouse (there is no touch screen here).
+// the touch of that finger, else the mouse.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -25,11 +25,11 @@ namespace UnityEngine.EventSystems
             base.OnDisable();
         }
 
-        /// <summary>True when an enabled GraphicRaycaster finds a Graphic under the mouse.</summary>
+        /// <summary>True when an enabled GraphicRaycaster finds a Graphic under the finger pointerId's touch, else under the mouse.</summary>
         public bool IsPointerOverGameObject(int pointerId)
         {
             var eventData = new PointerEventData(this);
-            eventData.position = Input.mousePosition;
+            eventData.position = pointerId >= 0 && pointerId < Input.touchCount ? Input.GetTouch(pointerId).position : (Vector2)Input.mousePosition;
             var results = new List<RaycastResult>();
             foreach (GraphicRaycaster raycaster in FindObjectsOfType<GraphicRaycaster>())
             {
