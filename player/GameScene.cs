@@ -277,16 +277,11 @@ public static class GameScene
 
     private static void EnergyPopup(Transform panels)
     {
-        GameObject go = global::Build.Ui(panels, "EnergyPopup", false);
-        Button video = global::Build.Button(go.transform, "Video", null);
-        Button coin = global::Build.Button(go.transform, "Coin", null);
-        Button lab = global::Build.Button(go.transform, "Lab", null);
-        EnergyPopupController popup = GamePrefabs.Wire<EnergyPopupController>(go, "id", "Energy Popup",
-            "videoButton", video.gameObject, "coinButton", coin.gameObject, "labButton", lab.gameObject);
-        Host.AddPersistentListener(video.onClick, popup.BuyEnergyWithVideo);
-        Host.AddPersistentListener(coin.onClick, popup.BuyEnergyWithCoin);
-        Host.AddPersistentListener(lab.onClick, popup.OpenLab);
-        global::Build.Button(go.transform, "Close", popup.Close);
+        global::Build.Add<EnergyPopupController>(global::Build.Ui(panels, "EnergyPopup", false), popup =>
+        {
+            popup.id = "Energy Popup";
+            MainMenuScene.EnergyButtons(popup);
+        });
     }
 
     private static void MessagePopup(Transform panels)

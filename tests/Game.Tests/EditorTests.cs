@@ -43,7 +43,7 @@ public class EditorTests
         Host.Run(1f);
         GameWorld.Press(menu, "MyLevelsButton");
         OnlineLevelTests.EnterNickname("Ann");
-        OwnLevelPanelController.Instance.AddNewLevel();
+        GameWorld.Press(OwnLevelPanelController.Instance, "NewLevelButton");
         Enter(UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>().GetComponentInChildren<InputField>(), "Track");
         Build();
     }
@@ -62,7 +62,7 @@ public class EditorTests
     /// <summary>Build on the open description panel, then waits for the editor.</summary>
     private static void Build()
     {
-        UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>().Build();
+        GameWorld.Press(UnityEngine.Object.FindObjectOfType<LevelDescriptionPanelController>(), "BuildButton");
         Assert.True(Host.RunUntil(() => Canvas != null && Canvas.isActiveAndEnabled, 20f), "the editor did not open");
     }
 

@@ -54,7 +54,7 @@ public class OnlineLevelTests : IDisposable
         GameWorld.Press(OwnLevelPanelController.Instance, "NewLevelButton");
         BuildLevel("Rocket");
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && GameStateController.Instance.SceneMode == SceneMode.Edit, 20f));
-        LevelManager.Instance.SaveLevel();
+        GameWorld.Press(LevelCanvas.Instance, "save");
         SceneManager.LoadScene("mainMenu");
         Assert.True(Host.RunUntil(Program.MainMenuIsUp, 10f));
 
