@@ -80,7 +80,8 @@ public class MenuTests
         Profile.Instance.CalcualteStartsAllWorld();
         Reopen(MainMenu);
         Assert.True(Panel(MainMenu).animator.GetBool("MyLevelsUnlocked"));
-        Reopen(MainMenu);
+        // The unlock animation swaps the buttons in this session.
+        Host.Run(1f);
         Assert.False(Find(MainMenu, "MyLevelsButtonDisabled").activeSelf);
         Click(MainMenu, "MyLevelsButton");
         Assert.Equal("OwnLevels Panel", Current);
