@@ -70,7 +70,11 @@ public static class MainMenuScene
             Set(energy, "videoButton", Ui<Button>(energy.transform, "VideoButton").gameObject);
             Set(energy, "labButton", Button(energy.transform, "LabButton", energy.OpenLab).gameObject);
         });
-        Panel<CloudPopupController>(panels, "Cloud Popup");
+        Panel<CloudPopupController>(panels, "Cloud Popup", cloud =>
+        {
+            Button(cloud.transform, "UseCloudButton", cloud.UseCloud);
+            Button(cloud.transform, "UseLocalButton", cloud.UseLocal);
+        });
         Panel<MessagePopupController>(panels, "Message Popup", message =>
         {
             // The code opens it with no buttons or with Close.

@@ -5,7 +5,8 @@ using UnityEngine.StandIn;
 using Xunit;
 using static GameWorld;
 
-/// <summary>J21: the profile saved to and loaded from the Play services cloud save.</summary>
+/// <summary>J21: the profile saved to and loaded from the Play services cloud save, chosen by the
+/// Cloud Popup's buttons.</summary>
 public class CloudSaveTests
 {
     /// <summary>A fresh install with auto sync turned on in the options.</summary>
@@ -26,14 +27,21 @@ public class CloudSaveTests
         Profile.Instance.CalcualteStartsAllWorld();
         Data.coin = coins;
         Profile.Instance.Save(true);
+        Host.Step();
     }
 
-    private static CloudPopupController LoadCloudCopy()
+    private static void PressCloudSave()
     {
-        Data.CloudLoad();
+        Press(Object.FindObjectOfType<MainMenuPanelController>(), "CloudSaveButton");
         Host.Step();
-        Assert.Equal("Cloud Popup", GuiPanelManager.Instance.GetTopPopup());
-        return Object.FindObjectOfType<CloudPopupController>();
+    }
+
+    /// <summary>Presses the Cloud Popup's button once the popup is up and waits for the main menu it reloads.</summary>
+    private static void Choose(string button)
+    {
+        Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetTopPopup() == "Cloud Popup", 1f), "no Cloud Popup");
+        Press(Object.FindObjectOfType<CloudPopupController>(), button);
+        Assert.True(Host.RunUntil(Program.MainMenuIsUp, 10f));
     }
 
     [Fact]
@@ -41,9 +49,9 @@ public class CloudSaveTests
     {
         SaveToCloud(400);
 
-        StartWithAutoSync();
-        LoadCloudCopy().UseCloud();
-        Assert.True(Host.RunUntil(Program.MainMenuIsUp, 10f));
+        GameWorld.Start();
+        PressCloudSave();
+        Choose("UseCloudButton");
         Assert.Equal(400, Data.coin);
         Assert.Equal(3, Data.stars);
 
@@ -51,22 +59,37 @@ public class CloudSaveTests
         Assert.Equal(400, Data.coin);
     }
 
+    /// <summary>As the issue tells it: a device past the tutorial, behind the cloud, restarts.</summary>
     [Fact]
     public void ChoosingLocalKeepsItAndPutsItInTheCloud()
     {
         SaveToCloud(400);
 
         StartWithAutoSync();
+        Profile.Instance.tutorialState = TutorailStates.end;
         Data.coin = 50;
         Profile.Instance.Save();
-        LoadCloudCopy().UseLocal();
-        Assert.True(Host.RunUntil(Program.MainMenuIsUp, 10f));
+        GameWorld.Start(GameWorld.DataDir);
+        Choose("UseLocalButton");
         Assert.Equal(50, Data.coin);
         Assert.Equal(0, Data.stars);
 
-        Data.CloudLoad();
-        Host.Step();
+        // The cloud holds the local copy now: the next start offers nothing.
+        GameWorld.Start(GameWorld.DataDir);
+        Host.Run(0.1f);
         Assert.Null(GuiPanelManager.Instance.GetTopPopup());
         Assert.Equal(50, Data.coin);
+    }
+
+    [Fact]
+    public void TheCloudSaveButtonTurnsAutoSyncOnWhenTheCloudIsNotAhead()
+    {
+        GameWorld.Start();
+        Profile.Instance.Save(true);
+        Host.Step();
+
+        PressCloudSave();
+        Assert.Null(GuiPanelManager.Instance.GetTopPopup());
+        Assert.True(Data.autoSyncEnabled);
     }
 }

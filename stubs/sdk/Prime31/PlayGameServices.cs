@@ -1,8 +1,9 @@
 // Stand-in for the Prime31 Google Play Game Services plugin (Android): the player counts as
 // signed in (there is no sign-in screen here and the game never asks for one). Snapshots and
-// achievements are kept in memory for the life of the process; saves and loads answer at once
-// through GPGManager's events, loads from what was saved. The Play screens (snapshot list,
-// achievements, leaderboards) are not shown: what they would list is logged.
+// achievements are kept in memory for the life of the process; saves and loads answer through
+// GPGManager's events on the next frame, as the plugin does, loads from what was saved. The Play
+// screens (snapshot list, achievements, leaderboards) are not shown: what they would list is
+// logged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
