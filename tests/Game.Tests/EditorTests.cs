@@ -375,7 +375,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void ACollectedBlueprintUnlocksItsItemShownAsNewOnceAndNoAdBuysOne()
+    public void ACollectedBlueprintUnlocksItsItemShownAsNewOnceAndAVideoBuysOne()
     {
         OpenEditor();
         Assert.True(Entry("Jelly").GetComponent<itemElem>().locked.activeSelf);
@@ -395,7 +395,7 @@ public class EditorTests
         Entry("Pipe").GetComponent<Button>().onClick.Invoke();
         Press("positiveButton", Canvas.MessagePopup);
         Host.Run(1f);
-        Assert.Equal(0, ProtectedPlayerPrefs.GetInt("Blueprint_" + (int)UnlockableItems.Pipeline, 0));
+        Assert.Equal(2, ProtectedPlayerPrefs.GetInt("Blueprint_" + (int)UnlockableItems.Pipeline, 0));
         Assert.Equal(ItemType.Jelly, Canvas.SelectedItem);
     }
 }

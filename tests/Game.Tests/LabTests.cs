@@ -20,22 +20,12 @@ public class LabTests
     public void ARecipesMixFillsTheSelectedGlassWithAFullCreatureThatThenRuns()
     {
         BlobHolderManager lab = OpenLab();
-        // No ad: the random creature is not made and its cooldown does not start.
-        UnityEngine.Object.FindObjectOfType<RandomBlobTimer>().OnClick();
-        Host.Run(1.5f);
-        Assert.Equal("LaborContainer", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
-        Assert.False(ProtectedPlayerPrefs.HasKey("cooldown"));
-
         BlobHolder glass = lab.BlobHolders[1];
         CreatorMachine machine = OpenCreator(glass);
         // The book sells the Splash page for its 10 DNA.
         machine.recipeBook.book.GetComponentsInChildren<PageRight>(true).Single(p => p.recipeID == 1).Unlock();
         Assert.True(ConfigDatabase.Instance.mRepices[1].Owned);
         Assert.Equal(0, Data.recipeSnippet);
-        // Trying a creature needs an ad too.
-        machine.TryBlob();
-        Assert.Equal(HolderState.Empty, glass.State);
-        Assert.Equal(3, Data.OwnBlobs.Count);
 
         // Bloop is ten green; a drop taken out goes back to the stock.
         Click(machine, "VialButton1", 10);
@@ -151,7 +141,7 @@ public class LabTests
     }
 
     [Fact]
-    public void ARunSpendsOneEnergyAndAtZeroTheEnergyPopupSellsItForCoinsNotForAnAd()
+    public void ARunSpendsOneEnergyAndAtZeroTheEnergyPopupSellsItForCoins()
     {
         GameWorld.Start();
         Profile.Instance.tutorialState = TutorailStates.end;
@@ -168,12 +158,6 @@ public class LabTests
         Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
         Assert.False(LevelLoader.LoadLevel("w1_l01", 1, 0));
         EnergyPopupController popup = UnityEngine.Object.FindObjectOfType<EnergyPopupController>();
-        popup.BuyEnergyWithVideo();
-        Host.Run(1f);
-        Assert.Null(GuiPanelManager.Instance.GetTopPopup());
-        Assert.Equal(0, ProtectedPlayerPrefs.GetInt("energy_0", -1));
-
-        level.onClick.Invoke();
         Profile.Instance.AddCoin(ConfigDatabase.Instance.energyPrice);
         popup.BuyEnergyWithCoin();
         Assert.Equal(0, Data.coin);

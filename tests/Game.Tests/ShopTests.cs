@@ -2,13 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ALLETOR.GuiManager;
+using Protection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using static GameWorld;
 
-/// <summary>J18 shop, J19 rewarded ads, J20 daily reward and J25 achievements, from the main menu.</summary>
+/// <summary>J18 shop, J19 rewarded ads, J20 daily reward and J25 achievements, from the main menu and the Game scene.</summary>
 public class ShopTests
 {
     /// <summary>Opens the shop on a page as the menu does and presses one of its items.</summary>
@@ -66,17 +67,22 @@ public class ShopTests
     }
 
     [Fact]
-    public void AnAdOfferGrantsNothingAndRealMoneyAndRestoreFailThroughTheMessagePopup()
+    public void VideoOffersGrantOnceEachAndRealMoneyAndRestoreFailThroughTheMessagePopup()
     {
         GameWorld.Start();
 
         Buy(ShopPopupType.coin, "FreeCoins");
-        Assert.Equal(0, Data.coin);
+        Host.Run(0.1f);
+        Assert.Equal(50, Data.coin);
+        // A new video has loaded after the first one.
+        Buy(ShopPopupType.reviveTokken, "FreeToken");
+        Host.Run(0.1f);
+        Assert.Equal(1, Data.reviveToken);
         Assert.Equal("Shop Popup", GuiPanelManager.Instance.GetTopPopup());
 
         Buy(ShopPopupType.coin, "CoinPackLite");
         Assert.Equal("Not initialized", MessageShown());
-        Assert.Equal(0, Data.coin);
+        Assert.Equal(50, Data.coin);
 
         GuiPanelManager.Instance.CloseAllPopup(true);
         GuiPanelManager.Instance.OpenPanel("Options Panel");
@@ -101,26 +107,76 @@ public class ShopTests
         Assert.Equal("Message Popup", GuiPanelManager.Instance.GetTopPopup());
     }
 
-    /// <summary>The lab's and the energy popup's ad offers are in LabTests.</summary>
+    /// <summary>The item of that type first found in the running level.</summary>
+    private static LevelItem Item(ItemType type)
+    {
+        return Object.FindObjectsOfType<LevelItem>().First(i => i.Type == type);
+    }
+
+    /// <summary>A won run with one coin: the results' spin, pressed, plays a video and then turns.</summary>
     [Fact]
-    public void MenuAdOffersWithNoAdGrantNothing()
+    public void TheSpinAfterAWinMultipliesTheRunsCoinsOnce()
     {
         GameWorld.Start();
-        Profile.Instance.tutorialState = TutorailStates.end;
-        GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
-        Host.Run(0.5f);
-        foreach (RewardContainer chest in Object.FindObjectsOfType<RewardContainer>())
+        PlayTests.Play("w1_l04", 4, 0);
+        Touch(Item(ItemType.PickupCoin));
+        ResultsPanelController results = PlayTests.Finish();
+        int coins = Data.coin;
+        Assert.Equal(1, GameStateController.Instance.ActualCoin);
+        Assert.True(results.spinButton.interactable);
+
+        string log = Logged(() =>
         {
-            chest.DoubleRewards();
-        }
-        Host.Run(0.5f);
-        Assert.Equal(0, Data.coin);
-        Assert.Equal("mainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Press(results, "SpinButton");
+            Host.Run(6f);
+        });
+        // The player's wheel: x1, x2, x3, x5.
+        int multiplier = new[] { 1, 2, 3, 5 }[int.Parse(Regex.Match(log, @"spin sector =(\d)").Groups[1].Value)];
+        Assert.Single(Regex.Matches(log, "video-ad-watched"));
+        Assert.Equal(multiplier, GameStateController.Instance.ActualCoin);
+        Assert.Equal(coins + multiplier - 1, Data.coin);
     }
 
     [Fact]
+    public void AContinueByVideoGivesFourTokensAndRespawnsAtTheCheckpoint()
+    {
+        GameWorld.Start();
+        PlayTests.Play("w1_l04", 4, 0);
+        CheckPoint checkpoint = Object.FindObjectOfType<CheckPoint>();
+        Touch(checkpoint);
+        Touch(Item(ItemType.Spike), true);
+        Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f));
+
+        Press(Object.FindObjectOfType<ResultsPanelController>(), "ContinueVideo");
+        Host.Run(1.2f);
+        Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.Equal(4, Data.reviveToken);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(checkpoint.spawnPoint.position, Character.transform.position);
+    }
+
+    /// <summary>Out of energy after a win, Restart opens the Game scene's energy popup; its video refills and restarts.</summary>
+    [Fact]
+    public void EnergyByVideoRefillsAndTheLevelRestarts()
+    {
+        GameWorld.Start();
+        PlayTests.Play("w1_l04", 4, 0);
+        ProtectedPlayerPrefs.SetInt("energy_0", 0);
+        ResultsPanelController results = PlayTests.Finish();
+        Press(results, "Restart");
+        Assert.Equal("Energy Popup", GuiPanelManager.Instance.GetTopPopup());
+
+        Press(Object.FindObjectOfType<EnergyPopupController>(), "Video");
+        AwaitRun();
+        // The recipe's 5, less the one the restart takes.
+        Assert.Equal(4, ProtectedPlayerPrefs.GetInt("energy_0", -1));
+    }
+
+    /// <summary>The one test of the no-ad branches: the ad network finds no ad for this start.</summary>
+    [Fact]
     public void ContinueWithNoAdResumesTheGameAndTheSpinDoesNotTurn()
     {
+        ByteDance.Union.AdNative.TestNextLoaderFindsNoAd();
         GameWorld.Start();
         Assert.True(LevelLoader.LoadLevel("w1_l02", 2, 0, false));
         AwaitRun();
@@ -138,7 +194,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void DailyChestIsDueOnFirstStartNeedsAnAdAndCountsDownTheDayAfterOpeningAcrossARestart()
+    public void DailyChestIsDueOnFirstStartOpensByAVideoAndCountsDownTheDayAfterOpeningAcrossARestart()
     {
         GameWorld.Start();
         DailyRewardContainer crate = Object.FindObjectOfType<DailyRewardContainer>();
@@ -147,16 +203,14 @@ public class ShopTests
         Assert.Equal(LocalizationManager.Instance.GetString("ID_OPEN"), crate.containerTimer.text);
         Assert.True(button.interactable);
 
-        long due = Data.nextOpening;
-        string log = Logged(() => button.onClick.Invoke());
-        Host.Step();
-        Assert.Single(Regex.Matches(log, "viewVideoAds {type=dailyReward, result=False"));
-        Assert.Equal(due, Data.nextOpening);
-        Assert.Equal(0, Data.coin);
-        Assert.Null(GuiPanelManager.Instance.GetTopPopup());
+        string log = Logged(() =>
+        {
+            button.onClick.Invoke();
+            Host.Run(0.1f);
+        });
+        Assert.Single(Regex.Matches(log, "viewVideoAds {type=dailyReward, result=True"));
 
         // Opened, it is due again 24 hours later, also after a restart.
-        Profile.Instance.DailyReward.OpenCrate();
         Host.ApplicationQuit();
         GameWorld.Start(GameWorld.DataDir);
         crate = Object.FindObjectOfType<DailyRewardContainer>();

@@ -1,5 +1,11 @@
-// Stand-in for the ByteDance.Union (Pangle) ads SDK: the ad loader. No ad is ever available here:
-// every load answers at once through the listener's OnError with the SDK's "no ad" code.
+// Stand-in for the ByteDance.Union (Pangle) ads SDK: the ad loader. Every load answers on the next
+// frame, as the SDK does, through its listener: a rewarded-video request loads a video (the slot's
+// reward, played to the end when shown); a native (interstitial) request is never filled and
+// answers OnError with the SDK's "no ad" code. Only a test's own call to TestNextLoaderFindsNoAd
+// makes a request find no ad: then every request of the next loader made does; nothing in the game
+// or the player calls it.
+using System.Collections;
+
 namespace ByteDance.Union
 {
     public class AdNative
@@ -9,19 +15,45 @@ namespace ByteDance.Union
         /// </summary>
         private const int NoAd = 20001;
 
+        private static bool nextFindsNoAd;
+
+        private readonly bool findsNoAd;
+
+        public AdNative()
+        {
+            findsNoAd = nextFindsNoAd;
+            nextFindsNoAd = false;
+        }
+
+        /// <summary>
+        /// Test hook: every request of the next loader that SDK.CreateAdNative makes finds no ad.
+        /// </summary>
+        public static void TestNextLoaderFindsNoAd()
+        {
+            nextFindsNoAd = true;
+        }
+
         public void LoadRewardVideoAd(AdSlot adSlot, IRewardVideoAdListener listener)
         {
-            listener.OnError(NoAd, NoAdMessage(adSlot));
+            Answers.Later(findsNoAd ? NotFilled(adSlot, listener.OnError) : Loaded(adSlot, listener));
         }
 
         public void LoadNativeAd(AdSlot adSlot, INativeAdListener listener)
         {
-            listener.OnError(NoAd, NoAdMessage(adSlot));
+            Answers.Later(NotFilled(adSlot, listener.OnError));
         }
 
-        private static string NoAdMessage(AdSlot adSlot)
+        private static IEnumerator Loaded(AdSlot adSlot, IRewardVideoAdListener listener)
         {
-            return "no ad for code id " + adSlot.codeId;
+            yield return null;
+            listener.OnRewardVideoAdLoad(new RewardVideoAd(adSlot));
+            listener.OnRewardVideoCached();
+        }
+
+        private static IEnumerator NotFilled(AdSlot adSlot, System.Action<int, string> onError)
+        {
+            yield return null;
+            onError(NoAd, "no ad for code id " + adSlot.codeId);
         }
     }
 }

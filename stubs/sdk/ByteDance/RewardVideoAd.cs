@@ -1,15 +1,21 @@
-// Stand-in for the ByteDance.Union (Pangle) ads SDK: a loaded rewarded video. No ad ever loads
-// here, so the SDK never hands one out; were one shown, there is no video to play, and the
-// interaction listener hears OnVideoError.
+// Stand-in for the ByteDance.Union (Pangle) ads SDK: a loaded rewarded video. Shown, it plays to
+// the end over the next frames and reports to its interaction listener what a watched video
+// reports: shown, then completed, reward verified (the slot's reward) and closed. A video plays
+// once; shown again, it reports OnVideoError.
+using System.Collections;
+
 namespace ByteDance.Union
 {
     public class RewardVideoAd
     {
+        private readonly AdSlot slot;
         private IRewardAdInteractionListener interactionListener;
         private IAppDownloadListener downloadListener;
+        private bool shown;
 
-        private RewardVideoAd()
+        internal RewardVideoAd(AdSlot slot)
         {
+            this.slot = slot;
         }
 
         public void SetRewardAdInteractionListener(IRewardAdInteractionListener listener)
@@ -24,8 +30,27 @@ namespace ByteDance.Union
 
         public void ShowRewardVideoAd()
         {
-            if (interactionListener != null)
-                interactionListener.OnVideoError();
+            Answers.Later(Play(interactionListener, shown));
+            shown = true;
+        }
+
+        private IEnumerator Play(IRewardAdInteractionListener listener, bool again)
+        {
+            yield return null;
+            if (listener == null)
+            {
+                yield break;
+            }
+            if (again)
+            {
+                listener.OnVideoError();
+                yield break;
+            }
+            listener.OnAdShow();
+            yield return null;
+            listener.OnVideoComplete();
+            listener.OnRewardVerify(true, slot.rewardAmount, slot.rewardName);
+            listener.OnAdClose();
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the ByteDance.Union (Pangle) ads SDK: a splash ad. No ad ever loads here, so no
-// instance is ever handed to the game; the type exists for the listener interfaces that name it.
+// Stand-in for the ByteDance.Union (Pangle) ads SDK: a splash ad. The loader takes no request for
+// this kind, so no instance is ever handed to the game; the type exists for the listener interfaces
+// that name it.
 namespace ByteDance.Union
 {
     public class SplashAd
