@@ -73,7 +73,11 @@ public static class MainMenuScene
 
         ShopPopup(panels);
         Panel<EnergyPopupController>(panels, "Energy Popup", EnergyButtons);
-        Panel<CloudPopupController>(panels, "Cloud Popup");
+        Panel<CloudPopupController>(panels, "Cloud Popup", cloud =>
+        {
+            Button(cloud.transform, "UseCloudButton", cloud.UseCloud);
+            Button(cloud.transform, "UseLocalButton", cloud.UseLocal);
+        });
         Panel<MessagePopupController>(panels, "Message Popup", message =>
         {
             // The code opens it with no buttons or with Close; a tap on its background closes it too.

@@ -19,23 +19,12 @@ public class LabTests
     [Fact]
     public void ARecipesMixFillsTheSelectedGlassWithAFullCreatureThatThenRuns()
     {
-        BlobHolderManager lab = OpenLab();
-        // No ad: the random creature is not made and its cooldown does not start.
-        Click(lab.transform.parent, "RandomBlobButton", 1, 1.5f);
-        Assert.Equal("LaborContainer", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
-        Assert.False(ProtectedPlayerPrefs.HasKey("cooldown"));
-
-        BlobHolder glass = lab.BlobHolders[1];
+        BlobHolder glass = OpenLab().BlobHolders[1];
         CreatorMachine machine = OpenCreator(glass);
         // Bloop is ten green; a drop taken out goes back to the stock.
-        TurnTo(machine, 1);
         Click(machine, "VialButton1", 10);
         Click(machine, "MachineVial1");
         Assert.Equal(1f, Data.greenLiquid);
-        // Trying the open page's creature needs an ad too.
-        Click(machine, "TryButton");
-        Assert.Equal(HolderState.Empty, glass.State);
-        Assert.Equal(3, Data.OwnBlobs.Count);
         Click(machine, "VialButton1");
         Click(machine, "CreateButton", 1, 4f);
 
@@ -46,6 +35,26 @@ public class LabTests
         Click(machine, "PlayButton");
         Assert.Equal(1, Data.selectedBlobId);
         Assert.Equal("LevelSelectorPanel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+    }
+
+    /// <summary>After a video, the random button brews a random recipe's trial creature into the first empty glass, and Try the open page's.</summary>
+    [Fact]
+    public void TheRandomAndTheTrialCreaturesComeByAVideo()
+    {
+        BlobHolderManager lab = OpenLab();
+        Click(lab.transform.parent, "RandomBlobButton", 1, 4f);
+        BlobStruct random = lab.BlobHolders[1].mBlob;
+        Assert.Equal((HolderState.Used, true, 1), (random.state, random.trialBlob, random.energy));
+        Assert.InRange(random.recipeId, 1, ConfigDatabase.Instance.mRepices.Length - 1);
+        Assert.True(ProtectedPlayerPrefs.HasKey("cooldown"));
+
+        Click(LaborPanel.Instance, "CloseButton");
+        CreatorMachine machine = OpenCreator(lab.BlobHolders[2]);
+        TurnTo(machine, 1);
+        Click(machine, "TryButton", 1, 4f);
+        BlobStruct trial = lab.BlobHolders[2].mBlob;
+        Assert.Equal((HolderState.Used, true, 0), (trial.state, trial.trialBlob, trial.recipeId));
+        Assert.Equal(10f, Data.greenLiquid);
     }
 
     [Fact]
@@ -192,13 +201,13 @@ public class LabTests
     }
 
     [Fact]
-    public void ARunSpendsOneEnergyAndAtZeroTheEnergyPopupSellsItForCoinsNotForAnAd()
+    public void ARunSpendsOneEnergyAndAtZeroTheEnergyPopupSellsItForCoins()
     {
         GameWorld.Start();
         Profile.Instance.tutorialState = TutorailStates.end;
         ProtectedPlayerPrefs.SetInt("energy_0", 0);
-        GuiPanelManager.Instance.OpenPanel("LevelPackSelectorPanel");
-        LevelPackSelectorPanel.Instance.worldButtons[0].OpenPack();
+        Press(UnityEngine.Object.FindObjectOfType<MainMenuPanelController>(), "PlayButton");
+        LevelPackSelectorPanel.Instance.worldButtons[0].GetComponent<Button>().onClick.Invoke();
         Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 10f));
         Button level = LevelButtonManager.Instance.initializedLevelButtons["w1_l01"].GetComponent<Button>();
 
@@ -208,15 +217,8 @@ public class LabTests
         Assert.False(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Loading, 5f));
         Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
         Assert.False(LevelLoader.LoadLevel("w1_l01", 1, 0));
-        EnergyPopupController popup = UnityEngine.Object.FindObjectOfType<EnergyPopupController>();
-        popup.BuyEnergyWithVideo();
-        Host.Run(1f);
-        Assert.Null(GuiPanelManager.Instance.GetTopPopup());
-        Assert.Equal(0, ProtectedPlayerPrefs.GetInt("energy_0", -1));
-
-        level.onClick.Invoke();
         Profile.Instance.AddCoin(ConfigDatabase.Instance.energyPrice);
-        popup.BuyEnergyWithCoin();
+        Press(UnityEngine.Object.FindObjectOfType<EnergyPopupController>(), "CoinButton");
         Assert.Equal(0, Data.coin);
         Assert.Equal(5, ProtectedPlayerPrefs.GetInt("energy_0", -1));
         // The bought energy starts the run, which takes one and restarts the refill clock.
