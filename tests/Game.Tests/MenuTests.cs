@@ -210,7 +210,7 @@ public class MenuTests
         Touch(LevelManager.Instance.FinalPoint);
         Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 10f), "no results");
         Host.Run(3f);
-        UnityEngine.Object.FindObjectOfType<Spin>().SpinButton();
+        Press(UnityEngine.Object.FindObjectOfType<ResultsPanelController>(), "SpinButton");
         Assert.True(Host.RunUntil(() => Profile.Instance.tutorialState != TutorailStates.levlup, 20f), "the spin did not end the level-up step");
         Assert.Equal(TutorailStates.laborFeed, Profile.Instance.tutorialState);
         Assert.Equal((int)TutorailStates.laborFeed, ProtectedPlayerPrefs.GetInt("tutorial", -1));

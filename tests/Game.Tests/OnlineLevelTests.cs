@@ -189,8 +189,9 @@ public class OnlineLevelTests : IDisposable
         Assert.Equal(coins + 50, Profile.Instance.GetPlayerData().coin);
         // A day after the opening:
         ProtectedPlayerPrefs.SetLong("rewardContainer_lastTime_opened0", DateTime.Now.AddDays(-1).ToBinary());
-        OpenChest();
-        Assert.Equal(coins + 100, Profile.Instance.GetPlayerData().coin);
+        // This time a video doubles the rewards.
+        OpenChest(true);
+        Assert.Equal(coins + 150, Profile.Instance.GetPlayerData().coin);
     }
 
     [Fact]
@@ -311,13 +312,18 @@ public class OnlineLevelTests : IDisposable
         return id;
     }
 
-    /// <summary>Opens the online panel afresh and taps the first chest, then closes the chest.</summary>
-    private static void OpenChest()
+    /// <summary>Opens the online panel afresh and taps the first chest, doubles its rewards when asked, then closes the chest.</summary>
+    private static void OpenChest(bool doubled = false)
     {
         GuiPanelManager.Instance.OpenPanel("Main Menu panel");
         GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
         RewardContainer chest = Object.FindObjectsOfType<RewardContainer>().Single(c => c.name == "Chest1");
         chest.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        if (doubled)
+        {
+            GameWorld.Press(chest, "DoubleButton");
+            Host.Run(0.1f);
+        }
         GameWorld.Press(chest, "CloseButton");
     }
 }

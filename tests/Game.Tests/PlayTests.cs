@@ -26,7 +26,7 @@ public class PlayTests
     }
 
     /// <summary>The k-th item of the type from the left.</summary>
-    private static LevelItem Item(ItemType type, int k = 0)
+    internal static LevelItem Item(ItemType type, int k = 0)
     {
         return LevelManager.Instance.GetComponentsInChildren<LevelItem>(true).Where(i => i.Type == type).OrderBy(i => i.PosX).ElementAt(k);
     }

@@ -85,9 +85,8 @@ public class ShopTests
         Assert.Equal(50, Data.coin);
 
         GuiPanelManager.Instance.CloseAllPopup(true);
-        GuiPanelManager.Instance.OpenPanel("Options Panel");
-        Host.Step();
-        Object.FindObjectOfType<OptionsPanelController>().ButtonRestorePurchases();
+        Press(Object.FindObjectOfType<MainMenuPanelController>(), "OptionsButton");
+        Press(Object.FindObjectOfType<OptionsPanelController>(), "RestorePurchasesButton");
         Assert.Equal("Not initialized", MessageShown());
         Assert.True(Data.infiniteNoADS);
     }
@@ -107,19 +106,13 @@ public class ShopTests
         Assert.Equal("Message Popup", GuiPanelManager.Instance.GetTopPopup());
     }
 
-    /// <summary>The item of that type first found in the running level.</summary>
-    private static LevelItem Item(ItemType type)
-    {
-        return Object.FindObjectsOfType<LevelItem>().First(i => i.Type == type);
-    }
-
     /// <summary>A won run with one coin: the results' spin, pressed, plays a video and then turns.</summary>
     [Fact]
     public void TheSpinAfterAWinMultipliesTheRunsCoinsOnce()
     {
         GameWorld.Start();
         PlayTests.Play("w1_l04", 4, 0);
-        Touch(Item(ItemType.PickupCoin));
+        Touch(PlayTests.Item(ItemType.PickupCoin));
         ResultsPanelController results = PlayTests.Finish();
         int coins = Data.coin;
         Assert.Equal(1, GameStateController.Instance.ActualCoin);
@@ -144,7 +137,7 @@ public class ShopTests
         PlayTests.Play("w1_l04", 4, 0);
         CheckPoint checkpoint = Object.FindObjectOfType<CheckPoint>();
         Touch(checkpoint);
-        Touch(Item(ItemType.Spike), true);
+        Touch(PlayTests.Item(ItemType.Spike), true);
         Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f));
 
         Press(Object.FindObjectOfType<ResultsPanelController>(), "ContinueVideo");
@@ -178,19 +171,28 @@ public class ShopTests
     {
         ByteDance.Union.AdNative.TestNextLoaderFindsNoAd();
         GameWorld.Start();
-        Assert.True(LevelLoader.LoadLevel("w1_l02", 2, 0, false));
-        AwaitRun();
-        var results = (ResultsPanelController)GuiPanelManager.Instance.GetLoadedPanelWithId("Results Panel");
+        PlayTests.Play("w1_l04", 4, 0);
+        Touch(Object.FindObjectOfType<CheckPoint>());
+        Touch(PlayTests.Item(ItemType.Spike), true);
+        Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f));
+        ResultsPanelController results = Object.FindObjectOfType<ResultsPanelController>();
 
-        string log = Logged(results.ButtonContinueFromCheckPointVideo);
+        string log = Logged(() =>
+        {
+            Press(results, "ContinueVideo");
+            Host.Run(0.1f);
+        });
         Assert.Single(Regex.Matches(log, "type=buttonContinueFromCheckPointVideo, result=False"));
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0, Data.reviveToken);
 
-        Spin spin = results.GetComponentInChildren<Spin>(true);
-        spin.VideoSpin();
-        Host.Step();
-        Assert.False(spin.spinAnim.GetBool("open"));
+        // No thanks restarts the level in place.
+        Press(results, "NoThanks");
+        Host.Run(1.2f);
+        results = PlayTests.Finish();
+        Press(results, "SpinButton");
+        Host.Run(0.1f);
+        Assert.False(results.GetComponentInChildren<Spin>().spinAnim.GetBool("open"));
     }
 
     [Fact]
@@ -203,12 +205,24 @@ public class ShopTests
         Assert.Equal(LocalizationManager.Instance.GetString("ID_OPEN"), crate.containerTimer.text);
         Assert.True(button.interactable);
 
+        Data.coin = 0;
+        Data.greenLiquid = Data.blueLiquid = Data.blackLiquid = Data.redLiquid = Data.whiteLiquid = 0;
         string log = Logged(() =>
         {
             button.onClick.Invoke();
             Host.Run(0.1f);
         });
         Assert.Single(Regex.Matches(log, "viewVideoAds {type=dailyReward, result=True"));
+        // The reward shown is granted, and a second video grants it again and shows it doubled.
+        OnlineRewardItem reward = crate.GetComponentsInChildren<OnlineRewardItem>().Single();
+        int amount = reward.InitializedAmount;
+        Assert.Equal(amount, Data.coin + Data.greenLiquid + Data.blueLiquid + Data.blackLiquid + Data.redLiquid + Data.whiteLiquid);
+        Press(crate, "DoubleButton");
+        Host.Run(0.1f);
+        Assert.Equal(2 * amount, Data.coin + Data.greenLiquid + Data.blueLiquid + Data.blackLiquid + Data.redLiquid + Data.whiteLiquid);
+        Assert.Equal(2 * amount, reward.InitializedAmount);
+        Press(crate, "CloseButton");
+        Assert.Empty(crate.GetComponentsInChildren<OnlineRewardItem>());
 
         // Opened, it is due again 24 hours later, also after a restart.
         Host.ApplicationQuit();
