@@ -13,9 +13,8 @@ public class CloudSaveTests
     private static void StartWithAutoSync()
     {
         GameWorld.Start();
-        GuiPanelManager.Instance.OpenPanel("Options Panel");
-        Host.Step();
-        Object.FindObjectOfType<OptionsPanelController>().OnAutoSyncToggle(1);
+        Press(Object.FindObjectOfType<MainMenuPanelController>(), "OptionsButton");
+        Press(Object.FindObjectOfType<OptionsPanelController>(), "AutoSyncToggle");
         Assert.True(Data.autoSyncEnabled);
     }
 
