@@ -39,7 +39,7 @@ public class PlayTests
         }
     }
 
-    private static ResultsPanelController AwaitResults()
+    internal static ResultsPanelController AwaitResults()
     {
         Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f), "no results");
         return Object.FindObjectOfType<ResultsPanelController>();

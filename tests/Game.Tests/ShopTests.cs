@@ -130,17 +130,21 @@ public class ShopTests
         Assert.Equal(coins + multiplier - 1, Data.coin);
     }
 
+    /// <summary>A run that dies on a spike past the checkpoint; returns the results offering the continue.</summary>
+    private static ResultsPanelController DieAfterTheCheckpoint(out CheckPoint checkpoint)
+    {
+        PlayTests.Play("w1_l04", 4, 0);
+        checkpoint = (CheckPoint)PlayTests.Item(ItemType.Checkpoint);
+        Touch(checkpoint);
+        Touch(PlayTests.Item(ItemType.Spike), true);
+        return PlayTests.AwaitResults();
+    }
+
     [Fact]
     public void AContinueByVideoGivesFourTokensAndRespawnsAtTheCheckpoint()
     {
         GameWorld.Start();
-        PlayTests.Play("w1_l04", 4, 0);
-        CheckPoint checkpoint = Object.FindObjectOfType<CheckPoint>();
-        Touch(checkpoint);
-        Touch(PlayTests.Item(ItemType.Spike), true);
-        Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f));
-
-        Press(Object.FindObjectOfType<ResultsPanelController>(), "ContinueVideo");
+        Press(DieAfterTheCheckpoint(out CheckPoint checkpoint), "ContinueVideo");
         Host.Run(1.2f);
         Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
         Assert.Equal(4, Data.reviveToken);
@@ -171,11 +175,7 @@ public class ShopTests
     {
         ByteDance.Union.AdNative.TestNextLoaderFindsNoAd();
         GameWorld.Start();
-        PlayTests.Play("w1_l04", 4, 0);
-        Touch(Object.FindObjectOfType<CheckPoint>());
-        Touch(PlayTests.Item(ItemType.Spike), true);
-        Assert.True(Host.RunUntil(() => GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "Results Panel", 5f));
-        ResultsPanelController results = Object.FindObjectOfType<ResultsPanelController>();
+        ResultsPanelController results = DieAfterTheCheckpoint(out _);
 
         string log = Logged(() =>
         {
@@ -216,10 +216,11 @@ public class ShopTests
         // The reward shown is granted, and a second video grants it again and shows it doubled.
         OnlineRewardItem reward = crate.GetComponentsInChildren<OnlineRewardItem>().Single();
         int amount = reward.InitializedAmount;
-        Assert.Equal(amount, Data.coin + Data.greenLiquid + Data.blueLiquid + Data.blackLiquid + Data.redLiquid + Data.whiteLiquid);
+        System.Func<float> stock = () => Data.coin + Data.greenLiquid + Data.blueLiquid + Data.blackLiquid + Data.redLiquid + Data.whiteLiquid;
+        Assert.Equal(amount, stock());
         Press(crate, "DoubleButton");
         Host.Run(0.1f);
-        Assert.Equal(2 * amount, Data.coin + Data.greenLiquid + Data.blueLiquid + Data.blackLiquid + Data.redLiquid + Data.whiteLiquid);
+        Assert.Equal(2 * amount, stock());
         Assert.Equal(2 * amount, reward.InitializedAmount);
         Press(crate, "CloseButton");
         Assert.Empty(crate.GetComponentsInChildren<OnlineRewardItem>());
