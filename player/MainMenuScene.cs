@@ -460,12 +460,13 @@ public static class MainMenuScene
 
     /// <summary>
     /// "Shop Popup": one section per page the code opens (coins, revive tokens, a liquid, a gate, a
-    /// recipe), each with its ShopItems; an item's buy button calls OnBuy.
+    /// recipe), each with its ShopItems; an item's buy button calls OnBuy. CloseButton closes it.
     /// </summary>
     public static void ShopPopup(Transform panels)
     {
         Panel<ShopPopupPanel>(panels, "Shop Popup", shop =>
         {
+            Button(shop.transform, "CloseButton", shop.CloseThis);
             Set(shop, "sections", new List<ShopPopupPanel.Section>
             {
                 Section(shop.transform, ShopPopupType.coin,

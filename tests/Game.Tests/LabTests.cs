@@ -58,6 +58,19 @@ public class LabTests
     }
 
     [Fact]
+    public void BackFromTheLabAfterTheCreatorMachineLeadsToTheMainMenu()
+    {
+        BlobHolderManager lab = OpenLab();
+        OpenCreator(lab.BlobHolders[1]);
+        Click(LaborPanel.Instance, "CloseButton");
+        Assert.Equal("LaborContainer", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Click(lab.transform.parent, "BackButton");
+        Assert.Equal("Main Menu panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+        Assert.Equal((HolderState.Used, 0), (lab.BlobHolders[0].State, lab.BlobHolders[0].mBlob.recipeId));
+        Assert.Equal(HolderState.Empty, lab.BlobHolders[1].State);
+    }
+
+    [Fact]
     public void OnlyARecipesExactCountsMakeACreatureAWrongMixIsADeadBlobThatKeepsNoLiquid()
     {
         BlobHolder glass = OpenLab().BlobHolders[1];

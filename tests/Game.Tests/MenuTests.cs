@@ -45,6 +45,9 @@ public class MenuTests
             }
             Assert.Equal(MainMenu, Current);
         }
+        // Back there leads nowhere further.
+        Back();
+        Assert.Equal(MainMenu, Current);
 
         // Quit saves the profile on the way out.
         Data.coin = 77;
@@ -303,7 +306,7 @@ public class MenuTests
             ZalderexMoreGames.MoreGamesPanelController moreGames = ZalderexMoreGames.MoreGamesPanelController.Instance;
             Assert.True(moreGames.gameObject.activeSelf);
             Assert.Equal(RenderMode.ScreenSpaceOverlay, canvas.renderMode);
-            moreGames.Hide();
+            Press(moreGames, "CloseButton");
             Assert.False(moreGames.gameObject.activeSelf);
             Assert.Equal(RenderMode.ScreenSpaceCamera, canvas.renderMode);
         }

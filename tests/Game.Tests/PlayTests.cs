@@ -150,6 +150,9 @@ public class PlayTests
         Press(results, "ContinueCoins");
         Assert.Equal("Results Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
         Assert.Equal("Shop Popup", GuiPanelManager.Instance.GetTopPopup());
+        Press(ShopPopupPanel.Instance, "CloseButton");
+        Assert.Null(GuiPanelManager.Instance.GetTopPopup());
+        Assert.True(results.continuePanel.activeSelf);
         Press(results, "ContinueRevive");
         Assert.Equal(new[] { 0, 10 }, new[] { Data.reviveToken, Data.coin });
         Assert.Equal("Ingame Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());

@@ -34,7 +34,10 @@ namespace ALLETOR.GuiManager
 
         private GuiAnimatorControlledByPanel currentPanel;
 
-        private string previousPanelId;
+        /// <summary>
+        /// The panels opened before the current one, oldest first: the way back.
+        /// </summary>
+        private readonly List<string> panelHistory = new List<string>();
 
         protected virtual void Awake()
         {
@@ -102,8 +105,9 @@ namespace ALLETOR.GuiManager
         }
 
         /// <summary>
-        /// Closes the open panel and then opens panel id with the messages. The closed panel
-        /// becomes the previous panel. An id that is not loaded is logged and changes nothing.
+        /// Closes the open panel and then opens panel id with the messages. A panel already in the
+        /// history goes back to it, dropping the panels opened after it; otherwise the closed
+        /// panel joins the history. An id that is not loaded is logged and changes nothing.
         /// </summary>
         public void OpenPanel(string id, IDictionary<object, object> messages = null)
         {
@@ -118,16 +122,22 @@ namespace ALLETOR.GuiManager
             GuiAnimatorControlledByPanel closing = currentPanel;
             currentPanel = panel;
 
+            int index = panelHistory.IndexOf(id);
+            if (index >= 0)
+            {
+                panelHistory.RemoveRange(index, panelHistory.Count - index);
+            }
+            else if (closing != null && closing != panel)
+            {
+                panelHistory.Add(closing.id);
+            }
+
             if (closing == null)
             {
                 panel.Open(panelMessages);
                 return;
             }
 
-            if (closing != panel)
-            {
-                previousPanelId = closing.id;
-            }
             // The new panel opens when the old one has finished closing, unless another panel was
             // asked for in the meantime.
             closing.Close(id, false, () =>
@@ -227,18 +237,19 @@ namespace ALLETOR.GuiManager
         }
 
         /// <summary>
-        /// The id of the panel that was open before the current one, or null.
+        /// The id of the panel that Back would open, or null.
         /// </summary>
         public string GetPreviousPanelID()
         {
-            return previousPanelId;
+            return panelHistory.Count > 0 ? panelHistory[panelHistory.Count - 1] : null;
         }
 
         /// <summary>
-        /// Opens the previous panel again; false when there is none.
+        /// Opens the last panel of the history again, taking it off; false when there is none.
         /// </summary>
         public bool BackToPreviousPanel()
         {
+            string previousPanelId = GetPreviousPanelID();
             if (previousPanelId == null)
             {
                 return false;
@@ -273,7 +284,7 @@ namespace ALLETOR.GuiManager
             else if (panel == currentPanel)
             {
                 currentPanel = null;
-                previousPanelId = panel.id;
+                panelHistory.Add(panel.id);
                 panel.Close(null, false, null);
             }
         }

@@ -10,7 +10,7 @@ namespace ZalderexMoreGames
         private static MoreGamesPanelController instance;
 
         /// <summary>
-        /// A hidden panel, created on first use, that lives across scene loads.
+        /// A hidden panel with its CloseButton, created on first use, that lives across scene loads.
         /// </summary>
         public static MoreGamesPanelController Instance
         {
@@ -21,6 +21,9 @@ namespace ZalderexMoreGames
                     GameObject panel = new GameObject("MoreGamesPanel");
                     panel.SetActive(false);
                     instance = panel.AddComponent<MoreGamesPanelController>();
+                    GameObject close = new GameObject("CloseButton");
+                    close.transform.SetParent(panel.transform);
+                    close.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(instance.Hide);
                     DontDestroyOnLoad(panel);
                 }
                 return instance;
