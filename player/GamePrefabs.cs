@@ -444,7 +444,10 @@ public static class GamePrefabs
         ScrollSnap snap = view.AddComponent<ScrollSnap>();
         GameObject page = Build.UiPrefab(name + "Page");
         Build.Child<Text>(page.transform, "Text");
-        return Wire<T>(content, "scrollSnap", snap, "item", page);
+        T setup = Wire<T>(content, "scrollSnap", snap, "item", page);
+        // The pages stand side by side, from when the setup's Awake has added them.
+        content.AddComponent<HorizontalLayoutGroup>();
+        return setup;
     }
 
     /// <summary>ElementAdderPanel.ElemItem: one palette entry.</summary>

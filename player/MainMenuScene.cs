@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using ALLETOR.GuiManager;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -69,7 +71,7 @@ public static class MainMenuScene
         });
         OnlinePanel(panels);
         OptionsPanel(panels);
-        Add<CreditsController>(Panel<DashGuiPanel>(panels, "Credits Panel").gameObject);
+        CreditsPanel(panels);
 
         ShopPopup(panels);
         Panel<EnergyPopupController>(panels, "Energy Popup", EnergyButtons);
@@ -254,6 +256,7 @@ public static class MainMenuScene
         Panel<ContainerPanel>(panels, "LaborContainer", panel =>
         {
             ScrollToCenter glasses = Scroller(panel.transform, "Glasses");
+            glasses.scroll.content.gameObject.AddComponent<HorizontalLayoutGroup>();
             GameObject randomButton = Ui(panel.transform, "RandomBlobButton");
             Host.AddPersistentListener(randomButton.AddComponent<Button>().onClick, Add<RandomBlobTimer>(randomButton).OnClick);
             Button(panel.transform, "CoinShopButton", () => panel.OpenShopPopup((int)ShopPopupType.coin));
@@ -280,6 +283,21 @@ public static class MainMenuScene
                 Set(feeder, "upgradeLimit", 5);
                 Set(feeder, "increaseUpgradePrice", 50);
             });
+        });
+    }
+
+    /// <summary>"Credits Panel": the credits scroll through their view, and hold while a finger drags them.</summary>
+    private static void CreditsPanel(Transform panels)
+    {
+        Add<CreditsController>(Panel<DashGuiPanel>(panels, "Credits Panel").gameObject, credits =>
+        {
+            ScrollRect scroll = ScrollView(credits.transform, "Scroll");
+            scroll.horizontal = false;
+            scroll.content.sizeDelta = new Vector2(100f, 1000f);
+            EventTrigger trigger = scroll.gameObject.AddComponent<EventTrigger>();
+            trigger.triggers.Add(Trigger(EventTriggerType.BeginDrag, credits.OnDragBegin));
+            trigger.triggers.Add(Trigger(EventTriggerType.EndDrag, credits.OnDragEnd));
+            Set(credits, "scroll", scroll);
         });
     }
 
@@ -562,14 +580,29 @@ public static class MainMenuScene
         return buttons;
     }
 
-    /// <summary>A horizontal scroll view (viewport and content) with a ScrollToCenter on it.</summary>
-    private static ScrollToCenter Scroller(Transform parent, string name)
+    /// <summary>A scroll view: its viewport and content.</summary>
+    private static ScrollRect ScrollView(Transform parent, string name)
     {
         GameObject go = Ui(parent, name);
         ScrollRect scroll = go.AddComponent<ScrollRect>();
         scroll.viewport = Ui(go.transform, "Viewport").GetComponent<RectTransform>();
         scroll.content = Ui(scroll.viewport, "Content").GetComponent<RectTransform>();
-        return Add<ScrollToCenter>(go, scroller => scroller.scroll = scroll);
+        return scroll;
+    }
+
+    /// <summary>A horizontal scroll view with a ScrollToCenter on it.</summary>
+    private static ScrollToCenter Scroller(Transform parent, string name)
+    {
+        ScrollRect scroll = ScrollView(parent, name);
+        return Add<ScrollToCenter>(scroll.gameObject, scroller => scroller.scroll = scroll);
+    }
+
+    /// <summary>An EventTrigger entry whose event calls call, as the scene file would wire it.</summary>
+    private static EventTrigger.Entry Trigger(EventTriggerType id, UnityAction call)
+    {
+        var entry = new EventTrigger.Entry { eventID = id };
+        Host.AddPersistentListener(entry.callback, data => call());
+        return entry;
     }
 
     private static T Panel<T>(Transform parent, string id, Action<T> wire = null) where T : GuiAnimatorControlledByPanel

@@ -9,7 +9,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using Xunit;
 using static GameWorld;
 
@@ -114,6 +113,16 @@ public class EditorTests
         Host.Step();
     }
 
+    /// <summary>A finger swipes the selector's pages that many page widths to the left, low on the
+    /// screen below the level's cells (so it edits none), and the view settles.</summary>
+    private static void Swipe<T>(int pages) where T : Component
+    {
+        RectTransform page = (RectTransform)Canvas.GetComponentInChildren<T>().transform.GetChild(0);
+        Vector2 from = new Vector2(Screen.width / 2f, Screen.height / 10f);
+        Host.Drag(page.gameObject, from, from - new Vector2(pages * page.rect.width, 0f));
+        Host.Run(1f);
+    }
+
     /// <summary>count cells of row y from column x, one letter each.</summary>
     private static string Row(DashAtlas atlas, int y, int x, int count)
         => new string(Enumerable.Range(x, count).Select(i => Letters.First(l => l.Value == atlas.GetAtlasItem(i, y)).Key).ToArray());
@@ -133,8 +142,8 @@ public class EditorTests
         Drag(5, 7);
         Assert.Equal(6 * Cell, Level.FinalPoint.position.y, 3);
         Press("Settings");
-        Canvas.GetComponentInChildren<MusicSelectorSetup>().GetComponentInParent<ScrollSnap>().ChangePage(2);
-        Canvas.GetComponentInChildren<ColorSelectorSetup>().GetComponentInParent<ScrollSnap>().ChangePage(3);
+        Swipe<MusicSelectorSetup>(1);
+        Swipe<ColorSelectorSetup>(4);
         Press("save");
         string file = Path.Combine(GameWorld.DataDir, "Track.bytes");
         byte[] saved = File.ReadAllBytes(file);
@@ -154,7 +163,7 @@ public class EditorTests
         Assert.Equal(".PPP..", Row(1, 1, 6));
         // The selectors show the reopened level's music and colour, and leave them as they were.
         Press("Settings");
-        Assert.Equal(new[] { 2, 3 }, new[] { Level.ActualLevel.music, Level.ActualLevel.color });
+        Assert.Equal(new[] { 1, 4 }, new[] { Level.ActualLevel.music, Level.ActualLevel.color });
         Assert.Equal(6 * Cell, Level.FinalPoint.position.y, 3);
         Press("save");
         Assert.Equal(saved, File.ReadAllBytes(file));

@@ -117,6 +117,19 @@ public class LabTests
     }
 
     [Fact]
+    public void ASwipeOnTheCarouselSnapsToTheNextGlass()
+    {
+        BlobHolderManager lab = OpenLab();
+        Assert.Same(lab.BlobHolders[0], lab.selectedGlass);
+        // Most of a glass's width to the left: the next glass is then the nearest to the centre.
+        Vector2 from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Host.Drag(lab.BlobHolders[0].gameObject, from, from - new Vector2(80f, 0f));
+        Host.Run(0.5f);
+        Assert.Same(lab.BlobHolders[1], lab.selectedGlass);
+        Assert.Equal(lab.transform.position.x, lab.BlobHolders[1].transform.position.x, 3);
+    }
+
+    [Fact]
     public void ANewGlassCostsOneHundredPlusFiftyForEachGlassBeyondTwoAtMostThreeHundred()
     {
         BlobHolderManager lab = OpenLab();

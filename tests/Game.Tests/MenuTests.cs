@@ -181,21 +181,21 @@ public class MenuTests
 
         Reach(TutorialState.TapWarning);
         AssertWaitsWith("TutorialTap");
-        Mouse(true);
+        Finger(true);
         Assert.True(Paused);
-        Mouse(false);
+        Finger(false);
         Assert.False(Paused);
 
         Reach(TutorialState.HoldWarning);
         AssertWaitsWith("TutorialHold");
-        Mouse(true);
+        Finger(true);
         Assert.False(Paused);
         // Letting go before the end of the lesson stops the run again.
-        Mouse(false);
+        Finger(false);
         Assert.True(Paused);
-        Mouse(true);
+        Finger(true);
         Reach(TutorialState.None);
-        Mouse(false);
+        Finger(false);
         Assert.False(Paused);
         Assert.Equal(1f, Time.timeScale);
     }
@@ -282,12 +282,11 @@ public class MenuTests
         Host.Run(10f);
         Assert.InRange(scroll.verticalNormalizedPosition, 0.45f, 0.55f);
 
-        credits.OnDragBegin();
-        scroll.verticalNormalizedPosition = 0.1f;
-        Host.Run(1f);
-        Assert.Equal(0.1f, scroll.verticalNormalizedPosition);
-        credits.OnDragEnd();
-        // 0.1 - 4 s x 0.05 goes below the bottom and comes round from the top.
+        // A finger drags them 360 px up, 0.4 of the 900 px that do not fit in their view; they hold there.
+        Vector2 from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Host.Drag(scroll.content.gameObject, from, from + new Vector2(0f, 360f));
+        Assert.InRange(scroll.verticalNormalizedPosition, 0.08f, 0.11f);
+        // About 0.1 - 4 s x 0.05 goes below the bottom and comes round from the top.
         Host.Run(4f);
         Assert.InRange(scroll.verticalNormalizedPosition, 0.85f, 0.95f);
     }
@@ -368,9 +367,10 @@ public class MenuTests
         Assert.True(UIHandler.Instace.GetComponentsInChildren<Transform>(true).First(t => t.name == prompt).gameObject.activeSelf);
     }
 
-    private static void Mouse(bool down)
+    /// <summary>A finger on the middle of the screen, or lifted.</summary>
+    private static void Finger(bool down)
     {
-        Host.SetMouseButton(0, down);
+        Host.SetTouch(new Vector2(Screen.width / 2f, Screen.height / 2f), down);
         Host.Step();
     }
 

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine: UnityEngine.Input, read by the game from the mouse, touch and key
 // state the host sets (UnityEngine.StandIn.Host). A press or release shows as Down / Up during exactly
 // one frame: the first frame the host steps after setting it. One finger: its touch is Began in that
-// first frame, then Moved or Stationary while held, Ended in the frame after the lift. There is no
-// axis device or virtual button here.
+// first frame, then Moved or Stationary while held, Ended in the frame after the lift. The finger is
+// mouse button 0 too, at mousePosition (Unity's simulateMouseWithTouches). There is no axis device
+// or virtual button here.
 using System;
 using System.Collections.Generic;
 
@@ -52,6 +53,7 @@ namespace UnityEngine
         {
             fingerPosition = position;
             fingerDown = down;
+            mousePosition = position;
         }
 
         /// <summary>Start of a frame: turns what the host set since the last frame into this frame's state.</summary>
@@ -59,9 +61,10 @@ namespace UnityEngine
         {
             for (int i = 0; i < MouseButtons; i++)
             {
-                downThisFrame[i] = held[i] && !heldThisFrame[i];
-                upThisFrame[i] = !held[i] && heldThisFrame[i];
-                heldThisFrame[i] = held[i];
+                bool down = held[i] || (i == 0 && fingerDown);
+                downThisFrame[i] = down && !heldThisFrame[i];
+                upThisFrame[i] = !down && heldThisFrame[i];
+                heldThisFrame[i] = down;
             }
             keysDown = keysPressed;
             keysPressed = new HashSet<KeyCode>();

@@ -1,10 +1,12 @@
 // Stand-in host API: NOT part of Unity. What the Unity player does around the game's scripts,
 // for the start program (player/) and the tests: scene builders in place of scene files, prefab
-// registration, frame stepping, physics contacts, application events, input and animation events.
+// registration, frame stepping, physics contacts, application events, input (a finger drag too) and
+// animation events.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine.StandIn
@@ -149,6 +151,44 @@ namespace UnityEngine.StandIn
         /// lifts it (false): from the next frame on, touchCount and GetTouch(0) report it until the
         /// frame after the lift.</summary>
         public static void SetTouch(Vector2 position, bool down) => Input.SetTouch(position, down);
+
+        /// <summary>A finger drag over the object, as the EventSystem delivers it: the finger goes down at
+        /// from (a frame), moves to to (a frame) and lifts (a frame). It goes to the first of over and its
+        /// parents with an enabled IDragHandler (a ScrollRect): with the move, OnBeginDrag and OnDrag (delta
+        /// to - from) to that object's enabled handlers, with the lift OnEndDrag.</summary>
+        public static void Drag(GameObject over, Vector2 from, Vector2 to)
+        {
+            GameObject target = over;
+            while (target != null && !Handles<IDragHandler>(target, null))
+            {
+                target = target.transform.parent != null ? target.transform.parent.gameObject : null;
+            }
+            var eventData = new PointerEventData(EventSystem.current) { position = to, delta = to - from, pointerDrag = target };
+            SetTouch(from, true);
+            Step();
+            SetTouch(to, true);
+            Handles<IBeginDragHandler>(target, handler => handler.OnBeginDrag(eventData));
+            Handles<IDragHandler>(target, handler => handler.OnDrag(eventData));
+            Step();
+            SetTouch(to, false);
+            Handles<IEndDragHandler>(target, handler => handler.OnEndDrag(eventData));
+            Step();
+        }
+
+        /// <summary>Whether the object has an enabled T, calling call on each one when given.</summary>
+        private static bool Handles<T>(GameObject go, Action<T> call)
+        {
+            bool found = false;
+            foreach (Component c in go != null ? go.components.ToArray() : Array.Empty<Component>())
+            {
+                if (c is T handler && (!(c is Behaviour behaviour) || behaviour.isActiveAndEnabled))
+                {
+                    found = true;
+                    call?.Invoke(handler);
+                }
+            }
+            return found;
+        }
 
         /// <summary>An event of the clip that plays on the animator's state, or when its bool parameter
         /// turns true: call runs once time seconds of that clip have passed, as the clip's event would.</summary>

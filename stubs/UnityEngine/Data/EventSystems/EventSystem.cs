@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine: EventSystem. Pointer events are not dispatched here (tests call
-// the handler methods directly); IsPointerOverGameObject asks the enabled GraphicRaycasters about
-// the touch of that finger, else the mouse.
+// Stand-in for the Unity engine: EventSystem. Pointer clicks are not dispatched here (tests call the
+// handlers directly); a finger drag comes from the host (Host.Drag). IsPointerOverGameObject asks
+// the enabled GraphicRaycasters about the touch of that finger, else the mouse.
 using System.Collections.Generic;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the IBeginDragHandler event interface (called directly by tests and by UI code).
+// Stand-in for the Unity engine: the IBeginDragHandler event interface (the host's drag delivers it).
 namespace UnityEngine.EventSystems
 {
     public interface IBeginDragHandler : IEventSystemHandler

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI.LayoutGroup (children are not laid out here).
+// Stand-in for the Unity engine: UnityEngine.UI.LayoutGroup (only HorizontalLayoutGroup lays out its children here).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect. Positions and velocity are plain data;
-// a left-button drag moves content by the pointer delta, and onValueChanged reports the normalized
-// position in the LateUpdate after it changes. Not sealed, and OnDrag is virtual: ScrolRectDrag
-// overrides it.
+// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect. Velocity is plain data, and so is the
+// vertical position while the content fits its viewport; a left-button drag moves content by the
+// pointer delta, and onValueChanged reports the normalized position in the LateUpdate after it or
+// the content's position changes. Not sealed, and OnDrag is virtual: ScrolRectDrag overrides it.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -9,11 +9,13 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private RectTransform m_Viewport;
         private Vector2? m_PrevPosition;
+        private Vector2 m_PrevContentPosition;
+        private float m_VerticalNormalizedPosition;
 
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
@@ -24,7 +26,28 @@ namespace UnityEngine.UI
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get; set; } = true;
         public Vector2 velocity { get; set; }
-        public float verticalNormalizedPosition { get; set; }
+
+        /// <summary>How far the content's bottom edge lies below the viewport's, over the height that
+        /// does not fit (1 at the top end, 0 at the bottom end); setting it moves the content. Plain
+        /// data while the content fits or is missing.</summary>
+        public float verticalNormalizedPosition
+        {
+            get
+            {
+                float hidden = HiddenHeight();
+                return hidden > 0f ? (m_Viewport.rect.yMin - (m_Content.anchoredPosition.y + m_Content.rect.yMin)) / hidden : m_VerticalNormalizedPosition;
+            }
+            set
+            {
+                float hidden = HiddenHeight();
+                if (hidden > 0f)
+                {
+                    m_Content.anchoredPosition = new Vector2(m_Content.anchoredPosition.x, m_Viewport.rect.yMin - m_Content.rect.yMin - value * hidden);
+                }
+                m_VerticalNormalizedPosition = value;
+            }
+        }
+
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
         /// <summary>x: how far the content's left edge has moved past the viewport's, over the width
@@ -49,9 +72,11 @@ namespace UnityEngine.UI
         protected virtual void LateUpdate()
         {
             Vector2 position = normalizedPosition;
-            if (m_PrevPosition != position)
+            Vector2 contentPosition = m_Content != null ? m_Content.anchoredPosition : Vector2.zero;
+            if (m_PrevPosition != position || m_PrevContentPosition != contentPosition)
             {
                 m_PrevPosition = position;
+                m_PrevContentPosition = contentPosition;
                 onValueChanged.Invoke(position);
             }
         }
@@ -69,5 +94,7 @@ namespace UnityEngine.UI
             }
             m_Content.anchoredPosition += delta;
         }
+
+        private float HiddenHeight() => m_Content != null && m_Viewport != null ? m_Content.rect.height - m_Viewport.rect.height : 0f;
     }
 }
