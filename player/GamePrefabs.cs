@@ -413,6 +413,7 @@ public static class GamePrefabs
         Wire<ToggleButton>(settingsButton, "onObject", settings, "state", 0);
 
         LevelCanvas canvas = Wire<LevelCanvas>(go,
+            "rayCasterForGui", go.AddComponent<GraphicRaycaster>(),
             "musicSelector", Selector<MusicSelectorSetup>(settings.transform, "MusicSelector"),
             "colorSelector", Selector<ColorSelectorSetup>(settings.transform, "ColorSelector"),
             "startSelector", startSelector,

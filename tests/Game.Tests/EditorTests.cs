@@ -113,12 +113,11 @@ public class EditorTests
         Host.Step();
     }
 
-    /// <summary>A finger swipes the selector's pages that many page widths to the left, low on the
-    /// screen below the level's cells (so it edits none), and the view settles.</summary>
+    /// <summary>A finger on the selector's first page swipes its pages that many page widths to the left, and the view settles.</summary>
     private static void Swipe<T>(int pages) where T : Component
     {
         RectTransform page = (RectTransform)Canvas.GetComponentInChildren<T>().transform.GetChild(0);
-        Vector2 from = new Vector2(Screen.width / 2f, Screen.height / 10f);
+        Vector2 from = page.GetComponentInChildren<Text>().transform.position;
         Host.Drag(page.gameObject, from, from - new Vector2(pages * page.rect.width, 0f));
         Host.Run(1f);
     }
