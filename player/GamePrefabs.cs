@@ -413,6 +413,7 @@ public static class GamePrefabs
         Wire<ToggleButton>(settingsButton, "onObject", settings, "state", 0);
 
         LevelCanvas canvas = Wire<LevelCanvas>(go,
+            "rayCasterForGui", go.AddComponent<GraphicRaycaster>(),
             "musicSelector", Selector<MusicSelectorSetup>(settings.transform, "MusicSelector"),
             "colorSelector", Selector<ColorSelectorSetup>(settings.transform, "ColorSelector"),
             "startSelector", startSelector,
@@ -444,7 +445,10 @@ public static class GamePrefabs
         ScrollSnap snap = view.AddComponent<ScrollSnap>();
         GameObject page = Build.UiPrefab(name + "Page");
         Build.Child<Text>(page.transform, "Text");
-        return Wire<T>(content, "scrollSnap", snap, "item", page);
+        T setup = Wire<T>(content, "scrollSnap", snap, "item", page);
+        // The pages stand side by side, from when the setup's Awake has added them.
+        content.AddComponent<HorizontalLayoutGroup>();
+        return setup;
     }
 
     /// <summary>ElementAdderPanel.ElemItem: one palette entry.</summary>
