@@ -30,12 +30,16 @@ public class EditorTests
     private static bool Validated => ProtectedPlayerPrefs.GetBool("Track_Validated", false);
 
     /// <summary>
-    /// From the main menu: My levels (unlocked by the options' developer button, shown by the menu's
-    /// unlock animation), a nickname, a new level "Track" typed into the description panel, Build.
+    /// From the main menu (a fresh start's unless start is false): My levels (unlocked by the options'
+    /// developer button, shown by the menu's unlock animation), a nickname, a new level "Track" typed
+    /// into the description panel, Build.
     /// </summary>
-    private static void OpenEditor()
+    private static void OpenEditor(bool start = true)
     {
-        GameWorld.Start();
+        if (start)
+        {
+            GameWorld.Start();
+        }
         MainMenuPanelController menu = UnityEngine.Object.FindObjectOfType<MainMenuPanelController>();
         GameWorld.Press(menu, "OptionsButton");
         GameWorld.Press(UnityEngine.Object.FindObjectOfType<OptionsPanelController>(), "UnlockMyLevelsButton");
@@ -429,5 +433,45 @@ public class EditorTests
         Host.Run(1f);
         Assert.Equal(2, ProtectedPlayerPrefs.GetInt("Blueprint_" + (int)UnlockableItems.Pipeline, 0));
         Assert.Equal(ItemType.Jelly, Canvas.SelectedItem);
+    }
+
+    /// <summary>
+    /// From the map, w1_l04's run passes its blueprint: picked up, the results show it, the map marks
+    /// it found and the palette shows its item unlocked. Each item still locked, and its offer, names
+    /// the level of its blueprint.
+    /// </summary>
+    [Fact]
+    public void ABlueprintPickedUpInItsLevelUnlocksItsItemAndEachLockedItemNamesItsLevel()
+    {
+        GameWorld.Start();
+        LevelSelectTests.OpenWorld(0);
+        Assert.True(LevelSelectTests.PressLevel("w1_l04"));
+        AwaitRun();
+        Touch(PlayTests.Item(ItemType.Blueprint));
+        ResultsPanelController results = PlayTests.Finish();
+        Assert.Equal(UnlockableItems.GroundWithTopSpike, results.GetComponentInChildren<Blueprint_UI>().type);
+        GameWorld.Press(results, "MainMenu");
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu
+            && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 20f));
+        Host.Run(0.5f);
+        Assert.True(LevelButtonManager.Instance.initializedLevelButtons["w1_l04"].GetComponentInChildren<Blueprint_UI>().collected);
+        GameWorld.Press(LevelSelectorPanel.Instance, "BackButton");
+        GameWorld.Press(LevelPackSelectorPanel.Instance, "BackButton");
+
+        OpenEditor(false);
+        itemElem spikes = Entry("GroundWithTopSpikes").GetComponent<itemElem>();
+        Assert.Equal(new[] { false, true }, new[] { spikes.locked.activeSelf, spikes.newItem.activeSelf });
+        List<string> lockedTexts = new List<string>();
+        foreach (string category in new[] { "Pickups", "Spikes", "Platforms", "Environment" })
+        {
+            Click(category);
+            lockedTexts.AddRange(Canvas.GetComponentInChildren<ElementAdderPanel>().PanelItemList
+                .Select(e => e.GetComponent<itemElem>()).Where(e => e.locked.activeSelf).Select(e => e.unlockText.text));
+        }
+        Assert.Equal(21, lockedTexts.Count);
+        Assert.All(lockedTexts, text => Assert.Matches(@"^Level \d+$", text));
+        Click("Platforms");
+        Entry("PlatformThrowUp").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("level 2 - 6,", string.Concat(Canvas.MessagePopup.GetComponentsInChildren<Text>().Select(t => t.text)));
     }
 }

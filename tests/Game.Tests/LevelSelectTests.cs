@@ -27,7 +27,7 @@ public class LevelSelectTests
     }
 
     /// <summary>Main menu Play, then the world's button; returns once its level map is open.</summary>
-    private static void OpenWorld(int world)
+    internal static void OpenWorld(int world)
     {
         if (OpenPanel != "LevelPackSelectorPanel")
         {
@@ -39,7 +39,7 @@ public class LevelSelectTests
     }
 
     /// <summary>Presses the level's button; true when the blob's trip ends on the loading screen.</summary>
-    private static bool PressLevel(string level)
+    internal static bool PressLevel(string level)
     {
         LevelButtonManager.Instance.initializedLevelButtons[level].GetComponent<Button>().onClick.Invoke();
         return Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.Loading, 5f);
