@@ -7,8 +7,11 @@ using static GameWorld;
 
 /// <summary>J21: the profile saved to and loaded from the Play services cloud save, chosen by the
 /// Cloud Popup's buttons.</summary>
-public class CloudSaveTests
+public class CloudSaveTests : System.IDisposable
 {
+    /// <summary>The cloud copy outlives a test's installs, not the test: later tests start with none.</summary>
+    public void Dispose() => Prime31.PlayGameServices.deleteSnapshot("GIU_DASH_ProfileData");
+
     /// <summary>A fresh install with auto sync turned on in the options.</summary>
     private static void StartWithAutoSync()
     {
