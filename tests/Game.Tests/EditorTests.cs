@@ -458,10 +458,7 @@ public class EditorTests
         Touch(PlayTests.Item(ItemType.Blueprint));
         ResultsPanelController results = PlayTests.Finish();
         Assert.Equal(UnlockableItems.GroundWithTopSpike, results.GetComponentInChildren<Blueprint_UI>().type);
-        GameWorld.Press(results, "MainMenu");
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu
-            && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 20f));
-        Host.Run(0.5f);
+        LevelSelectTests.BackToTheMap(results);
         Assert.True(LevelButtonManager.Instance.initializedLevelButtons["w1_l04"].GetComponentInChildren<Blueprint_UI>().collected);
         GameWorld.Press(LevelSelectorPanel.Instance, "BackButton");
         GameWorld.Press(LevelPackSelectorPanel.Instance, "BackButton");

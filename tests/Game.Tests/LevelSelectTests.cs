@@ -38,6 +38,14 @@ public class LevelSelectTests
         Host.Run(0.5f);
     }
 
+    /// <summary>The results' MainMenu button; returns once the main menu shows the level map again.</summary>
+    internal static void BackToTheMap(ResultsPanelController results)
+    {
+        Press(results, "MainMenu");
+        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu && OpenPanel == "LevelSelectorPanel", 20f));
+        Host.Run(0.5f);
+    }
+
     /// <summary>Presses the level's button; true when the blob's trip ends on the loading screen.</summary>
     internal static bool PressLevel(string level)
     {
@@ -135,9 +143,7 @@ public class LevelSelectTests
         ResultsPanelController results = PlayTests.Finish();
         Assert.False(results.nextButton.gameObject.activeSelf);
         Assert.Equal("0/15", results.nextGateStar.text);
-        Press(results, "MainMenu");
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu && OpenPanel == "LevelSelectorPanel", 20f));
-        Host.Run(0.5f);
+        BackToTheMap(results);
         // Back on the map: its creature button opens the lab, and the back key returns.
         Press(LevelSelectorPanel.Instance, "BlobButton");
         Assert.Equal("LaborContainer", OpenPanel);
