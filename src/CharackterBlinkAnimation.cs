@@ -28,9 +28,8 @@ public class CharackterBlinkAnimation : MonoBehaviour
         {
             if (activeEye.enabled)
             {
-                // Eyes stay open for 0.75 to 2 seconds; activeEyesMin and activeEyesMax are not
-                // read here.
-                yield return new WaitForSeconds(Random.Range(0.75f, 2f));
+                // Eyes stay open for activeEyesMin to activeEyesMax seconds.
+                yield return new WaitForSeconds(Random.Range(activeEyesMin, activeEyesMax));
             }
             else
             {

@@ -116,7 +116,7 @@ public class Platform : MonoBehaviour
                 StartCoroutine(DownAndUp());
 
             }
-            else if (!jump)
+            else if (!active && !jump)
             {
                 topGameObject.GetComponent<SpriteRenderer>().color = Color.white;
                 if (moveing)

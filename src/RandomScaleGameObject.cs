@@ -167,7 +167,7 @@ public class RandomScaleGameObject : MonoBehaviour
         public Scaler[] scalers;
         public ScalerGroup(ScalerGroup orig)
         {
-            var obj = GameObject.Instantiate(new GameObject());
+            var obj = new GameObject();
             parent = obj.transform;
             // The group parent becomes a sibling of the original parent, with the same position
             // and scale.
