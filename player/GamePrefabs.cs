@@ -146,9 +146,11 @@ public static class GamePrefabs
 
     // ---- level items ----
 
+    /// <summary>A level item's root, on the LevelItem layer.</summary>
     private static GameObject Item(string name, string tag = null)
     {
         GameObject go = Host.NewPrefab(name);
+        go.layer = LayerMask.NameToLayer("LevelItem");
         if (tag != null)
         {
             go.tag = tag;

@@ -351,10 +351,9 @@ public class CharacterMover : MonoBehaviour
            ApplyJetPackForce();
         }
 
-		// If horizontal velocity stays under 0.001 for more than 0.04 s while speed is positive,
-		// the character is taken to be stuck against a wall and killed. Leftward running also has
-		// negative x, so this check fires for it too.
-		if(rBody.velocity.x<.001f && speed>0){
+		// If horizontal velocity in the running direction stays under 0.001 for more than 0.04 s
+		// while speed is positive, the character is taken to be stuck against a wall and killed.
+		if(rBody.velocity.x*runningDirection<.001f && speed>0){
 			dieCounter+=Time.deltaTime;
 
 			if(dieCounter>.04f){
@@ -897,6 +896,7 @@ private IEnumerator DestroyHelmet()
 		Vector3 newJetScale = jetPackObject.transform.localScale;
 
 		newJetScale.y = gI;
+		jetPackObject.transform.localScale = newJetScale;
 		
 		// The visual pivot is mirrored on each call, so calls must alternate true/false or the
 		// sprite gets out of step with gravity.

@@ -55,11 +55,11 @@ public class CheckPoint : LevelItem, IAtlasChanged
         if (LevelManager.Instance.Atlas != dashAtlas) return;
 
         LayerMask mask = LayerMask.GetMask("LevelItem");
-        // The column reaches the level's top edge unless a solid object above it is hit first.
+        // The column reaches the level's top edge unless a solid level item above it is hit first.
         float topHit = 2.1f * LevelManager.Instance.Height;
         // RaycastAll results are sorted by distance, so the first solid hit is the nearest
         // ceiling.
-        RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, new Vector2(0, 1));
+        RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, new Vector2(0, 1), Mathf.Infinity, mask);
         foreach (RaycastHit2D hit in hits)
         {
             if (hit.collider.isTrigger == false && hit.transform != transform)
@@ -164,8 +164,8 @@ public class CheckPoint : LevelItem, IAtlasChanged
         Vector2 savedMin = centerPosition - savedSize;
         Vector2 savedMax = centerPosition + savedSize;
 
-        Vector2 checkedMin = new Vector2(x * 2.1f + 1.05f, y * 2.1f + 1.05f);
-        Vector2 checkedMax = new Vector2((x + w) * 2.1f + 1.05f, (y + h) * 2.1f + 1.05f);
+        Vector2 checkedMin = new Vector2(x * 2.1f, y * 2.1f);
+        Vector2 checkedMax = new Vector2((x + w) * 2.1f, (y + h) * 2.1f);
 
         if (savedMin.x >= checkedMax.x || savedMax.x <= checkedMin.x ||
             savedMin.y >= checkedMax.y || savedMax.y <= checkedMin.y)
@@ -180,8 +180,8 @@ public class CheckPoint : LevelItem, IAtlasChanged
     private int index;
 
     /// <summary>
-    /// index is taken from a shared counter, so IDs saved in checkpoint data depend on the order in
-    /// which checkpoints are enabled.
+    /// index is the checkpoint's place in checkPoints, the list that saved checkpoint IDs look up;
+    /// the places after a disabled checkpoint move down with the list.
     /// </summary>
     private void OnEnable()
     {
@@ -195,6 +195,10 @@ public class CheckPoint : LevelItem, IAtlasChanged
         index = -1;
         checkPoints.Remove(this);
         counter--;
+        for (int i = 0; i < checkPoints.Count; i++)
+        {
+            checkPoints[i].index = i;
+        }
     }
 
     /// <summary>
@@ -251,7 +255,8 @@ public class CheckPoint : LevelItem, IAtlasChanged
                     continue;
 
                 visualEffect.renderer = visualEffect.transform.GetComponent<SpriteRenderer>();
-                visualEffect.rendererWidth = visualEffect.renderer.size.x;
+                if (!visualEffect.justPosition)
+                    visualEffect.rendererWidth = visualEffect.renderer.size.x;
             }
         }
     }

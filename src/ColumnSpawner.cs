@@ -36,6 +36,14 @@ public class ColumnSpawner : MonoBehaviour
         GameStateController.Instance.OnMirrorPickUp += InverseDirection;
         GameStateController.Instance.OnLightSpeedPickUp += SpeedUp;
     }
+    private void OnDisable()
+    {
+        if (GameStateController.Instance != null)
+        {
+            GameStateController.Instance.OnMirrorPickUp -= InverseDirection;
+            GameStateController.Instance.OnLightSpeedPickUp -= SpeedUp;
+        }
+    }
     void InverseDirection()
     {
         direction = -direction;

@@ -15,7 +15,7 @@ public class EnemyContorller : MonoBehaviour
 
     private void Update()
     {
-        if (rb.isKinematic && GameStateController.Instance.SceneMode == SceneMode.Edit)
+        if (GameStateController.Instance.SceneMode == SceneMode.Edit)
         {
             rb.isKinematic = false;
             return;

@@ -15,6 +15,7 @@ public class GamePlayModifierPickUp : LevelItem
 
     private float brightnessValue;
     private LineRenderer line;
+    private Coroutine pulse;
 
     /// <summary>
     /// LightSpeed has no item type here and throws, so such a pickup cannot be saved as a level
@@ -112,6 +113,14 @@ public class GamePlayModifierPickUp : LevelItem
 
     public void DeActivate(int runningDirection)
     {
+        // The blink that a notifier of this pickup (this one or one below it) started ends here.
+        foreach (GamePlayModifierPickUp notifier in GetComponentsInChildren<GamePlayModifierPickUp>())
+        {
+            if (notifier.pulse != null)
+            {
+                notifier.StopCoroutine(notifier.pulse);
+            }
+        }
         switch (pickUpType)
         {
             case GamePlayModifierPickUpTypes.AntiGravity:
@@ -131,12 +140,16 @@ public class GamePlayModifierPickUp : LevelItem
 
     public void Notify()
     {
-        StartCoroutine(PulseCharacter());
+        if (pulse != null)
+        {
+            StopCoroutine(pulse);
+        }
+        pulse = StartCoroutine(PulseCharacter());
     }
 
     /// <summary>
     /// Blinks the character brightness between 0 and 0.8, looping until no character is under
-    /// control.
+    /// control or the pickup is deactivated.
     /// </summary>
     IEnumerator PulseCharacter()
     {

@@ -46,7 +46,10 @@ public class GamePlayModifierPickUpChild : LevelItemChild, IAtlasChanged
                 if (curVisualEffect.transform != null)
                 {
                     curVisualEffect.renderer = curVisualEffect.transform.GetComponent<SpriteRenderer>();
-                    curVisualEffect.rendererWidth = curVisualEffect.renderer.size.x;
+                    if (!curVisualEffect.justPosition)
+                    {
+                        curVisualEffect.rendererWidth = curVisualEffect.renderer.size.x;
+                    }
                 }
             }
         }

@@ -344,9 +344,9 @@ public class GameStateController : MonoBehaviour {
         trakingparam.Add("ectype_id", LevelManager.Instance.ActualLevel.levelNumber);
         trakingparam.Add("result", win ? "success" : "fail");
         trakingparam.Add("score", StarNum);
-        // Sends levelStartTime cast to int; after a checkpoint restart that value has already been
-        // reduced by the time played before it.
-        trakingparam.Add("duration", (int)levelStartTime);
+        // The time played since levelStartTime; after a checkpoint restart that start has already
+        // been moved back by the time played before it.
+        trakingparam.Add("duration", (int)(Time.timeSinceLevelLoad - levelStartTime));
         trakingparam.Add("kill_num", 0);
         trakingparam.Add("passed", star > 0 ? "yes" : "no");
         RenvevoUtil.GetInstance().TEALogEvent("gt_end_play", trakingparam);

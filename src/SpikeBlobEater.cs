@@ -58,7 +58,7 @@ public class SpikeBlobEater : LevelItemPlatform
         // fits inside the delay.
         float growDelay = Mathf.Max(VectorExtension.RandomVec(randomGrowDelay), warnTime);
 
-        Vector3 newPos = origPos + plant.transform.up * growHeight;
+        Vector3 newPos = origPos + plant.transform.localRotation * Vector3.up * growHeight;
 
         float time = 0f;
 

@@ -33,7 +33,7 @@ public class Spring : MonoBehaviour
             {
                 // If the first character to arrive is not the one currently controlled, the spring
                 // is spent and never counts anyone afterward.
-                if (charactersStanding.Count == 0 && other.gameObject != CharacterHandler.Instance.ActualCharacter)
+                if (charactersStanding.Count == 0 && other.gameObject != CharacterHandler.Instance.ActualCharacter.gameObject)
                 {
                     alreadyUsed = true;
                     return;
@@ -60,15 +60,15 @@ public class Spring : MonoBehaviour
     }
 
     /// <summary>
-    /// Launches every standing character toward the target once, then marks the spring as used so
-    /// later entries are ignored.
+    /// Once the required number stands on it, launches every standing character toward the target
+    /// once, then marks the spring as used so later entries are ignored.
     /// </summary>
     void SpringAway()
     {
-        var allin = true;
+        var allin = charactersStanding.Count >= requiredNumberToJump;
         foreach (var character in charactersStanding)
         {
-            allin = false;
+            allin = allin && character != null;
         }
 
         if (!allin)

@@ -479,4 +479,18 @@ public class EditorTests
         Entry("PlatformThrowUp").GetComponent<Button>().onClick.Invoke();
         Assert.Contains("level 2 - 6,", string.Concat(Canvas.MessagePopup.GetComponentsInChildren<Text>().Select(t => t.text)));
     }
+
+    /// <summary>While the level is edited an enemy's body stays dynamic, frame after frame.</summary>
+    [Fact]
+    public void AnEnemysBodyStaysDynamicWhileEditing()
+    {
+        OpenEditor();
+        Rigidbody2D body = new GameObject("enemy").AddComponent<EnemyContorller>().GetComponent<Rigidbody2D>();
+        body.isKinematic = true;
+        for (int frames = 0; frames < 3; frames++)
+        {
+            Host.Step();
+            Assert.False(body.isKinematic);
+        }
+    }
 }

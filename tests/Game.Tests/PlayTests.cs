@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using ALLETOR.GuiManager;
 using Protection;
 using UnityEngine;
@@ -240,5 +241,113 @@ public class PlayTests
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu
             && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 20f));
         Assert.Equal(1f, Time.timeScale);
+    }
+
+    /// <summary>
+    /// A checkpoint's column stops at level items only; its cell rectangle is the cell's own; after
+    /// one is disabled and enabled again (as an editor rebuild does) each is still looked up by its
+    /// own ID; and a run going left (a mirrored run) is no stall, there and after the continue.
+    /// </summary>
+    [Fact]
+    public void CheckpointsKeepTheirColumnCellsAndIdsAndALeftwardRunLives()
+    {
+        GameWorld.Start();
+        Data.reviveToken = 1;
+        Play("w1_l04", 4, 0);
+        CheckPoint first = (CheckPoint)Item(ItemType.Checkpoint);
+        float height = first.VisualSize.y;
+        new GameObject("roof").AddComponent<BoxCollider2D>().transform.position = first.transform.position + new Vector3(0f, 3f);
+        first.OnAtlasChanged();
+        Assert.Equal(height, first.VisualSize.y);
+        Assert.True(first.IsVisualOverlap(first.PosX, first.PosY, 1, 1));
+        Assert.False(first.IsVisualOverlap(first.PosX - 1, first.PosY, 1, 1));
+
+        CheckPoint second = Object.Instantiate(first, first.transform.parent);
+        second.transform.position += new Vector3(4 * LevelManager.GRID_SIZE, 0f);
+        first.gameObject.SetActive(false);
+        first.gameObject.SetActive(true);
+        Character.InverseRunningDirection();
+        Host.Run(0.5f);
+        Assert.Equal(GameState.GameStarted, Game.currentGameState);
+        Touch(second);
+        Touch(Item(ItemType.Spike), true);
+        Press(AwaitResults(), "ContinueRevive");
+        Host.Run(1.2f);
+        Assert.Equal(second.spawnPoint.position, Character.transform.position);
+        Assert.Equal(new[] { -1, (int)GameState.GameStarted }, new[] { Character.runningDirection, (int)Game.currentGameState });
+    }
+
+    /// <summary>
+    /// A gravity pickup whose strip carries a position-only effect: the strip still sizes its other
+    /// effect, and the blink its notifier starts ends at the strip.
+    /// </summary>
+    [Fact]
+    public void AGravityPickupsBlinkEndsAtItsStripWhichTakesAPositionOnlyEffect()
+    {
+        GameWorld.Start();
+        Play("w1_l04", 4, 0);
+        LevelItem prefab = LevelManager.Instance.GetLevelItemPrefab(ItemType.PickupAntiGravity);
+        GamePlayModifierPickUpChild strip = prefab.GetComponentInChildren<GamePlayModifierPickUpChild>(true);
+        GameObject frame = Build.Object("frame", strip.transform);
+        GamePrefabs.SpriteArt(frame, new Vector2(1f, 1f));
+        Build.Set(strip, "visualEffects", new[]
+        {
+            new GamePlayModifierPickUpChild.VisualEffect { transform = Build.Object("glow", strip.transform).transform, justPosition = true },
+            new GamePlayModifierPickUpChild.VisualEffect { transform = frame.transform },
+        });
+        GamePlayModifierPickUp pickup = (GamePlayModifierPickUp)Object.Instantiate(prefab, LevelManager.Instance.transform);
+        pickup.Init(LevelManager.Instance.Atlas, 10, 3);
+        Touch(pickup);
+        strip = pickup.GetComponentInChildren<GamePlayModifierPickUpChild>();
+        Assert.Equal(1f, strip.GetComponentsInChildren<SpriteRenderer>().Single(r => r.name == "frame").size.x);
+
+        pickup.Notify();
+        pickup.Notify();
+        Host.Run(0.6f);
+        Touch(strip);
+        Host.Run(0.3f);
+        for (int frames = 0; frames < 60; frames++)
+        {
+            Host.Step();
+            Assert.Equal(0f, Shader.GetGlobalFloat("_CharacterBrightness"));
+        }
+    }
+
+    /// <summary>
+    /// Pieces of other levels: a spring counts the creature and throws it to its target once enough
+    /// stand on it (SpringAway is called by name; no code calls it); a blob eater hung upside down
+    /// grows along its own up; a column spawner turns once for a mirror however often it was enabled.
+    /// </summary>
+    [Fact]
+    public void ASpringThrowsOnceEnoughStandABlobEaterGrowsItsOwnWayAndColumnsTurnOnce()
+    {
+        GameWorld.Start();
+        Play("w1_l04", 4, 0);
+        GameObject go = Build.Object("spring", null, false);
+        go.transform.position = Character.transform.position + new Vector3(6f, 3f);
+        Spring spring = GamePrefabs.Wire<Spring>(go, "requiredNumberToJump", 1);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        go.SetActive(true);
+        Touch(spring);
+        Assert.Equal("1/1", spring.numberText.text);
+        typeof(Spring).GetMethod("SpringAway", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(spring, null);
+        Host.Run(2f);
+        Assert.True(Vector2.Distance(Character.transform.position, spring.target.transform.position) <= 1f);
+
+        SpikeBlobEater eater = (SpikeBlobEater)Object.Instantiate(LevelManager.Instance.GetLevelItemPrefab(ItemType.SpikeBlobEater), LevelManager.Instance.transform);
+        eater.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
+        Transform plant = eater.GetComponentsInChildren<Transform>(true).Single(t => t.name == "plant");
+        Vector3 start = plant.localPosition;
+        Host.Contact(Character.GetComponent<CircleCollider2D>(), eater.GetComponentsInChildren<BoxCollider2D>().Single(c => c.isTrigger && c.gameObject == eater.gameObject));
+        Host.Run(3f);
+        Assert.Equal(start + Vector3.up, plant.localPosition);
+
+        GameObject back = Build.Object("columns", null, false);
+        ColumnSpawner columns = GamePrefabs.Wire<ColumnSpawner>(back);
+        back.SetActive(true);
+        back.SetActive(false);
+        back.SetActive(true);
+        Game.OnMirrorPickUp();
+        Assert.Equal(-1, columns.direction);
     }
 }

@@ -57,6 +57,9 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => tagValue == tag;
 
+        /// <summary>The object's layer (0..31), which raycast layer masks test.</summary>
+        public int layer { get; set; }
+
         /// <summary>Activating calls (Awake if never called, then) OnEnable on the components of the
         /// objects that become active; deactivating calls OnDisable and stops their coroutines.</summary>
         public void SetActive(bool value)

@@ -26,7 +26,7 @@ namespace UnityEngine
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         /// <summary>Layer index of a layer name; -1 for an empty name or when all 32 slots are taken.</summary>
-        private static int NameToLayer(string layerName)
+        public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName))
             {

@@ -83,6 +83,7 @@ namespace UnityEngine.StandIn
             }
             go.activeSelfFlag = source.activeSelfFlag;
             go.tagValue = source.tagValue;
+            go.layer = source.layer;
             go.transform.CopyLocal(source.transform);
             if (parent != null)
             {

@@ -11,15 +11,18 @@ namespace UnityEngine
 
         public static Vector2 gravity { get; set; } = DefaultGravity;
 
-        /// <summary>Every collider the ray meets, nearest first; colliders holding the origin are hit at distance 0.</summary>
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity)
+        /// <summary>All layers but Ignore Raycast (2).</summary>
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        /// <summary>Every collider on the mask's layers that the ray meets, nearest first; colliders holding the origin are hit at distance 0.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             Vector2 dir = direction.normalized;
             var hits = new List<RaycastHit2D>();
             foreach (Collider2D collider in QueryColliders())
             {
                 float at;
-                if (collider.Raycast(origin, dir, out at) && at <= distance)
+                if ((layerMask & (1 << collider.gameObject.layer)) != 0 && collider.Raycast(origin, dir, out at) && at <= distance)
                 {
                     hits.Add(new RaycastHit2D(collider, origin + dir * at, at));
                 }

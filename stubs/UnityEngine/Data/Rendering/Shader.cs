@@ -32,6 +32,12 @@ namespace UnityEngine
             s_GlobalFloats[name] = value;
         }
 
+        public static float GetGlobalFloat(string name)
+        {
+            float value;
+            return s_GlobalFloats.TryGetValue(name, out value) ? value : 0f;
+        }
+
         public static void SetGlobalVector(string name, Vector4 value)
         {
             s_GlobalVectors[name] = value;
