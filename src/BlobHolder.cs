@@ -467,7 +467,7 @@ public class BlobStruct
 
         // Offline catch-up, applied after the tutorial to non-trial blobs. If 12 minutes have
         // passed since the due time and the interval is 5, then times = 2 and energy rises by 3.
-        // The next refill is set to now + 5 + (12 - 5) minutes.
+        // The next refill keeps the cycle: now + 5 - (12 - 2 * 5) minutes.
         if (Profile.Instance.tutorialState == TutorailStates.end && !trialBlob)
         {
             currentTime = new TimeSpan(DateTime.Now.Ticks - nextEnergyTime.Ticks);
@@ -475,8 +475,8 @@ public class BlobStruct
             {
                 int times = (int)(currentTime.TotalMinutes / ConfigDatabase.Instance.nextEnergyTime);
                 energy += times + 1;
-                TimeSpan excessTime = new TimeSpan(currentTime.Ticks - synctime.Ticks);
-                nextEnergyTime = new TimeSpan(DateTime.Now.Ticks + synctime.Ticks + excessTime.Ticks);
+                TimeSpan excessTime = new TimeSpan(currentTime.Ticks - times * synctime.Ticks);
+                nextEnergyTime = new TimeSpan(DateTime.Now.Ticks + synctime.Ticks - excessTime.Ticks);
             }
             // Catch-up can never push energy above the recipe maximum.
             if (energy > blobRecipe.Energy)

@@ -38,8 +38,9 @@ public class LevelLoader : MonoBehaviour
         if (energy >= 1)
         {
             // The refill timer restarts only when energy was full (equal to the recipe's Energy)
-            // or the tutorial is finished, so a running timer is otherwise kept.
-            if (currentRecipe.Energy == energy || Profile.Instance.tutorialState == TutorailStates.end)
+            // or the tutorial is not finished (no timer runs until then), so a running timer is
+            // otherwise kept.
+            if (currentRecipe.Energy == energy || Profile.Instance.tutorialState != TutorailStates.end)
             {
                 System.DateTime newNextEnergyTime = new System.DateTime(System.DateTime.Now.Ticks + new System.TimeSpan(0, ConfigDatabase.Instance.nextEnergyTime, 0).Ticks);
                 ProtectedPlayerPrefs.SetLong("NextEnergy_" + Profile.Instance.GetPlayerData().selectedBlobId, newNextEnergyTime.Ticks);

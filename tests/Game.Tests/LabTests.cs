@@ -268,6 +268,8 @@ public class LabTests
         ProtectedPlayerPrefs.SetLong("NextEnergy_0", DateTime.Now.AddMinutes(-12).Ticks);
         Profile.Instance.PopulateOwnedBlobsList();
         Assert.Equal(4, Data.OwnBlobs[0].energy);
+        // The cycle goes on: the next one is due 15 minutes after the missed one, 3 from now.
+        Assert.InRange(new TimeSpan(ProtectedPlayerPrefs.GetLong("NextEnergy_0", 0) - DateTime.Now.Ticks).TotalMinutes, 2.9, 3);
         // An hour away fills it only to Bloop's maximum; nothing is caught up during the tutorial.
         ProtectedPlayerPrefs.SetLong("NextEnergy_0", DateTime.Now.AddHours(-1).Ticks);
         Profile.Instance.tutorialState = TutorailStates.levelSelect;
@@ -276,6 +278,20 @@ public class LabTests
         Profile.Instance.tutorialState = TutorailStates.end;
         Profile.Instance.PopulateOwnedBlobsList();
         Assert.Equal(5, Data.OwnBlobs[0].energy);
+    }
+
+    [Fact]
+    public void ARunBelowFullEnergyKeepsTheRunningRefillClock()
+    {
+        GameWorld.Start();
+        Profile.Instance.tutorialState = TutorailStates.end;
+        ProtectedPlayerPrefs.SetInt("energy_0", 3);
+        long due = DateTime.Now.AddMinutes(2).Ticks;
+        ProtectedPlayerPrefs.SetLong("NextEnergy_0", due);
+        LevelSelectTests.OpenWorld(0);
+        Assert.True(LevelSelectTests.PressLevel("w1_l01"));
+        Assert.Equal(2, ProtectedPlayerPrefs.GetInt("energy_0", -1));
+        Assert.Equal(due, ProtectedPlayerPrefs.GetLong("NextEnergy_0", 0));
     }
 
     /// <summary>Starts the game after the tutorial and opens the lab's glass carousel from the main menu.</summary>
