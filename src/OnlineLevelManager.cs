@@ -158,15 +158,11 @@ public class OnlineLevelManager : MonoBehaviour
             {
                 if (success)
                 {
-                    // The reply is split on commas and the second part is taken as the new once
-                    // value after stripping the "once": prefix, quotes and spaces, e.g. {"ok":1,
-                    // "once":"abc"} gives abc. This depends on the server's field order.
-                    string[] splitedData = data.Split(new char[] { ',' });
-                    if (splitedData.Length > 1)
+                    // The reply's once field is the new once value, wherever it stands, e.g.
+                    // {"message":"thank you","once":"abc"} gives abc.
+                    string onceData = JsonUtility.FromJson<LevelMessage>(data).once;
+                    if (onceData != null)
                     {
-                        string onceData = splitedData[1].Replace("\"once\":", "");
-                        onceData = onceData.Replace("\"", "");
-                        onceData = onceData.Replace(" ", "");
                         Profile.Instance.GetPlayerData().once = onceData;
                         Profile.Instance.Save();
                     }        
@@ -200,12 +196,9 @@ public class OnlineLevelManager : MonoBehaviour
                 if (success)
                 {
 
-                    string[] splitedData = data.Split(new char[] { ',' });
-                    if (splitedData.Length > 1)
+                    string onceData = JsonUtility.FromJson<LevelMessage>(data).once;
+                    if (onceData != null)
                     {
-                        string onceData = splitedData[1].Replace("\"once\":", "");
-                        onceData = onceData.Replace("\"", "");
-                        onceData = onceData.Replace(" ", "");
                         Profile.Instance.GetPlayerData().once = onceData;
                         Profile.Instance.Save();
                     }
@@ -232,12 +225,9 @@ public class OnlineLevelManager : MonoBehaviour
             {
                 if (success)
                 {
-                    string[] splitedData = data.Split(new char[] { ',' });
-                    if (splitedData.Length > 1)
+                    string onceData = JsonUtility.FromJson<LevelMessage>(data).once;
+                    if (onceData != null)
                     {
-                        string onceData = splitedData[1].Replace("\"once\":", "");
-                        onceData = onceData.Replace("\"", "");
-                        onceData = onceData.Replace(" ", "");
                         Profile.Instance.GetPlayerData().once = onceData;
                         Profile.Instance.Save();
                     }
@@ -461,10 +451,14 @@ public class OnlineLevelManager : MonoBehaviour
             catch 
             {
                 ALLETOR.GuiManager.GuiPanelManager.Instance.ClosePopup("Blocker Popup");
+                if (response != null)
+                {
+                    response(false, www.downloadHandler.text);
+                }
+                yield break;
             }
 
-            // Runs even after a parse failure, in which case the placeholder level is saved with
-            // the id used as its name.
+            // Reached only when the body parsed as a level.
             SaveOnlineLevelToLocal(level);
         }
     }

@@ -171,8 +171,9 @@ public class Profile : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the ticks left before the reset, not after. If 30 hours remain, the deadline moves
-    /// to now plus 10 days but 30 hours' worth of ticks is returned.
+    /// Returns the ticks left before the reset, not after. A round lasts a day: once it is over,
+    /// or if more than that remains (e.g. 30 hours), the deadline moves to now plus one day, and
+    /// the ticks left before the move are returned.
     /// </summary>
     public  long UpdateTime()
     {
@@ -180,7 +181,7 @@ public class Profile : MonoBehaviour
         if (distance <= 0 || (int)(distance / TimeSpan.TicksPerHour) >= 24)
         {
             //Create a new time
-            playerData.competitionTime = DateTime.Now.Ticks + 10 * TimeSpan.TicksPerDay;
+            playerData.competitionTime = DateTime.Now.Ticks + TimeSpan.TicksPerDay;
         }
 
         return distance;

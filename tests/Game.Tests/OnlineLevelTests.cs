@@ -177,8 +177,10 @@ public class OnlineLevelTests : IDisposable
     {
         GameWorld.Start();
         GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
-        // The competition countdown's first frame clears the daily stars.
+        // The competition countdown's first frame clears the daily stars and starts a day's round.
         Host.Step();
+        Host.Step();
+        Assert.StartsWith("23:59:", OnlineCompetitionPanelController.Instance.GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.name == "timer").text);
         // Five stars won on online levels today: enough for the first chest.
         Profile.Instance.GetPlayerData().dailyPurplestar = 5;
         int coins = Profile.Instance.GetPlayerData().coin;
@@ -249,6 +251,31 @@ public class OnlineLevelTests : IDisposable
         Assert.False(reader.successCheck.activeSelf);
         Assert.Null(GuiPanelManager.Instance.GetTopPopup());
         Assert.Empty(Directory.GetFiles(GameWorld.DataDir, "*.bytes"));
+    }
+
+    /// <summary>A stats reply that puts its once last: the next once is its value alone.</summary>
+    [Fact]
+    public void TheNextOnceIsReadFromTheStatsReplyWhereverItStands()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        var reply = new HttpListener();
+        reply.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        reply.Start();
+        reply.BeginGetContext(result =>
+        {
+            HttpListenerResponse response = reply.EndGetContext(result).Response;
+            response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("{\"message\":\"thank you\",\"info\":\"0 rating(s) counted\",\"once\":\"abc\"}"));
+            response.Close();
+        }, null);
+        Environment.SetEnvironmentVariable("LEVEL_SERVER", "127.0.0.1:" + port + ":9");
+        // A first start sends the day's stats.
+        GameWorld.Start();
+        Await(() => Profile.Instance.GetPlayerData().once != "");
+        Assert.Equal("abc", Profile.Instance.GetPlayerData().once);
+        reply.Close();
     }
 
     /// <summary>Runs frames until condition holds, waiting in real time (at most 10 s) for the server's replies.</summary>
