@@ -8,8 +8,8 @@ public class GooglePlayCloudSave : CloudSave
     #region Fields
 
     /// <summary>
-    /// Pending callbacks keyed by snapshot id. A second call with the same id replaces the earlier
-    /// callback, so only the latest caller for that id is notified.
+    /// Pending callbacks keyed by snapshot id, dropped once answered. A second call with the same
+    /// id replaces the earlier callback, so only the latest caller for that id is notified.
     /// </summary>
     private Dictionary<string, Action<CloudSave.SaveResult>> saveResults = new Dictionary<string, Action<CloudSave.SaveResult>>();
     private Dictionary<string, Action<CloudSave.LoadResult>> loadResults = new Dictionary<string, Action<CloudSave.LoadResult>>();
@@ -65,8 +65,10 @@ public class GooglePlayCloudSave : CloudSave
     {
         State = CloudSaveState.Success;
 
-        // Callback all save calls since there's no way to determine which file was saved
-        foreach (Action<CloudSave.SaveResult> callback in this.saveResults.Values)
+        // Callback all pending save calls since there's no way to determine which file was saved
+        Dictionary<string, Action<CloudSave.SaveResult>> callbacks = saveResults;
+        saveResults = new Dictionary<string, Action<CloudSave.SaveResult>>();
+        foreach (Action<CloudSave.SaveResult> callback in callbacks.Values)
             if (callback != null)
                 callback(new CloudSave.SaveResult(true, ""));
     }
@@ -75,8 +77,10 @@ public class GooglePlayCloudSave : CloudSave
     {
         State = CloudSaveState.Error;
 
-        // Callback all save calls since there's no way to determine which file was saved
-        foreach (Action<CloudSave.SaveResult> callback in this.saveResults.Values)
+        // Callback all pending save calls since there's no way to determine which file was saved
+        Dictionary<string, Action<CloudSave.SaveResult>> callbacks = saveResults;
+        saveResults = new Dictionary<string, Action<CloudSave.SaveResult>>();
+        foreach (Action<CloudSave.SaveResult> callback in callbacks.Values)
             if (callback != null)
                 callback(new CloudSave.SaveResult(false, error));
     }
@@ -114,7 +118,7 @@ public class GooglePlayCloudSave : CloudSave
         string id = snapshot.metadata.name;
         Action<CloudSave.LoadResult> callback = null;
 
-        if (loadResults.TryGetValue(id, out callback) && callback != null)
+        if (loadResults.Remove(id, out callback) && callback != null)
         {
             CloudSaveData data = new CloudSaveData();
             data.id = id;
@@ -131,8 +135,10 @@ public class GooglePlayCloudSave : CloudSave
     {
         State = CloudSaveState.Error;
 
-        // Callback all load calls since there's no way to determine which file was loaded
-        foreach (Action<CloudSave.LoadResult> callback in this.loadResults.Values)
+        // Callback all pending load calls since there's no way to determine which file was loaded
+        Dictionary<string, Action<CloudSave.LoadResult>> callbacks = loadResults;
+        loadResults = new Dictionary<string, Action<CloudSave.LoadResult>>();
+        foreach (Action<CloudSave.LoadResult> callback in callbacks.Values)
             if (callback != null)
                 callback(new CloudSave.LoadResult(null, error));
     }

@@ -94,4 +94,23 @@ public class CloudSaveTests : System.IDisposable
         Assert.Null(GuiPanelManager.Instance.GetTopPopup());
         Assert.True(Data.autoSyncEnabled);
     }
+
+    /// <summary>Snapshots under two ids, one after the other: each caller hears its own result once.</summary>
+    [Fact]
+    public void EachCloudSaveAndLoadIsAnsweredOnce()
+    {
+        GameWorld.Start();
+        var heard = new System.Collections.Generic.List<string>();
+        PluginManager.cloudSave.Save("first", new ProfileCloudData(new byte[] { 1 }), r => heard.Add("save first " + r.success));
+        Host.Step();
+        PluginManager.cloudSave.Save("second", new ProfileCloudData(new byte[] { 2 }), r => heard.Add("save second " + r.success));
+        Host.Step();
+        PluginManager.cloudSave.Load("first", r => heard.Add("load first " + r.Success));
+        Host.Step();
+        PluginManager.cloudSave.Load("missing", r => heard.Add("load missing " + r.Success));
+        Host.Step();
+        Assert.Equal(new[] { "save first True", "save second True", "load first True", "load missing False" }, heard);
+        Prime31.PlayGameServices.deleteSnapshot("first");
+        Prime31.PlayGameServices.deleteSnapshot("second");
+    }
 }
