@@ -78,6 +78,12 @@ public class AchievementManager
 					return;
 				}
 
+				// The series' progress so far is kept in the profile under its first achievement.
+				string stepsKey = "achievementSteps" + index;
+				int totalCompleted = Protection.ProtectedPlayerPrefs.GetInt (stepsKey, 0);
+				IncrementAchi (ref totalCompleted);
+				Protection.ProtectedPlayerPrefs.SetInt (stepsKey, totalCompleted);
+
 				// Counters are cleared only after case 3 runs, whether from a full pass or from
 				// number 3.
 				if (i == 3) {

@@ -274,8 +274,9 @@ public class AdAdapterOpenAd:IADAdapter
         TurnVolume(true);
         Debug.LogError("====>>开始加载新的激励视频广告");
         RenvevoUtil.GetInstance().TEAAdAction("gt_ad_request", "", "");
-        // The load is started directly rather than through CacheVideoAd, whose guard returns early
-        // while rewardAd still holds the ad just shown.
+        // The ad just shown is spent: it is dropped, so no video counts as available until the new
+        // load below answers.
+        rewardAd = null;
         AdNative.LoadRewardVideoAd(videoAdSlot, rewardVideoAdListener);
     }
 
@@ -297,8 +298,11 @@ public class AdAdapterOpenAd:IADAdapter
         Logger.Log("====>>OpenAdEvent: Rewarded video ad");
         PluginManager.videoShow = false; 
         // This is the only place the stored callback is invoked, always with true, and it runs on
-        // video completion.
-        showRewardVideoResult(true);
+        // video completion; a video shown without a callback reports to nobody.
+        if (showRewardVideoResult != null)
+        {
+            showRewardVideoResult(true);
+        }
         TurnVolume(true);
         CacheVideoAd();
         OnVideoAdFinished();

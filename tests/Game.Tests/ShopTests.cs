@@ -244,6 +244,21 @@ public class ShopTests
     public void OptionsAchievementAndLeaderboardButtonsReachPlayServices()
     {
         GameWorld.Start();
+        // Heroes saved, reported twice, count on through the tiers of their series (ids as a build fills them in).
+        string[] ids = PluginManager.Achievements;
+        PluginManager.Achievements = Enumerable.Range(0, 26).Select(i => "achievement" + i).ToArray();
+        try
+        {
+            foreach (int saved in new[] { 90, 30 })
+            {
+                AchievementManager.savedHeroes = saved;
+                AchievementManager.IncrementalAchievements();
+            }
+        }
+        finally
+        {
+            PluginManager.Achievements = ids;
+        }
         Press(Object.FindObjectOfType<MainMenuPanelController>(), "OptionsButton");
         OptionsPanelController options = Object.FindObjectOfType<OptionsPanelController>();
 
@@ -253,6 +268,24 @@ public class ShopTests
             Press(options, "LeaderboardsButton");
         });
         Assert.Contains("PlayGameServices: achievements: [", log);
+        Assert.Contains("achievement11 120 steps, achievement12 20 steps", log);
         Assert.Contains("PlayGameServices: leaderboards: no scores", log);
+    }
+
+    /// <summary>A video shown with no one to tell ends as any does, and once closed it is spent: until the next has loaded there is none.</summary>
+    [Fact]
+    public void AVideoWithoutACallbackEndsAndTheSpentOneIsNotShownAgain()
+    {
+        GameWorld.Start();
+        PluginManager.ads.ShowVideoAd(eAdNetwork.SuperSonic, null);
+        Assert.True(Host.RunUntil(() => !PluginManager.videoShow, 1f));
+        Assert.Equal(1f, AudioListener.volume);
+
+        bool? rewarded = null;
+        PluginManager.ads.ShowVideoAd(eAdNetwork.SuperSonic, res => rewarded = res);
+        Assert.False(rewarded);
+        Host.Run(0.1f);
+        PluginManager.ads.ShowVideoAd(eAdNetwork.SuperSonic, res => rewarded = res);
+        Assert.True(Host.RunUntil(() => rewarded == true, 1f));
     }
 }
