@@ -31,7 +31,10 @@ public class RenvevoAndroidAnalytics
         // Hyphens are stripped, so "level-up" is sent as "levelup". A null eventName throws here.
         eventName = eventName.Replace("-", "");
         
-        // A new HashMap is built per call and kept in the shared static field until the next call.
+        // A new HashMap is built per call and kept in the shared static field until the next call,
+        // which releases it.
+        if (_data != null)
+            _data.Dispose();
         _data = new AndroidJavaObject("java.util.HashMap");
         _data.Call<string>("put", "eventName", eventName);
         // The flag travels as the text "True" or "False".
@@ -62,6 +65,8 @@ public class RenvevoAndroidAnalytics
             return;
         }
         eventName = eventName.Replace("-", "");
+        if (_data != null)
+            _data.Dispose();
         _data = new AndroidJavaObject("java.util.HashMap");
         _data.Call<string>("put", "eventName", eventName);
 

@@ -114,7 +114,7 @@ public class RenvevoUtil
         data.Add("method", _method);
         data.Add("coin_num", _num);
         data.Add("coin_left", _leftNum);
-        TEALogEvent("gt_get_coins", data);
+        TEALogEvent("gt_use_coins", data);
     }
 
     public void TEAShareClick()

@@ -62,7 +62,7 @@ namespace Protection
 			return v;
 		}
 
-		public string ToString()
+		public override string ToString()
 		{
 			return GetValue().ToString();
 		}
