@@ -96,9 +96,8 @@ public class DailyRewardContainer : MonoBehaviour
 
     private void SetupContainer()
     {
-        // The random index is cast straight to the enum. Only the length of rewards matters, not
-        // its contents, and an index that matches no case creates no reward.
-        OnlineRewardType rand = (OnlineRewardType)UnityEngine.Random.Range(0, rewards.Length);
+        // One of the configured reward types, picked at random.
+        OnlineRewardType rand = rewards[UnityEngine.Random.Range(0, rewards.Length)];
         switch (rand)
         {
             case OnlineRewardType.Coin:

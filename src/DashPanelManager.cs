@@ -36,8 +36,8 @@ public class DashPanelManager : GuiPanelManager
             {
                 foreach (DictionaryEntry dictionaryEntry in item["OpenPanelMessage"] as Hashtable)
                 {
-                    // Add throws on duplicate keys if several messages repeat one.
-                    openFirstPanelMessage.Add(dictionaryEntry.Key, dictionaryEntry.Value);
+                    // A key repeated by a later message takes the later value.
+                    openFirstPanelMessage[dictionaryEntry.Key] = dictionaryEntry.Value;
                 }
                 isMessage = true;
             }

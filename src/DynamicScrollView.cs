@@ -26,10 +26,10 @@ public class DynamicScrollView : MonoBehaviour
         }
 
         float totalData;
-        // Columns = 1 + floor((width - cellX) / (cellX - |spacingX|)); height = (floor(items /
-        // columns) - 1) * (cellY - |spacingY|). Width 500, cell 100, spacing 0, 12 items: 5
-        // columns, height 100.
-        totalData = ((Mathf.Floor(itemNumber/(1 + Mathf.Floor((scrollContent.rect.width - gridLayout.cellSize.x) / (gridLayout.cellSize.x - Mathf.Abs(gridLayout.spacing.x))))) - 1) * (gridLayout.cellSize.y - Mathf.Abs(gridLayout.spacing.y)));
+        // Columns = 1 + floor((width - cellX) / (cellX + spacingX)); height = ceil(items /
+        // columns) * (cellY + spacingY). Width 500, cell 100, spacing 10, 10 items: 4 columns,
+        // 3 rows, height 330.
+        totalData = Mathf.CeilToInt(itemNumber / (1 + Mathf.Floor((scrollContent.rect.width - gridLayout.cellSize.x) / (gridLayout.cellSize.x + gridLayout.spacing.x)))) * (gridLayout.cellSize.y + gridLayout.spacing.y);
         scrollContent.offsetMin = new Vector2(scrollContent.offsetMin.x, -totalData);
     }
 

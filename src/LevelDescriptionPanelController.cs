@@ -50,7 +50,7 @@ public class LevelDescriptionPanelController : DashGuiPanel
 
     private string levelID = "";
 
-    private string levelName;
+    private string levelName = "";
 
     private string author = "Test user";
 

@@ -428,7 +428,7 @@ public class ResultsPanelController : DashGuiPanel
         while (t < 1)
         {
             t += Time.deltaTime;
-            energy.CurrentValue = start - t;
+            energy.CurrentValue = start - Mathf.Min(t, 1);
             yield return null;
         }
 
@@ -529,14 +529,16 @@ public class ResultsPanelController : DashGuiPanel
         bool win = false;
         bool skip = false;
          // These counters are reset on every open because the star fill carries on from index and
-         // star.
+         // star, and Next sends its message once per open.
          index = 0;
          star = 0;
          completedPlatforms = 0;
+         messageSetup = false;
         for (int i = 0; i < 3; i++)
         {
             progressbars[i].CurrentValue = 0;
             onlineProgressbars[i].CurrentValue = 0;
+            stars[i].SetActive(false);
         }
 
         // A message with no "GameState" entry is treated as a win.
@@ -588,6 +590,9 @@ public class ResultsPanelController : DashGuiPanel
         
 
         continuePanel.SetActive(false);
+        // Shown again after a continue offer hid them.
+        mainMenuButton.SetActive(true);
+        restartButton.SetActive(true);
         winPanel.SetActive(false);
         onlineWinPanel.SetActive(false);
         // Energy is shown only alongside the normal win panel, so it is hidden here until a win

@@ -141,7 +141,7 @@ public class Spin : MonoBehaviour
 
     public void CloseSpin()
     {
-        spinAnim.SetBool("open", true);
+        spinAnim.SetBool("open", false);
     }
 
     public void StartSpin(int sector)

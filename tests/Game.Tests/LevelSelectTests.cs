@@ -77,6 +77,15 @@ public class LevelSelectTests
         TransitionEffectHandler.LoadSceneWithTransition(Scenes.MainMenu);
         Assert.True(Host.RunUntil(Program.MainMenuIsUp, 10f), "the message was received again after the following load");
         Assert.Empty(Messenger.Instance.ReceiveMessageFromPreviousScene());
+
+        // Two messages repeating a panel message's key: the later one is given.
+        foreach (string name in new[] { "Old;1", "Tower;abc" })
+        {
+            Messenger.Instance.SendDefaultMessage("GUI", new Hashtable { { "OpenPanel", "LevelDescriptionPanel" }, { "OpenPanelMessage", new Hashtable { { "levelName", name } } } });
+        }
+        TransitionEffectHandler.LoadSceneWithTransition(Scenes.MainMenu);
+        Assert.True(Host.RunUntil(() => OpenPanel == "LevelDescriptionPanel", 10f));
+        Assert.Equal("Tower", Object.FindObjectOfType<LevelDescriptionPanelController>().GetComponentInChildren<InputField>().text);
     }
 
     [Fact]

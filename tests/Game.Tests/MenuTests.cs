@@ -389,4 +389,23 @@ public class MenuTests
     {
         return LocalNotification.Instance.Scheduled.Select(n => (int)Math.Round((n.activationTime - DateTime.Now.Ticks) / (double)TimeSpan.TicksPerHour)).ToArray();
     }
+
+    /// <summary>No scene wires the grid's scroll view; its content is sized for every row, spacing included.</summary>
+    [Fact]
+    public void AScrollGridIsTallEnoughForAllItsRows()
+    {
+        GameWorld.Fresh();
+        DynamicScrollView view = new GameObject("Grid").AddComponent<DynamicScrollView>();
+        view.gridLayout = view.gameObject.AddComponent<GridLayoutGroup>();
+        view.gridLayout.spacing = new Vector2(10f, 10f);
+        view.scrollContent = new GameObject("Content").AddComponent<RectTransform>();
+        view.scrollContent.sizeDelta = new Vector2(500f, 0f);
+        for (int i = 0; i < 10; i++)
+        {
+            new GameObject("Item").transform.SetParent(view.transform);
+        }
+        view.SetContentHeight();
+        // Cells of 100 and spacing 10: four columns, the tenth item on a third row.
+        Assert.Equal(-330f, view.scrollContent.offsetMin.y);
+    }
 }

@@ -326,4 +326,14 @@ public class OnlineLevelTests : IDisposable
         }
         GameWorld.Press(chest, "CloseButton");
     }
+
+    [Fact]
+    public void BackFromADescriptionOpenedWithoutALevelGoesToOwnLevels()
+    {
+        GameWorld.Start();
+        GuiPanelManager.Instance.OpenPanel("LevelDescriptionPanel");
+        Host.Step();
+        GameWorld.Press(Object.FindObjectOfType<LevelDescriptionPanelController>(), "BackButton");
+        Assert.Equal("OwnLevels Panel", GuiPanelManager.Instance.GetCurrentlyOpenPanelID());
+    }
 }

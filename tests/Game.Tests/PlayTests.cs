@@ -241,4 +241,38 @@ public class PlayTests
             && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 20f));
         Assert.Equal(1f, Time.timeScale);
     }
+
+    /// <summary>
+    /// No button restarts a won level in place, so the failure's restart is called: the same
+    /// panel's next win shows only its own stars, and Next resets the continue price.
+    /// </summary>
+    [Fact]
+    public void AResultsPanelReusedInTheSceneStartsEachResultAfresh()
+    {
+        GameWorld.Start();
+        Data.coin = 30;
+        Play("w1_l04", 4, 0);
+        LandOnPlatforms(LevelManager.Instance.ActualLevel.numberOfPlatfroms);
+        ResultsPanelController results = Finish();
+        Assert.Equal(3, results.Stars.Count(s => s.activeSelf));
+        ProtectedPlayerPrefs.SetInt("energy_" + Data.selectedBlobId, 0);
+        Press(results, "Next");
+        Press(Object.FindObjectOfType<EnergyPopupController>(), "CloseButton");
+        results.ButtonRestart();
+        Host.Run(1.2f);
+
+        // A continue after the checkpoint, then a one-star win.
+        Touch(Item(ItemType.Checkpoint));
+        Touch(Item(ItemType.Spike), true);
+        Press(AwaitResults(), "ContinueCoins");
+        Host.Run(1.2f);
+        Touch(Item(ItemType.Platform), true);
+        results = Finish();
+        Assert.Equal(1, results.Stars.Count(s => s.activeSelf));
+        Assert.Equal(2, GameStateController.restarts);
+        ProtectedPlayerPrefs.SetInt("energy_" + Data.selectedBlobId, 5);
+        Press(results, "Next");
+        Assert.Equal(1, GameStateController.restarts);
+        AwaitRun();
+    }
 }

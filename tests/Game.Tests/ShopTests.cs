@@ -118,9 +118,15 @@ public class ShopTests
         Assert.Equal(1, GameStateController.Instance.ActualCoin);
         Assert.True(results.spinButton.interactable);
 
+        Spin spin = results.GetComponentInChildren<Spin>();
         string log = Logged(() =>
         {
             Press(results, "SpinButton");
+            Host.Run(0.5f);
+            // Its close button closes the wheel, which turns on to the reward.
+            Assert.True(spin.spinAnim.GetBool("open"));
+            spin.CloseSpin();
+            Assert.False(spin.spinAnim.GetBool("open"));
             Host.Run(6f);
         });
         // The player's wheel: x1, x2, x3, x5.
@@ -205,6 +211,8 @@ public class ShopTests
         Assert.Equal(LocalizationManager.Instance.GetString("ID_OPEN"), crate.containerTimer.text);
         Assert.True(button.interactable);
 
+        // The configured rewards, in an order unlike their type numbers.
+        crate.rewards = new[] { OnlineRewardType.Coin, OnlineRewardType.BlueFluid };
         Data.coin = 0;
         Data.greenLiquid = Data.blueLiquid = Data.blackLiquid = Data.redLiquid = Data.whiteLiquid = 0;
         string log = Logged(() =>
@@ -216,6 +224,7 @@ public class ShopTests
         // The reward shown is granted, and a second video grants it again and shows it doubled.
         OnlineRewardItem reward = crate.GetComponentsInChildren<OnlineRewardItem>().Single();
         int amount = reward.InitializedAmount;
+        Assert.Contains(reward.InitializedType, crate.rewards);
         System.Func<float> stock = () => Data.coin + Data.greenLiquid + Data.blueLiquid + Data.blackLiquid + Data.redLiquid + Data.whiteLiquid;
         Assert.Equal(amount, stock());
         Press(crate, "DoubleButton");
