@@ -39,7 +39,8 @@ public class BlobSelectPopup : DashGuiPopup
     }
 
     /// <summary>
-    /// Set from a button before opening so the next open and close use the transition.
+    /// Set from a button before opening so the next open and close use the transition; the close
+    /// transition clears it.
     /// </summary>
     public void ButtonActiveTransition()
     {
@@ -92,6 +93,7 @@ public class BlobSelectPopup : DashGuiPopup
 
         CameraTransitioner.Instance.TransitionOut(transitionDuration);
         yield return new WaitForSeconds(transitionDuration);
+        isTransition = false;
         onAnmationEnded();
     }
 }

@@ -590,8 +590,8 @@ public class CreatorMachine : MonoBehaviour
     void SetupCreationParticle()
     {
         greenCreatorParticle.SetActive(colorCounters[0] != 0);
-        blueCreatorParticle.SetActive(colorCounters[3] != 0);
-        redCreatorParticle.SetActive(colorCounters[1] != 0);
+        blueCreatorParticle.SetActive(colorCounters[1] != 0);
+        redCreatorParticle.SetActive(colorCounters[3] != 0);
         pinkCreatorParticle.SetActive(colorCounters[4] != 0);
     }
 
@@ -890,7 +890,7 @@ public class CreatorMachine : MonoBehaviour
         Profile.Instance.GetPlayerData().selectedBlobId = currentBlob.mBlob.glassIndex;
         Profile.Instance.GetPlayerData().selectedBlobRecipe = currentBlob.mBlob.blobRecipe;
         currentBlob.mBlob.Save();
-        if (AudioConfigDatabase.Instance.characterDeathSplashSound.audioClip != null)
+        if (AudioConfigDatabase.Instance.generalPopUpSound.audioClip != null)
         {
             SoundManager.Instance.CreateOneShot(AudioConfigDatabase.Instance.generalPopUpSound);
         }

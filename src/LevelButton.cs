@@ -169,10 +169,10 @@ public class LevelButton : MonoBehaviour
         }
 
 
-        // With completeAll set, the button always shows three stars, whatever the saved stars are.
+        // With completeAll set, the level is saved and shown with three stars.
         if (ConfigDatabase.completeAll)
         {
-            Protection.ProtectedPlayerPrefs.SetInt(level + "_stars", 0);
+            Protection.ProtectedPlayerPrefs.SetInt(level + "_stars", 3);
             SetState(LevelButtonState.star3);
         }
 

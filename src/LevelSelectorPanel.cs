@@ -174,7 +174,7 @@ public class LevelSelectorPanel : DashGuiPanel
         while (timer < 1)
         {
             timer += Time.deltaTime;
-            progressBar.CurrentValue = startValue - timer;
+            progressBar.CurrentValue = startValue - Mathf.Min(timer, 1);
             yield return null;
         }
         particle1.SetActive(false);

@@ -66,7 +66,7 @@ public class LoadingScene : MonoBehaviour
         {
             async = SceneManager.LoadSceneAsync(levelToLoad);
             async.allowSceneActivation = false;
-            hintText.SetActive(true);
+            hintText.SetActive(!openPanel);
 
             // With allowSceneActivation off, Unity stops progress at 0.9 until activation is
             // allowed, so this waits for "loaded but not yet shown".

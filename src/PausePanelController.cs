@@ -91,6 +91,8 @@ public class PausePanelController : DashGuiPanel {
 	protected internal override void OnWillClosed(string id)
 	{
 		base.OnWillClosed(id);
+		musicToggle.onToggle -= OnMusicToggle;
+		soundToggle.onToggle -= OnSoundToggle;
 		// Switched to unscaled time on close so mixer updates keep running whatever the game time
 		// scale is.
 		AudioConfigDatabase.Instance.audioMixer.updateMode = AudioMixerUpdateMode.UnscaledTime;

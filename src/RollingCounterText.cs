@@ -17,6 +17,9 @@ public class RollingCounterText : MonoBehaviour
     {
         if(root != null)
         {
+            // A roll still running stops, and its hidden label shows again to be cloned.
+            StopAllCoroutines();
+            mainCounterText.gameObject.SetActive(true);
             Destroy(root.gameObject);
         }
 
