@@ -1383,13 +1383,13 @@ public class LevelCanvas : MonoBehaviour
         }
         else
         {
-            // On release, a valid selection becomes an item group and shows the cut/copy/delete
-            // buttons; an empty one just hides the highlight.
+            // On release, a valid selection becomes an item group and shows the pattern, cut,
+            // copy and delete buttons; an empty one just hides the highlight.
             if (currentSelection != null)
             {
                 if (selectionArea.gameObject.activeSelf)
                 {
-                    selectionToPattern.gameObject.SetActive(false);
+                    selectionToPattern.gameObject.SetActive(true);
                     cutPasteSelection.gameObject.SetActive(true);
                     copyPasteSelection.gameObject.SetActive(true);
                     deleteSelection.gameObject.SetActive(true);

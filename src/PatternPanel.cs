@@ -57,9 +57,17 @@ public class PatternPanel : MonoBehaviour
         public Color565 touchableGlass;
     }
 
+    /// <summary>
+    /// Shown with the Select tool, whose clipboard stamps a picked pattern; each opening lists the
+    /// saved patterns anew.
+    /// </summary>
     public void OpenPanel(LevelCanvasState state)
     {
-        gameObject.SetActive(false);
+        gameObject.SetActive(state == LevelCanvasState.Select);
+        if (state == LevelCanvasState.Select)
+        {
+            Setup();
+        }
     }
 
     private void Awake()

@@ -368,10 +368,7 @@ public class EditorTests
         Assert.Equal(0, ProtectedPlayerPrefs.GetInt("Track_stars", -1));
     }
 
-    /// <summary>
-    /// J13. This version of the game keeps the selection's "to pattern" button hidden and the pattern
-    /// panel closed (PatternPanel.OpenPanel): the test presses that hidden button and opens the panel.
-    /// </summary>
+    /// <summary>J13: the Select tool shows the pattern panel, and a selection shows its "to pattern" button.</summary>
     [Fact]
     public void ASelectionSavedAsAPatternIsListedFilteredDeletedAndStamped()
     {
@@ -381,7 +378,7 @@ public class EditorTests
         Action<string> saveSelection = text =>
         {
             Drag(1, 0, 2, 1);
-            Press("selectionToPattern");
+            GameWorld.Press(Canvas, "selectionToPattern");
             Enter(name, text);
         };
 
@@ -395,8 +392,11 @@ public class EditorTests
         Enter(name, "small step");
         Press("save", savePanel);
 
+        // Another tool hides the panel; Select lists the saved files again.
         PatternPanel patterns = Canvas.GetComponentInChildren<PatternPanel>(true);
-        patterns.gameObject.SetActive(true);
+        Click("Paint");
+        Assert.False(patterns.gameObject.activeSelf);
+        Click("Select");
         Func<string> shown = () => string.Join(",", patterns.GetComponentsInChildren<LevelPattern>().Select(p => p.name));
         Assert.Equal("Big Jump,small step", shown());
         InputField filter = patterns.GetComponentsInChildren<InputField>(true).Single(f => f.name == "filterInput");
