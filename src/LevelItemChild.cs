@@ -74,8 +74,8 @@ public class LevelItemChild : LevelItem
         Vector2 pos = transform.position + new Vector3(visualOffset.x, visualOffset.y);
         Vector2 min_vec = pos - half_vs;
         Vector2 max_vec = pos + half_vs;
-        Vector2 l_b = new Vector2(x * DashAtlas.gridSize + 1.05f, y * DashAtlas.gridSize + 1.05f);
-        Vector2 r_t = new Vector2((x + w) * DashAtlas.gridSize + 1.05f, (y + h) * DashAtlas.gridSize + 1.05f);
+        Vector2 l_b = new Vector2(x * DashAtlas.gridSize, y * DashAtlas.gridSize);
+        Vector2 r_t = new Vector2((x + w) * DashAtlas.gridSize, (y + h) * DashAtlas.gridSize);
         if(!(min_vec.x >= r_t.x || max_vec.x <= l_b.x || min_vec.y >= r_t.y || max_vec.y <= l_b.y))
         {
             return true;
@@ -92,8 +92,8 @@ public class LevelItemChild : LevelItem
         base.Init(atlas, x, y);
     }
     /// <summary>
-    /// Before any atlas is assigned only the transform moves. The child is never placed left of its
-    /// parent's column.
+    /// Before any atlas is assigned the cell is taken as given, with no clamp and no link. The child
+    /// is never placed left of its parent's column.
     /// </summary>
     public override void SetPosition(int x, int y)
     {
@@ -116,6 +116,11 @@ public class LevelItemChild : LevelItem
                     dashAtlas.SetLinkedAtlasPosition(parent.PosX, parent.PosY, new AtlasPosition(map_x, map_y));
                 }
             }
+        }
+        else
+        {
+            map_x = x;
+            map_y = y;
         }
         transform.position = new Vector3(map_x * DashAtlas.gridSize + 1.05f, map_y * DashAtlas.gridSize + 1.05f);
     }

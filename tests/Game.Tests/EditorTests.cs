@@ -225,6 +225,22 @@ public class EditorTests
         Assert.Equal("PP", Row(1, 1, 2));
     }
 
+    /// <summary>A spring's target covers its own cell: a block of cells to its left or below holds no part of it.</summary>
+    [Fact]
+    public void ABlockBesideASpringsTargetHoldsNoItem()
+    {
+        OpenEditor();
+        Level.Atlas.SetAtlasItem(2, 1, ItemType.PlatformThrowUp);
+        Level.Atlas.SetLinkedAtlasPosition(2, 1, new AtlasPosition(5, 2));
+        Level.UpdateItemsFromAtlas();
+        LevelItem spring = Level.GetItem(2, 1);
+        Assert.Equal(new[] { 5, 2 }, new[] { spring.Child.PosX, spring.Child.PosY });
+
+        Assert.Equal(new[] { spring }, Level.GetItems(5, 2, 1, 1));
+        Assert.Empty(Level.GetItems(3, 2, 2, 1));
+        Assert.Empty(Level.GetItems(5, 0, 1, 2));
+    }
+
     /// <summary>The scanline fill takes the 4-connected cells of the touched kind, up to other items and the level's edges.</summary>
     [Fact]
     public void FillStaysInsideTheTouchedRegionAndPressesPastTheEdgeDoNothing()
