@@ -470,24 +470,24 @@ public class DashAtlas {
     /// </summary>
     public void Save(string path) {
         string directory = Path.GetDirectoryName(path);
-        if (!Directory.Exists(path)) {
+        if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory)) {
             Directory.CreateDirectory(directory);
         }
-        FileStream fs = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
-        
-        fs.Write(BitConverter.GetBytes(width), 0, 4);
-        fs.Write(BitConverter.GetBytes(height), 0, 4);
-        fs.Write(BitConverter.GetBytes(linkedPositions.Count), 0, 4);
+        using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.ReadWrite)) {
+            fs.Write(BitConverter.GetBytes(width), 0, 4);
+            fs.Write(BitConverter.GetBytes(height), 0, 4);
+            fs.Write(BitConverter.GetBytes(linkedPositions.Count), 0, 4);
 
-        for (int y = 0; y < height; y++) {
-            for (int x = 0; x < width; x++) {
-                fs.WriteByte((byte)atlas[x, y]);
+            for (int y = 0; y < height; y++) {
+                for (int x = 0; x < width; x++) {
+                    fs.WriteByte((byte)atlas[x, y]);
+                }
             }
-        }
 
-        var arr = LinkedPositionsToByteArray();
-        fs.Write(arr, 0, arr.Length);
-        fs.Close();
+            var arr = LinkedPositionsToByteArray();
+            fs.Write(arr, 0, arr.Length);
+            fs.Close();
+        }
     }
 
     /// <summary>

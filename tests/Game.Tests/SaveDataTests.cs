@@ -95,6 +95,19 @@ public class SaveDataTests
         pattern.SetLinkedAtlasPosition(1, 1, new AtlasPosition(3, 2));
         pattern.Save(path);
 
+        // A bare file name saves in the working folder.
+        string workingFolder = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(Path.GetDirectoryName(path));
+        try
+        {
+            pattern.Save("copy.dashatlas");
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(workingFolder);
+        }
+        Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(path), "copy.dashatlas")));
+
         DashAtlas loaded = DashAtlas.Load(path);
         Assert.Equal(pattern.AtlasToByteArray(), loaded.AtlasToByteArray());
         Assert.Equal(new[] { 4, 3, 1, 3, 2 }, new[] { loaded.Width, loaded.Height, loaded.LinkedAtlasPositionCount, loaded.GetLinkedAtlasPosition(1, 1).x, loaded.GetLinkedAtlasPosition(1, 1).y });
