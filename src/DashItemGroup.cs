@@ -28,10 +28,10 @@ public class DashItemGroup : MonoBehaviour {
     }
 
     /// <summary>
-    /// Both upper bounds are inclusive, so a cell just past width or height still counts as inside.
+    /// Both upper bounds are exclusive, as width and height count the group's cells.
     /// </summary>
     public virtual bool IsContains(int x, int y) {
-        return (this.x <= x) && (this.x + width >= x) && (this.y <= y) && !((this.y + height) < y);
+        return (this.x <= x) && (this.x + width > x) && (this.y <= y) && ((this.y + height) > y);
     }
 
     public int dx {

@@ -104,6 +104,8 @@ public class LevelItemJelly : LevelItem {
         if (IsNeedInitialise(atlas, x, y, w, h))
         {
             base.Init(atlas, x, y, w, h);
+            // The mesh of the former size is released before its replacement is built.
+            Destroy(meshFilter.mesh);
             meshFilter.mesh = Generate();
         }
     }
