@@ -442,18 +442,21 @@ public class LevelCanvas : MonoBehaviour
 
         widthField.onEndEdit.AddListener((string result) =>
         {
-            // An empty field is read as 0, which GetValidWidth turns into a valid size. The field
-            // text is then rewritten, because val == 0 forces this branch even when the width
-            // itself does not change. Non-numeric text would make int.Parse throw.
-            int val = result != "" ? int.Parse(result) : 0;
+            // An empty or non-numeric field (a lone minus sign) is read as 0, which GetValidWidth
+            // turns into a valid size. The field text is then rewritten, because val == 0 forces
+            // this branch even when the width itself does not change.
+            int.TryParse(result, out int val);
             int nVal = levelManager.GetValidWidth(val);
             // Also runs when the entered value was clamped down (val > nVal), so the field shows
             // the value actually applied.
             if (nVal != levelManager.Width || val > nVal || val == 0)
             {
-                // The snapshot is taken before the width changes, so undo restores the previous
-                // size.
-                Backup();
+                // A snapshot is taken only when the width changes, before it does, so undo
+                // restores the previous size.
+                if (nVal != levelManager.Width)
+                {
+                    Backup();
+                }
                 levelManager.Width = nVal;
                 widthField.text = nVal.ToString();
                 // Keeps the camera where it is and moves the scrollbar to match the new extent.
@@ -465,11 +468,14 @@ public class LevelCanvas : MonoBehaviour
 
         heightField.onEndEdit.AddListener((string result) =>
         {
-            int val = result != "" ? int.Parse(result) : 0;
+            int.TryParse(result, out int val);
             int nVal = levelManager.GetValidHeight(val);
             if (nVal != levelManager.Height || val > nVal || val == 0)
             {
-                Backup();
+                if (nVal != levelManager.Height)
+                {
+                    Backup();
+                }
                 levelManager.Height = nVal;
                 heightField.text = nVal.ToString();
                 float scrollPos = Mathf.Clamp(camera.targetY / (nVal * 2.1f), 0f, 1f);
@@ -753,7 +759,7 @@ public class LevelCanvas : MonoBehaviour
         // - 1] in StartLevelTest. Entry 0 is always the start point.
         checkPoints.Sort((a, b) => 
         {
-            return a.PosX >= b.PosX ? 1 : -1;
+            return a.PosX.CompareTo(b.PosX);
         });
         var list = new List<string>();
         list.Add(spName);
@@ -1096,6 +1102,12 @@ public class LevelCanvas : MonoBehaviour
                 clipboard = null;
             }
 
+            if (selectionTemp != null)
+            {
+                Destroy(selectionTemp.gameObject);
+                selectionTemp = null;
+            }
+
             selectionToPattern.gameObject.SetActive(false);
             copyPasteSelection.gameObject.SetActive(false);
             cutPasteSelection.gameObject.SetActive(false);
@@ -1227,6 +1239,7 @@ public class LevelCanvas : MonoBehaviour
                 else if (movableItem.item.Type == ItemType.ChildItem)
                 {
                     movableItem.item.SetPosition(nPosX, nPosY);
+                    this.mapHasChanged = midX != 0 || midY != 0;
                 }
             }
         }
