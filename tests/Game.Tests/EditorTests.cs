@@ -225,6 +225,22 @@ public class EditorTests
         Assert.Equal("PP", Row(1, 1, 2));
     }
 
+    /// <summary>A spring's target covers its own cell: a block of cells to its left or below holds no part of it.</summary>
+    [Fact]
+    public void ABlockBesideASpringsTargetHoldsNoItem()
+    {
+        OpenEditor();
+        Level.Atlas.SetAtlasItem(2, 1, ItemType.PlatformThrowUp);
+        Level.Atlas.SetLinkedAtlasPosition(2, 1, new AtlasPosition(5, 2));
+        Level.UpdateItemsFromAtlas();
+        LevelItem spring = Level.GetItem(2, 1);
+        Assert.Equal(new[] { 5, 2 }, new[] { spring.Child.PosX, spring.Child.PosY });
+
+        Assert.Equal(new[] { spring }, Level.GetItems(5, 2, 1, 1));
+        Assert.Empty(Level.GetItems(3, 2, 2, 1));
+        Assert.Empty(Level.GetItems(5, 0, 1, 2));
+    }
+
     /// <summary>The scanline fill takes the 4-connected cells of the touched kind, up to other items and the level's edges.</summary>
     [Fact]
     public void FillStaysInsideTheTouchedRegionAndPressesPastTheEdgeDoNothing()
@@ -368,10 +384,7 @@ public class EditorTests
         Assert.Equal(0, ProtectedPlayerPrefs.GetInt("Track_stars", -1));
     }
 
-    /// <summary>
-    /// J13. This version of the game keeps the selection's "to pattern" button hidden and the pattern
-    /// panel closed (PatternPanel.OpenPanel): the test presses that hidden button and opens the panel.
-    /// </summary>
+    /// <summary>J13: the Select tool shows the pattern panel, and a selection shows its "to pattern" button.</summary>
     [Fact]
     public void ASelectionSavedAsAPatternIsListedFilteredDeletedAndStamped()
     {
@@ -381,7 +394,7 @@ public class EditorTests
         Action<string> saveSelection = text =>
         {
             Drag(1, 0, 2, 1);
-            Press("selectionToPattern");
+            GameWorld.Press(Canvas, "selectionToPattern");
             Enter(name, text);
         };
 
@@ -395,8 +408,11 @@ public class EditorTests
         Enter(name, "small step");
         Press("save", savePanel);
 
+        // Another tool hides the panel; Select lists the saved files again.
         PatternPanel patterns = Canvas.GetComponentInChildren<PatternPanel>(true);
-        patterns.gameObject.SetActive(true);
+        Click("Paint");
+        Assert.False(patterns.gameObject.activeSelf);
+        Click("Select");
         Func<string> shown = () => string.Join(",", patterns.GetComponentsInChildren<LevelPattern>().Select(p => p.name));
         Assert.Equal("Big Jump,small step", shown());
         InputField filter = patterns.GetComponentsInChildren<InputField>(true).Single(f => f.name == "filterInput");
