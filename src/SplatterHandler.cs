@@ -59,6 +59,10 @@ public class SplatterHandler : MonoBehaviour
         {
             splash = splats[0];
             splats.RemoveAt(0);
+            // The reused splash drops its old records and moves to the new hit point.
+            splatters.RemoveAll(s => s.splashObject == splash);
+            splash.transform.position = new Vector3(positionToSplash.x, positionToSplash.y, positionToSplash.z - 0.1f);
+            splash.transform.rotation = Quaternion.Euler(new Vector3(0, 0, rotation));
         }
         // Spikes leave the splash unparented. Elsewhere it follows the first child, or the object
         // itself, and keeps its world placement.
@@ -130,6 +134,10 @@ public class SplatterHandler : MonoBehaviour
         {
             splash = splats[0];
             splats.RemoveAt(0);
+            // The reused splash drops its old records and moves to the new hit point.
+            splatters.RemoveAll(s => s.splashObject == splash);
+            splash.transform.position = new Vector3(positionToSplash.x, positionToSplash.y, positionToSplash.z - 0.1f);
+            splash.transform.rotation = Quaternion.Euler(new Vector3(0, 0, rotation));
         }
         SplatterObject splatterObj = splash.GetComponent<SplatterObject>();
         Splatter splatter = new Splatter();
@@ -207,10 +215,11 @@ public class SplatterHandler : MonoBehaviour
     {
         Splatter splatterToAllocate = null;
         int stencilValueToSearch = 0;
-        // First choice is any splash more than 30 units from the main camera.
+        // First choice is any dynamic splash (statics hold 1 and have no connected surface) more
+        // than 30 units from the main camera.
         for (int i = 0; i < splatters.Count; i++)
         {
-            if (Vector2.Distance(splatters[i].splashObject.transform.position, Camera.main.transform.position) > 30f)
+            if (splatters[i].stencilValue != 1 && Vector2.Distance(splatters[i].splashObject.transform.position, Camera.main.transform.position) > 30f)
             {
                 stencilValueToSearch = splatters[i].stencilValue;
                 splatterToAllocate = splatters[i];
@@ -259,9 +268,11 @@ public class SplatterHandler : MonoBehaviour
                 splatters.Remove(sharedSplatters[i]);
                 sharedSplatters[i].connectedEnvironmentMaterial.SetInt("_StencilValue", 0);
                 Destroy(sharedSplatters[i].splashObject);
+                splats.Remove(sharedSplatters[i].splashObject);
             }
         }
         Destroy(splatterToAllocate.splashObject);
+        splats.Remove(splatterToAllocate.splashObject);
         return stencilValueToSearch;
     }
 

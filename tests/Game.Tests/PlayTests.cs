@@ -241,4 +241,26 @@ public class PlayTests
             && GuiPanelManager.Instance.GetCurrentlyOpenPanelID() == "LevelSelectorPanel", 20f));
         Assert.Equal(1f, Time.timeScale);
     }
+
+    /// <summary>
+    /// Each death splashes the surfaces around it, a moving one (platform 1 here) apart; past three
+    /// splashes the oldest is reused, and it too lands where the creature died.
+    /// </summary>
+    [Fact]
+    public void EachDeathSplashesWhereItHappensAlsoWithReusedSplashes()
+    {
+        GameWorld.Start();
+        Play("w1_l11", 11, 0);
+        Item(ItemType.Platform, 1).tag = "MovingCollider";
+        foreach (int platform in new[] { 0, 2, 1, 3 })
+        {
+            Touch(Item(ItemType.Platform, platform), true);
+            float x = Character.transform.position.x;
+            Touch(Item(ItemType.Spike));
+            Host.Run(0.5f);
+            Assert.Equal(platform == 1 ? 2 : 1, Object.FindObjectsOfType<SplatterObject>().Count(s => Mathf.Abs(s.transform.position.x - x) < 0.5f));
+            Assert.True(Host.RunUntil(() => Character != null && Game.currentGameState == GameState.GameStarted, 5f));
+            Host.Run(1.2f);
+        }
+    }
 }
