@@ -29,6 +29,8 @@ public class TutorialController : MonoBehaviour {
 
         onChangedTutorialPickup += OnChangedTutorialPickup;
         tutorialPickups = GetComponentsInChildren<TutorialPickup>(true); // true = include disabled
+        // Subscribed for the controller's whole life, as OnStartTutorialGame also deactivates it.
+        GameStateController.Instance.OnGameStarting += OnStartTutorialGame;
     }
 
     /// <summary>
@@ -54,11 +56,7 @@ public class TutorialController : MonoBehaviour {
         }
     }
 
-    private void OnEnable() {
-        GameStateController.Instance.OnGameStarting += OnStartTutorialGame;
-    }
-
-    private void OnDisable() {
+    private void OnDestroy() {
         GameStateController.Instance.OnGameStarting -= OnStartTutorialGame;
     }
 

@@ -389,4 +389,20 @@ public class MenuTests
     {
         return LocalNotification.Instance.Scheduled.Select(n => (int)Math.Round((n.activationTime - DateTime.Now.Ticks) / (double)TimeSpan.TicksPerHour)).ToArray();
     }
+
+    /// <summary>The tutorial sleeps through a game that is not one, and wakes for a tutorial game in the same scene.</summary>
+    [Fact]
+    public void ATutorialGameAfterAnotherGameInTheSceneRunsTheTutorial()
+    {
+        GameWorld.Start();
+        PlayTests.Play("w1_l04", 4, 0);
+        Assert.False(TutorialController.Instance.gameObject.activeSelf);
+        // As the run of world 1's first level is flagged.
+        GameStateController.Instance.isTutorialGame = true;
+        UnityEngine.Object.FindObjectOfType<IngamePanelController>().PauseButton();
+        Host.Step();
+        Press(UnityEngine.Object.FindObjectOfType<PausePanelController>(), "Restart");
+        Assert.True(TutorialController.Instance.gameObject.activeSelf);
+        Assert.True(TutorialController.Instance.GetComponentsInChildren<TutorialPickup>().Length > 0);
+    }
 }
