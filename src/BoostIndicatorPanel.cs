@@ -21,6 +21,11 @@ public class BoostIndicatorPanel : MonoBehaviour {
 
         
 	}	
+
+    void OnDisable () {
+		GameStateController.Instance.OnLightSpeedPickUp -= SpeedActivation;
+		GameStateController.Instance.OnJetPackPickUp -= JetPackActivation;
+	}
 	
 	// Use this for initialization
 	void Start () {

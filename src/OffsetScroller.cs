@@ -25,6 +25,11 @@ public class OffsetScroller : MonoBehaviour {
         GameStateController.Instance.OnLightSpeedPickUp += LightSpeed;
     }
 
+    void OnDisable () {
+        GameStateController.Instance.OnMirrorPickUp -= InverseDirection;
+        GameStateController.Instance.OnLightSpeedPickUp -= LightSpeed;
+    }
+
     bool speeding;
     // Update is called once per frame
     void Update () {

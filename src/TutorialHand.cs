@@ -39,7 +39,7 @@ public class TutorialHand : MonoBehaviour
         // The rest point is 250 units from the target along normalizedDirection.
         transform.position = Vector3.Lerp(transform.position, objectToFollow.transform.position + new Vector3(normalizedDirection.x,normalizedDirection.y,0) * 250, Time.deltaTime * 2);
         // Keeps x inside the camera view with margins.
-        transform.position = new Vector3(Mathf.Clamp(transform.position.x,Camera.main.transform.position.x - (( Camera.main.orthographicSize * (width/height)) - 200), Camera.main.transform.position.x + (Camera.main.orthographicSize * (Screen.width / Screen.height) * 2 - 400)),
+        transform.position = new Vector3(Mathf.Clamp(transform.position.x,Camera.main.transform.position.x - (( Camera.main.orthographicSize * (width/height)) - 200), Camera.main.transform.position.x + (Camera.main.orthographicSize * (width/height) * 2 - 400)),
         transform.position.y,
         transform.position.z);
         transform.position -= (objectToFollow.transform.position - transform.position).normalized * currentWobbling;
