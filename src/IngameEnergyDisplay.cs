@@ -25,7 +25,7 @@ public class IngameEnergyDisplay : MonoBehaviour {
 
     /// <summary>
     /// At or below criticalLevel the text alternates between red and its default colour every
-    /// colorChangeFrequency seconds.
+    /// colorChangeFrequency seconds; above it the text keeps its default colour.
     /// </summary>
     public void Update() {
         if (currentEnergyAmount <= criticalLevel) {
@@ -41,6 +41,9 @@ public class IngameEnergyDisplay : MonoBehaviour {
                 }
             }
             timer += Time.deltaTime;
+        } else {
+            currentColor = defaultColor;
+            displayText.color = defaultColor;
         }
     }
 }

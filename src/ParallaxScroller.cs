@@ -73,6 +73,11 @@ public class ParallaxScroller : MonoBehaviour {
             GameStateController.Instance.OnMirrorPickUp += InverseDirection;
     }
 
+    void OnDisable () {
+        if(GameStateController.Instance)
+            GameStateController.Instance.OnMirrorPickUp -= InverseDirection;
+    }
+
     /// <summary>
     /// Rebases both axes, so the layer returns to its start offset at the current camera position.
     /// </summary>

@@ -10,7 +10,11 @@ public class PulsingBackground : MonoBehaviour {
 
 	void Awake(){
 		sRenderer = GetComponent<SpriteRenderer> ();
-		mat = sRenderer.material = Material.Instantiate (sRenderer.material); //instantiated material only for this object to run different colors at once
+		mat = sRenderer.material = Material.Instantiate (sRenderer.sharedMaterial); //instantiated material only for this object to run different colors at once
+	}
+
+	void OnDestroy(){
+		Destroy (mat);
 	}
 	
 	

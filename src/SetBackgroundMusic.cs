@@ -9,6 +9,12 @@ public class SetBackgroundMusic : MonoBehaviour {
 	void OnEnable () {
 		GameStateController.Instance.OnGameStarting += GameStarted;
 	}
+
+	void OnDisable () {
+		if (GameStateController.Instance != null) {
+			GameStateController.Instance.OnGameStarting -= GameStarted;
+		}
+	}
 	
 	/// <summary>
 	/// Picks a track once per subscription and unsubscribes itself, so the music is chosen only at

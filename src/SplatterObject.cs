@@ -42,7 +42,7 @@ public class SplatterObject : MonoBehaviour
         {
             defLocalScale = transform.localScale;
         }
-        newScale = defLocalScale * Random.Range(1,2);
+        newScale = defLocalScale * Random.Range(1f,2f);
         transform.localScale = Vector3.zero;
         inited = true;
         StartCoroutine(Splash());
@@ -78,7 +78,7 @@ public class SplatterObject : MonoBehaviour
         {
             timer += Time.deltaTime;
             float t = splatterCurve.Evaluate(timer / time);
-            transform.localScale = Vector3.Lerp(Vector3.zero, defLocalScale, t);
+            transform.localScale = Vector3.Lerp(Vector3.zero, newScale, t);
             transform.position = Vector3.Lerp(defPos, newPos, t);            
             yield return null;
         }

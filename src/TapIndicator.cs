@@ -67,8 +67,9 @@ public class TapIndicator : MonoBehaviour
 
     void OnDisable()
     {
-        // Disabling destroys the indicator, so it cannot be shown again.
+        // Disabling destroys the indicator and its own material copy, so it cannot be shown again.
         StopAllCoroutines();
         Destroy(gameObject);
+        Destroy(mat);
     }
 }

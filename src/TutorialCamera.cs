@@ -31,4 +31,8 @@ public class TutorialCamera : MonoBehaviour {
         cam.targetTexture.filterMode = FilterMode.Bilinear;
         Shader.SetGlobalTexture(_globalTextureName, cam.targetTexture);
     }
+
+    void OnDestroy() {
+        Destroy(cam.targetTexture);
+    }
 }
