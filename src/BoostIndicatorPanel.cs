@@ -23,8 +23,10 @@ public class BoostIndicatorPanel : MonoBehaviour {
 	}	
 
     void OnDisable () {
-		GameStateController.Instance.OnLightSpeedPickUp -= SpeedActivation;
-		GameStateController.Instance.OnJetPackPickUp -= JetPackActivation;
+		if (GameStateController.Instance) {
+			GameStateController.Instance.OnLightSpeedPickUp -= SpeedActivation;
+			GameStateController.Instance.OnJetPackPickUp -= JetPackActivation;
+		}
 	}
 	
 	// Use this for initialization

@@ -26,8 +26,10 @@ public class OffsetScroller : MonoBehaviour {
     }
 
     void OnDisable () {
-        GameStateController.Instance.OnMirrorPickUp -= InverseDirection;
-        GameStateController.Instance.OnLightSpeedPickUp -= LightSpeed;
+        if (GameStateController.Instance) {
+            GameStateController.Instance.OnMirrorPickUp -= InverseDirection;
+            GameStateController.Instance.OnLightSpeedPickUp -= LightSpeed;
+        }
     }
 
     bool speeding;
