@@ -21,6 +21,13 @@ public class BoostIndicatorPanel : MonoBehaviour {
 
         
 	}	
+
+    void OnDisable () {
+		if (GameStateController.Instance) {
+			GameStateController.Instance.OnLightSpeedPickUp -= SpeedActivation;
+			GameStateController.Instance.OnJetPackPickUp -= JetPackActivation;
+		}
+	}
 	
 	// Use this for initialization
 	void Start () {

@@ -25,6 +25,13 @@ public class OffsetScroller : MonoBehaviour {
         GameStateController.Instance.OnLightSpeedPickUp += LightSpeed;
     }
 
+    void OnDisable () {
+        if (GameStateController.Instance) {
+            GameStateController.Instance.OnMirrorPickUp -= InverseDirection;
+            GameStateController.Instance.OnLightSpeedPickUp -= LightSpeed;
+        }
+    }
+
     bool speeding;
     // Update is called once per frame
     void Update () {
