@@ -486,7 +486,6 @@ public class DashAtlas {
 
             var arr = LinkedPositionsToByteArray();
             fs.Write(arr, 0, arr.Length);
-            fs.Close();
         }
     }
 
