@@ -52,6 +52,8 @@ public static class AndroidShare
             // The bitmap is written to the device's image MediaStore, and the returned URI string
             // is parsed and attached as EXTRA_STREAM.
             string url = mediaStore.CallStatic<string>("insertImage", contentResolver, bitmap, "Share Test", "");
+            bitmap.Call("recycle");
+            bitmap.Dispose();
 
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", url);
