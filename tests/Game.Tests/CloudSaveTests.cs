@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static GameWorld;
 
-/// <summary>J21: the profile saved to and loaded from the Play services cloud save, chosen by the
+/// <summary>The profile saved to and loaded from the Play services cloud save, chosen by the
 /// Cloud Popup's buttons.</summary>
 public class CloudSaveTests : System.IDisposable
 {
@@ -61,7 +61,7 @@ public class CloudSaveTests : System.IDisposable
         Assert.Equal(400, Data.coin);
     }
 
-    /// <summary>As the issue tells it: a device past the tutorial, behind the cloud, restarts.</summary>
+    /// <summary>A device past the tutorial, behind the cloud, restarts.</summary>
     [Fact]
     public void ChoosingLocalKeepsItAndPutsItInTheCloud()
     {

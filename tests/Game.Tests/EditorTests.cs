@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameWorld;
 
-/// <summary>J12-J14: the level editor (LevelEditor prefab in the Game scene), its patterns and its item unlocks.</summary>
+/// <summary>The level editor (LevelEditor prefab in the Game scene), its patterns and its item unlocks.</summary>
 public class EditorTests
 {
     private const float Cell = LevelManager.GRID_SIZE;
@@ -384,7 +384,7 @@ public class EditorTests
         Assert.Equal(0, ProtectedPlayerPrefs.GetInt("Track_stars", -1));
     }
 
-    /// <summary>J13: the Select tool shows the pattern panel, and a selection shows its "to pattern" button.</summary>
+    /// <summary>The Select tool shows the pattern panel, and a selection shows its "to pattern" button.</summary>
     [Fact]
     public void ASelectionSavedAsAPatternIsListedFilteredDeletedAndStamped()
     {

@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 4: the ALLETOR panel manager in the main menu (its scene-to-scene messenger: LevelSelectTests).</summary>
+/// <summary>The ALLETOR panel manager in the main menu (its scene-to-scene messenger: LevelSelectTests).</summary>
 public class GuiFrameworkTests
 {
     [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 using static GameWorld;
 
 /// <summary>
-/// J9 energy, J10 the creature lab and J11 feeding, through the lab panels of the player's main menu
+/// Energy, the creature lab and feeding, through the lab panels of the player's main menu
 /// scene. A first start owns one Bloop (recipe 0, 5 energy at most) in glass 0 at 2 energy, three
 /// glasses, 10 green, 5 blue, 5 red liquid and 10 DNA.
 /// </summary>
@@ -113,7 +113,7 @@ public class LabTests
         Assert.True(PageIsOpen(machine));
     }
 
-    /// <summary>J23: in the creator step, turning to the second recipe points at its unlock, and the unlock at its liquids.</summary>
+    /// <summary>In the creator step, turning to the second recipe points at its unlock, and the unlock at its liquids.</summary>
     [Fact]
     public void TheCreatorTutorialGoesFromTheSecondRecipesPageToItsUnlockAndItsLiquids()
     {

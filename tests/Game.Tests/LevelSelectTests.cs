@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameWorld;
 
-/// <summary>J2 and J4: from the menu's world and level map into a level, through the loading screen, and the gates.</summary>
+/// <summary>From the menu's world and level map into a level, through the loading screen, and the gates.</summary>
 public class LevelSelectTests
 {
     private static string OpenPanel

@@ -11,8 +11,8 @@ using Xunit;
 using static GameWorld;
 
 /// <summary>
-/// J3 main menu, J22 options, J23 tutorial, J24 notifications, J26 analytics, J27 credits and J28
-/// more games, driven through the menu's buttons as the player's main menu scene wires them.
+/// The main menu, options, tutorial, notifications, analytics, credits and more games, driven
+/// through the menu's buttons as the player's main menu scene wires them.
 /// </summary>
 public class MenuTests
 {

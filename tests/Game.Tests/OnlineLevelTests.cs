@@ -15,7 +15,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// J15 own levels, J16 share and import, J17 online levels and competition, each against the level
+/// Own levels, share and import, online levels and competition, each against the level
 /// server's stand-in on loopback (a new one per test, LEVEL_SERVER pointing the game at it).
 /// </summary>
 public class OnlineLevelTests : IDisposable

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameWorld;
 
-/// <summary>J5-J8: a run in the Game scene on the built-in levels, from its start to the results.</summary>
+/// <summary>A run in the Game scene on the built-in levels, from its start to the results.</summary>
 public class PlayTests
 {
     private static GameStateController Game

@@ -4,7 +4,7 @@ using Protection;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>J29: what Profile and PlayerData save is read back the same after a restart.</summary>
+/// <summary>What Profile and PlayerData save is read back the same after a restart.</summary>
 public class ProfileTests
 {
     [Fact]

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>Issue 6: the protected prefs, level files, patterns and the share code's byte format.</summary>
+/// <summary>The protected prefs, level files, patterns and the share code's byte format.</summary>
 public class SaveDataTests
 {
     private const int Springs = 1500;

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameWorld;
 
-/// <summary>J18 shop, J19 rewarded ads, J20 daily reward and J25 achievements, from the main menu and the Game scene.</summary>
+/// <summary>The shop, rewarded ads, the daily reward and achievements, from the main menu and the Game scene.</summary>
 public class ShopTests
 {
     /// <summary>Opens the shop on a page as the menu does and presses one of its items.</summary>

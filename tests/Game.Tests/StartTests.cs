@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>J1: the start, from splash to the main menu, as the player runs it.</summary>
+/// <summary>The start, from splash to the main menu, as the player runs it.</summary>
 public class StartTests
 {
     [Fact]
