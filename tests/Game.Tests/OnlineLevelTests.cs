@@ -42,7 +42,7 @@ public class OnlineLevelTests : IDisposable
     }
 
     [Fact]
-    public void J15_TheNicknameIsAskedForAndANewLevelWithAUniqueNameIsBuiltAndListed()
+    public void TheNicknameIsAskedForAndANewLevelWithAUniqueNameIsBuiltAndListed()
     {
         GameWorld.Start();
         WinOwnLevelsStars();
@@ -79,7 +79,7 @@ public class OnlineLevelTests : IDisposable
     }
 
     [Fact]
-    public void J16_ASharedLevelsCodeReadInAFreshDataFolderDownloadsTheSameLevel()
+    public void ASharedLevelsCodeReadInAFreshDataFolderDownloadsTheSameLevel()
     {
         GameWorld.Start();
         string id = ShareRocket(out byte[] level);
@@ -110,7 +110,7 @@ public class OnlineLevelTests : IDisposable
     }
 
     [Fact]
-    public void J17_AToplistLevelDownloadsOpensAndItsRatingIsKeptAfterTheRun()
+    public void AToplistLevelDownloadsOpensAndItsRatingIsKeptAfterTheRun()
     {
         GameWorld.Start();
         ShareRocket(out byte[] level);
@@ -145,7 +145,7 @@ public class OnlineLevelTests : IDisposable
     }
 
     [Fact]
-    public void J17_RatingsAreSentOnceADayAndTheDaysBestComeBackAsTheDailyThree()
+    public void RatingsAreSentOnceADayAndTheDaysBestComeBackAsTheDailyThree()
     {
         GameWorld.Start();
         string id = ShareRocket(out _);
@@ -173,7 +173,7 @@ public class OnlineLevelTests : IDisposable
     }
 
     [Fact]
-    public void J17_ARewardChestOpensOncePerDay()
+    public void ARewardChestOpensOncePerDay()
     {
         GameWorld.Start();
         GuiPanelManager.Instance.OpenPanel("OnlineLevels Panel");
