@@ -50,9 +50,8 @@ public class TutorialController : MonoBehaviour {
     }
 
     private void Initialize() {
-        TutorialPickup[] pickups = tutorialPickups;
-        foreach (TutorialPickup i in pickups) {
-            i.gameObject.SetActive(true);
+        foreach (TutorialPickup pickup in tutorialPickups) {
+            pickup.gameObject.SetActive(true);
         }
     }
 
