@@ -103,7 +103,7 @@ public class ParallaxScroll : MonoBehaviour
 	{
 		float maxdist = visibleArea.xMax - transform.position.x;
 		while (x < maxdist) {
-			SpriteRenderer elem = ((GameObject)Instantiate(Elems[Random.Range(0,Elems.Length)], transform)).GetComponent<SpriteRenderer>();
+			SpriteRenderer elem = Instantiate(Elems[Random.Range(0,Elems.Length)], transform).GetComponent<SpriteRenderer>();
             elem.color = actualColor;
 			elem.transform.localPosition = new Vector2(x, 0.0f);
             elem.sortingOrder = -distance;
@@ -123,7 +123,7 @@ public class ParallaxScroll : MonoBehaviour
 		float mindist = visibleArea.xMin - transform.position.x;
 
 		do {
-			elem = ((GameObject)Instantiate (Elems[Random.Range(0,Elems.Length)], transform)).GetComponent<SpriteRenderer>();
+			elem = Instantiate (Elems[Random.Range(0,Elems.Length)], transform).GetComponent<SpriteRenderer>();
             elem.color = actualColor;
 			elem.sortingOrder = -distance;
 			// The 0.99 factor overlaps neighbours by 1% to hide seams.

@@ -53,7 +53,7 @@ public class ParallaxScroller : MonoBehaviour {
     }
 
     GameObject GenerateElem () {
-        GameObject elem = (GameObject)Instantiate(Elems[Random.Range(0,Elems.Length)], transform);
+        GameObject elem = Instantiate(Elems[Random.Range(0,Elems.Length)], transform);
         // z is the negated ShortingOrder, so ordering among layers is by depth.
         Vector3 pos = new Vector3(0,0,-ShortingOrder);
         if(generatedObjects.Count > 0) {
