@@ -141,10 +141,10 @@ public class ParallaxScroll : MonoBehaviour
 		// The layer moves opposite to the camera, scaled down by distance. The camera moving +10
 		// at distance 5 shifts the layer by -2.
 		Vector3 pos = (previousPos - cameraPos) / distance;
-        Vector3 a = transform.position + pos;
-        a.y = Mathf.Clamp(a.y, sizeY, 0);
+        Vector3 targetPos = transform.position + pos;
+        targetPos.y = Mathf.Clamp(targetPos.y, sizeY, 0);
         // A smoothTime of 0.005 s is close to an immediate move.
-        transform.position = Vector3.SmoothDamp(transform.position, a,ref velocity,0.005f);
+        transform.position = Vector3.SmoothDamp(transform.position, targetPos,ref velocity,0.005f);
         SpriteRenderer firstElem = generatedObjects[0];
 		SpriteRenderer lastElem = generatedObjects[generatedObjects.Count-1];
 
