@@ -96,10 +96,10 @@ public class ParallaxScroller : MonoBehaviour {
         // the tiles are shifted so the first one sits at x 0.
         if(transform.position.x < pos.x - 5) {
             transform.position = Vector3.zero;
-            float oldSize = generatedObjects[0].transform.position.x;
+            float firstX = generatedObjects[0].transform.position.x;
             foreach(GameObject e in generatedObjects) {
                 Vector3 vect = e.transform.position;
-                vect.x -= oldSize;
+                vect.x -= firstX;
                 e.transform.position = vect;
             }
         } else {
