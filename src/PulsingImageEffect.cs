@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class PulsingImageEffect : MonoBehaviour {
 	public ApplyImgEffectToCam imgEffect;
-	private const string t = "_BeatT";
+	private const string beatT = "_BeatT";
 	private float currentValue;
 	private Material mat;
 	
@@ -20,7 +20,7 @@ public class PulsingImageEffect : MonoBehaviour {
 			
 
 			currentValue = Mathf.Lerp (currentValue, value, Time.deltaTime*10);
-			mat.SetFloat (t, currentValue);
+			mat.SetFloat (beatT, currentValue);
 		}
 	}
 }
