@@ -103,7 +103,7 @@ public class ParallaxScroll : MonoBehaviour
 	{
 		float maxdist = visibleArea.xMax - transform.position.x;
 		while (x < maxdist) {
-			SpriteRenderer elem = ((GameObject)Instantiate(Elems[Random.Range(0,Elems.Length)], transform)).GetComponent<SpriteRenderer>();
+			SpriteRenderer elem = Instantiate(Elems[Random.Range(0,Elems.Length)], transform).GetComponent<SpriteRenderer>();
             elem.color = actualColor;
 			elem.transform.localPosition = new Vector2(x, 0.0f);
             elem.sortingOrder = -distance;
@@ -123,7 +123,7 @@ public class ParallaxScroll : MonoBehaviour
 		float mindist = visibleArea.xMin - transform.position.x;
 
 		do {
-			elem = ((GameObject)Instantiate (Elems[Random.Range(0,Elems.Length)], transform)).GetComponent<SpriteRenderer>();
+			elem = Instantiate (Elems[Random.Range(0,Elems.Length)], transform).GetComponent<SpriteRenderer>();
             elem.color = actualColor;
 			elem.sortingOrder = -distance;
 			// The 0.99 factor overlaps neighbours by 1% to hide seams.
@@ -141,10 +141,10 @@ public class ParallaxScroll : MonoBehaviour
 		// The layer moves opposite to the camera, scaled down by distance. The camera moving +10
 		// at distance 5 shifts the layer by -2.
 		Vector3 pos = (previousPos - cameraPos) / distance;
-        Vector3 a = transform.position + pos;
-        a.y = Mathf.Clamp(a.y, sizeY, 0);
+        Vector3 targetPos = transform.position + pos;
+        targetPos.y = Mathf.Clamp(targetPos.y, sizeY, 0);
         // A smoothTime of 0.005 s is close to an immediate move.
-        transform.position = Vector3.SmoothDamp(transform.position, a,ref velocity,0.005f);
+        transform.position = Vector3.SmoothDamp(transform.position, targetPos,ref velocity,0.005f);
         SpriteRenderer firstElem = generatedObjects[0];
 		SpriteRenderer lastElem = generatedObjects[generatedObjects.Count-1];
 
