@@ -162,7 +162,7 @@ public class AdAdapterIronSource : IADAdapter
         InterstitialInit = true;
         RequestInterstitial();
     }
-    void InterstitialInitFailEvent(IronSourceError obj)
+    void InterstitialInitFailEvent(IronSourceError error)
     {
         InterstitialInit = false;
     }

@@ -112,11 +112,11 @@ public class AdAdapterOpenAd:IADAdapter
         }
         if (activity == null)
         {
-            AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         }
-        AndroidJavaClass jo = new AndroidJavaClass("com.bytedance.android.NativeAdManager");
-        mNativeAdManager = jo.CallStatic<AndroidJavaObject>("getNativeAdManager");
+        AndroidJavaClass nativeAdManagerClass = new AndroidJavaClass("com.bytedance.android.NativeAdManager");
+        mNativeAdManager = nativeAdManagerClass.CallStatic<AndroidJavaObject>("getNativeAdManager");
         return mNativeAdManager;
     }
     public override bool IsFullscreenAdAvailable()
@@ -199,7 +199,7 @@ public class AdAdapterOpenAd:IADAdapter
         RequestInterstitial();
     }
 
-    private void InterstitialInitFailEvent(IronSourceError obj)
+    private void InterstitialInitFailEvent(IronSourceError error)
     {
         Logger.Log("====>>OpenAdEvent: InterstitialInitFailEvent");
         InterstitialInit = false;
@@ -315,9 +315,9 @@ public class AdAdapterOpenAd:IADAdapter
     class RewardVideoAdListener : IRewardVideoAdListener
     {
         private AdAdapterOpenAd adapter;
-        public RewardVideoAdListener(AdAdapterOpenAd example)
+        public RewardVideoAdListener(AdAdapterOpenAd adapter)
         {
-            adapter = example;
+            this.adapter = adapter;
         }
 
         public void OnError(int code, string message)
@@ -345,9 +345,9 @@ public class AdAdapterOpenAd:IADAdapter
     class NativeAdListener : INativeAdListener
     {
         private AdAdapterOpenAd adapter;
-        public NativeAdListener(AdAdapterOpenAd example)
+        public NativeAdListener(AdAdapterOpenAd adapter)
         {
-            adapter = example;
+            this.adapter = adapter;
         }
 
         public void OnError(int code, string message)
@@ -375,9 +375,9 @@ public class AdAdapterOpenAd:IADAdapter
     class NativeAdInteractionListener : IInteractionAdInteractionListener
     {
         private AdAdapterOpenAd adapter;
-        public NativeAdInteractionListener(AdAdapterOpenAd example)
+        public NativeAdInteractionListener(AdAdapterOpenAd adapter)
         {
-            adapter = example;
+            this.adapter = adapter;
         }
 
         public void OnAdShow()
@@ -402,9 +402,9 @@ public class AdAdapterOpenAd:IADAdapter
     class RewardAdInteractionListener : IRewardAdInteractionListener
     {
         private AdAdapterOpenAd adapter;
-        public RewardAdInteractionListener(AdAdapterOpenAd example)
+        public RewardAdInteractionListener(AdAdapterOpenAd adapter)
         {
-            adapter = example;
+            this.adapter = adapter;
         }
 
         public void OnAdShow()
@@ -447,9 +447,9 @@ public class AdAdapterOpenAd:IADAdapter
     class AppDownloadListener : IAppDownloadListener
     {
         private AdAdapterOpenAd adapter;
-        public AppDownloadListener(AdAdapterOpenAd example)
+        public AppDownloadListener(AdAdapterOpenAd adapter)
         {
-            adapter = example;
+            this.adapter = adapter;
         }
 
         public void OnIdle()
