@@ -37,15 +37,15 @@ public static class AndroidShare
         {
             // The PNG bytes pass through Base64 and android.util.Base64.decode (flag 0) so
             // BitmapFactory can build a Bitmap from them.
-            var imageBytes = Convert.ToBase64String(imageTexture.EncodeToPNG());
+            var imageBase64 = Convert.ToBase64String(imageTexture.EncodeToPNG());
             var decoder = new AndroidJavaObject("android.util.Base64");
-            var decoded = decoder.CallStatic<byte[]>("decode", imageBytes, 0);
+            var decoded = decoder.CallStatic<byte[]>("decode", imageBase64, 0);
             var bitmapFactory = new AndroidJavaObject("android.graphics.BitmapFactory");
             var bitmap = bitmapFactory.CallStatic<AndroidJavaObject>("decodeByteArray", decoded, 0, decoded.Length);
             AndroidJavaClass compressFormatClass = new AndroidJavaClass("android.graphics.Bitmap$CompressFormat");
             AndroidJavaObject jpeg = compressFormatClass.GetStatic<AndroidJavaObject>("JPEG");
             var stream = new AndroidJavaObject("java.io.ByteArrayOutputStream");
-            bool  result = bitmap.Call<bool>("compress", jpeg, 100, stream);
+            bitmap.Call<bool>("compress", jpeg, 100, stream);
 
             var contentResolver = androidCurrentActivity.Call<AndroidJavaObject>("getContentResolver");
             var mediaStore = new AndroidJavaClass("android.provider.MediaStore$Images$Media");
