@@ -116,17 +116,17 @@ public class OnlineLevelManager : MonoBehaviour
 
             List<LevelStatData> levelStats = new List<LevelStatData>();
 
-            foreach (var s in levelStatsStr)
+            foreach (var entry in levelStatsStr)
             {
-                string[] t = s.Split(new char[] { ',' });
-                if (t.Length == 3)
+                string[] fields = entry.Split(new char[] { ',' });
+                if (fields.Length == 3)
                 {
-                    LevelStatData l = new LevelStatData();
-                    l._id = t[0];
-                    l.score = Convert.ToInt32(t[1]);
-                    l.ttf = Convert.ToInt32(t[2]);
+                    LevelStatData levelStat = new LevelStatData();
+                    levelStat._id = fields[0];
+                    levelStat.score = Convert.ToInt32(fields[1]);
+                    levelStat.ttf = Convert.ToInt32(fields[2]);
 
-                    levelStats.Add(l);
+                    levelStats.Add(levelStat);
                 }
             }
 
@@ -182,12 +182,12 @@ public class OnlineLevelManager : MonoBehaviour
         ls.stats = new List<LevelStatData>();
         for (int i = 0; i < levelIds.Length; i++)
         {
-            LevelStatData l = new LevelStatData();
-            l._id = levelIds[i];
-            l.score = scores[i];
-            l.ttf = ttfs[i];
+            LevelStatData levelStat = new LevelStatData();
+            levelStat._id = levelIds[i];
+            levelStat.score = scores[i];
+            levelStat.ttf = ttfs[i];
 
-            ls.stats.Add(l);
+            ls.stats.Add(levelStat);
         }
 
         StartCoroutine(Upload(JsonUtility.ToJson(ls),
@@ -213,12 +213,12 @@ public class OnlineLevelManager : MonoBehaviour
         ls.once = Profile.Instance.GetPlayerData().once;
 
         ls.stats = new List<LevelStatData>();
-        LevelStatData l = new LevelStatData();
-        l._id = levelId;
-        l.score = score;
-        l.ttf = ttf;
+        LevelStatData levelStat = new LevelStatData();
+        levelStat._id = levelId;
+        levelStat.score = score;
+        levelStat.ttf = ttf;
 
-        ls.stats.Add(l);
+        ls.stats.Add(levelStat);
 
         StartCoroutine(Upload(JsonUtility.ToJson(ls),
             delegate (bool success, string data)
@@ -474,19 +474,19 @@ public class OnlineLevelManager : MonoBehaviour
             // Every level in the daily list is saved locally as well; top levels are only listed.
             InvictusMoreGames.JSONNode data = InvictusMoreGames.JSON.Parse(www.downloadHandler.text);
 
-            foreach (var s in data["daily3"].Children)
+            foreach (var node in data["daily3"].Children)
             {
-                var l = JsonUtility.FromJson<MapDataStruct>(s.ToString());
+                var level = JsonUtility.FromJson<MapDataStruct>(node.ToString());
                 // Lists are only ever added to, so calling GetOnlineLevels again can add duplicate
                 // entries.
-                dailyBestLevels.Add(l);
+                dailyBestLevels.Add(level);
 
-                SaveOnlineLevelToLocal(l);
+                SaveOnlineLevelToLocal(level);
             }         
 
-            foreach (var s in data["maptop"].Children)
+            foreach (var node in data["maptop"].Children)
             {
-                topLevels.Add(JsonUtility.FromJson<MapDataStruct>(s.ToString()));            
+                topLevels.Add(JsonUtility.FromJson<MapDataStruct>(node.ToString()));            
             }
         }  
     }
