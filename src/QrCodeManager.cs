@@ -116,11 +116,11 @@ public class QrCodeManager : MonoBehaviour
                             Debug.Log("====>>getDataFromReader success");
                             // Response is parsed as MapDataStruct; its id, name and creator fill
                             // the labels, and its level data is kept for the Save button.
-                            MapDataStruct temp = JsonUtility.FromJson<MapDataStruct>(data);
-                            base64LevelData = temp.data;
-                            LevelId.text = temp._id;
-                            LevelName.text = temp.name;
-                            CreatorName.text = temp.by;
+                            MapDataStruct level = JsonUtility.FromJson<MapDataStruct>(data);
+                            base64LevelData = level.data;
+                            LevelId.text = level._id;
+                            LevelName.text = level.name;
+                            CreatorName.text = level.by;
                             successCheck.SetActive(true);
                         }
                         else
