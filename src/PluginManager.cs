@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 public interface IPluginSetup
 {
-    void Setup(PluginManager PluginManager);
+    void Setup(PluginManager pluginManager);
 }
 
 public interface IAds
