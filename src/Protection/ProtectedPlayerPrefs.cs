@@ -174,25 +174,25 @@ namespace Protection
 			foreach (var data in datas)
 			{
 				var bytes = data.Key;
-				int size = bytes.Length;
+				int keySize = bytes.Length;
 				// Integers are written one byte at a time, least significant first. For example,
 				// size 300 starts with 2C 01 00.
-				stream.Add((byte) size);
-				stream.Add((byte) (size >> 8));
-				stream.Add((byte) (size >> 16));
-				stream.Add((byte) (size << 24));
+				stream.Add((byte) keySize);
+				stream.Add((byte) (keySize >> 8));
+				stream.Add((byte) (keySize >> 16));
+				stream.Add((byte) (keySize << 24));
 				stream.AddRange(bytes);
 				int type = (int) data.Value.type;
 				stream.Add((byte) type);
 				stream.Add((byte) (type >> 8));
 				stream.Add((byte) (type >> 16));
 				stream.Add((byte) (type << 24));
-				int size2 = data.Value.values.Length;
-				stream.Add((byte) size2);
-				stream.Add((byte) (size2 >> 8));
-				stream.Add((byte) (size2 >> 16));
-				stream.Add((byte) (size2 << 24));
-				stream.AddRange((byte[]) data.Value.values);
+				int dataSize = data.Value.values.Length;
+				stream.Add((byte) dataSize);
+				stream.Add((byte) (dataSize >> 8));
+				stream.Add((byte) (dataSize >> 16));
+				stream.Add((byte) (dataSize << 24));
+				stream.AddRange(data.Value.values);
 			}
 
 			return stream.ToArray();
