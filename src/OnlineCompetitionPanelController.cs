@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using ALLETOR.GuiManager;
@@ -139,9 +140,9 @@ public class OnlineCompetitionPanelController : DashGuiPanel
         long time = Profile.Instance.UpdateTime();
         // UpdateTime is read as .NET ticks, 10,000,000 per second. 90,061 seconds gives hours 25,
         // minutes 1, seconds 1; hours are not wrapped at 24.
-        int hours = (int)((time / 10000000) / 3600);
-        int minutes = (int)((time / 10000000) % 3600) / 60;
-        int seconds = (int)(((time / 10000000) % 3600) % 60);
+        int hours = (int)((time / TimeSpan.TicksPerSecond) / 3600);
+        int minutes = (int)((time / TimeSpan.TicksPerSecond) % 3600) / 60;
+        int seconds = (int)(((time / TimeSpan.TicksPerSecond) % 3600) % 60);
         timer.text =  string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
         // Once the countdown reaches zero the daily stars are cleared and the bars rebuilt. This
         // runs on every frame while the time stays at or below zero.
