@@ -158,12 +158,12 @@ public class LevelCanvas : MonoBehaviour
 	{
 		var activeScene = SceneManager.GetActiveScene ();
 		var roots = activeScene.GetRootGameObjects ();
-		foreach (var obj in roots)
+		foreach (var root in roots)
 		{
-			var out_put = obj.GetComponentInChildren<LevelCanvas> (true);
-			if(out_put != null)
+			var canvas = root.GetComponentInChildren<LevelCanvas> (true);
+			if(canvas != null)
 			{
-				return out_put;
+				return canvas;
 			}
 		}
 		return null;
