@@ -22,21 +22,21 @@ public class ElementAdderPanel : MonoBehaviour
     /// Rebuilds the item list for a category. Hidden pickups and blueprint types are never shown,
     /// and in fill mode only fillable items appear.
     /// </summary>
-    public void SelectCategory(int num)
+    public void SelectCategory(int category)
     {
         for (int i = 0; i < PanelItemList.Count; i++)
         {
             Destroy(PanelItemList[i]);
         }
         PanelItemList.Clear();
-        currentCategory = num; //Current Category Cached
+        currentCategory = category; //Current Category Cached
 
-        for (int i = 0; i < levelManager.PanelGroups[num].items.Length; i++)
+        for (int i = 0; i < levelManager.PanelGroups[category].items.Length; i++)
         {
-            var curItem = levelManager.PanelGroups[num].items[i];
+            var curItem = levelManager.PanelGroups[category].items[i];
             if (curItem.active)
             {
-                if (onlyFillable && !levelManager.PanelGroups[num].items[i].fillable) continue;
+                if (onlyFillable && !levelManager.PanelGroups[category].items[i].fillable) continue;
                 
                 // Unlock state per item: 0 locked, 1 unlocked but not yet seen, 2 seen.
                 // Default-unlocked items always count as 2.
@@ -74,14 +74,14 @@ public class ElementAdderPanel : MonoBehaviour
                     ItemData.locked.SetActive(true);
                     ItemData.unlocked.SetActive(false);
                     ItemData.newItem.SetActive(false);
-                    int num2 = 0;
-                    ItemData.unlockText.text = "Level " + ConfigDatabase.Instance.BlueprintUnlockLevel(curItem.unlockType, out num2);
+                    int worldNumber = 0;
+                    ItemData.unlockText.text = "Level " + ConfigDatabase.Instance.BlueprintUnlockLevel(curItem.unlockType, out worldNumber);
                     Elem.GetComponent<Button>().onClick.AddListener(() => { BuyObject(curItem.unlockType); });
                     for (var c = 0; c < ItemData.previewImages.Length; c++) {
                         ItemData.previewImages[c].color = new Color(1, 1, 1, 0.5f);
                     }
                 }
-                indexer.category = num;
+                indexer.category = category;
                 indexer.id = i;
                 Elem.transform.position = new Vector3(Elem.transform.position.x, Elem.transform.position.y, Elem.transform.position.z);
                 PanelItemList.Add(Elem);
@@ -99,9 +99,9 @@ public class ElementAdderPanel : MonoBehaviour
 
     public void BuyObject(UnlockableItems item)
     {
-        int cost = -1;
-        int num2 = ConfigDatabase.Instance.BlueprintUnlockLevel(item, out cost);
-        LevelCanvas.Instance.MessagePopup.Open(string.Format(LocalizationManager.Instance.GetString("ID_BLUEPRINT_BUY"), string.Concat(cost, " - ", num2), 500), () => { Buy(item); }, null);
+        int worldNumber = -1;
+        int levelNumber = ConfigDatabase.Instance.BlueprintUnlockLevel(item, out worldNumber);
+        LevelCanvas.Instance.MessagePopup.Open(string.Format(LocalizationManager.Instance.GetString("ID_BLUEPRINT_BUY"), string.Concat(worldNumber, " - ", levelNumber), 500), () => { Buy(item); }, null);
     }
 
     public void Buy(UnlockableItems item)
