@@ -20,14 +20,14 @@ public struct Color565
         uint red   = ( uint ) source.r >> 3;
 
         //Use 6 bits green
-        uint blue  = ( uint ) source.g >> 2;
+        uint green = ( uint ) source.g >> 2;
 
         //Use 5 bits blue
-        uint green = ( uint ) source.b >> 3;
+        uint blue  = ( uint ) source.b >> 3;
 
         // Red takes the top 5 bits, green the middle 6 and blue the low 5, e.g. (255,128,0) gives
         // 31<<11 | 32<<5 | 0 = 0xFC00.
-        color = ( ushort ) ( red << 11 | blue << 5 | green );
+        color = ( ushort ) ( red << 11 | green << 5 | blue );
     }
 
     /// <summary>
@@ -40,10 +40,10 @@ public struct Color565
     {
         // Low bits are dropped without rounding, so 7 and 0 both map to red 0.
         uint red   = ( uint )r >> 3;
-        uint blue  = ( uint )g >> 2;
-        uint green = ( uint )b >> 3;
+        uint green = ( uint )g >> 2;
+        uint blue  = ( uint )b >> 3;
 
-        color = ( ushort ) ( red << 11 | blue << 5 | green );
+        color = ( ushort ) ( red << 11 | green << 5 | blue );
     }
 
     /// <summary>
