@@ -21,7 +21,7 @@ public class Blueprint : LevelItem
         base.SetPosition(x, y);
         // Grid cells are 2.1 units wide; adding half a cell, 1.05, centres the item, so cell (2,0)
         // lands at (5.25, 1.05).
-        transform.position = new Vector3(x * 2.1f + 1.05f, y * 2.1f + 1.05f, 0f);
+        transform.position = new Vector3(x * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, y * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, 0f);
     }
     
     /// <summary>

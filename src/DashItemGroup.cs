@@ -16,7 +16,7 @@ public class DashItemGroup : MonoBehaviour {
         this.x = x;
         this.y = y;
         // Cells are 2.1 units apart, and 1.05 puts the position at a cell's centre.
-        this.transform.position = new Vector3(x*2.1f + 1.05f, y*2.1f + 1.05f, 0);
+        this.transform.position = new Vector3(x*LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, y*LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, 0);
     }
 
     public int X {
@@ -77,7 +77,7 @@ public class DashItemGroup : MonoBehaviour {
             dig.height = maxy - miny;
             dig.items = createdItems;
             dig.clipboard = clipboard;
-            dig.transform.position = new Vector3(minx*2.1f + 1.05f, miny*2.1f + 1.05f, 0);
+            dig.transform.position = new Vector3(minx*LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, miny*LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, 0);
             foreach (var li in createdItems) {
                 // Keeps world position so the items stay in place while being reparented under the
                 // group.

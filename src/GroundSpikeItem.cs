@@ -19,7 +19,7 @@ public class GroundSpikeItem : MonoBehaviour
         colliderSize = collider.size;
         // Remainder past whole 2.1-unit cells, kept so a resized sprite keeps the same edge trim;
         // e.g. a 4.5 wide sprite leaves 0.3.
-        leftover = spriteSize.x % 2.1f;
+        leftover = spriteSize.x % LevelManager.GRID_SIZE;
     }
 
     /// <summary>
@@ -28,7 +28,7 @@ public class GroundSpikeItem : MonoBehaviour
     /// </summary>
     public void SetWidth(int width)
     {
-        renderer.size = new Vector2(2.1f * width + leftover, spriteSize.y);
-        collider.size = new Vector2(colliderSize.x + (width - 1) * 2.1f, colliderSize.y);
+        renderer.size = new Vector2(LevelManager.GRID_SIZE * width + leftover, spriteSize.y);
+        collider.size = new Vector2(colliderSize.x + (width - 1) * LevelManager.GRID_SIZE, colliderSize.y);
     }
 }

@@ -33,8 +33,8 @@ public class ItemSelector : MonoBehaviour
             {
                 // Regular items are measured in grid cells of 2.1 world units; e.g. Width 3 gives
                 // a 6.3 wide outline.
-                renderer.size = new Vector2(item.Width * 2.1f, item.Height * 2.1f);
-                transform.position = new Vector2(item.PosX * 2.1f, item.PosY * 2.1f);
+                renderer.size = new Vector2(item.Width * LevelManager.GRID_SIZE, item.Height * LevelManager.GRID_SIZE);
+                transform.position = new Vector2(item.PosX * LevelManager.GRID_SIZE, item.PosY * LevelManager.GRID_SIZE);
             }
         }
     }

@@ -298,8 +298,8 @@ public class LevelCanvas : MonoBehaviour
                             // cell size. The 2.1 factor is the cell pitch used by CreateGrid,
                             // scaled by the level transform. Example: offset 5.0 at scale 1 gives
                             // floor(5.0 / 2.1) = cell 2.
-                            int midX = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * 2.1f));
-                            int midY = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * 2.1f));
+                            int midX = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                            int midY = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
                             // Records whether the press started inside the clipboard's area.
                             // Select then drags the clipboard by the finger's offset (relative)
@@ -461,7 +461,7 @@ public class LevelCanvas : MonoBehaviour
                 widthField.text = nVal.ToString();
                 // Keeps the camera where it is and moves the scrollbar to match the new extent.
                 // Example: targetX 21 with width 20 gives 21 / 42 = 0.5.
-                float scrollPos = Mathf.Clamp(camera.targetX / (nVal * 2.1f), 0f, 1f);
+                float scrollPos = Mathf.Clamp(camera.targetX / (nVal * LevelManager.GRID_SIZE), 0f, 1f);
                 horizontalScroll.value = scrollPos;
             }
         });
@@ -478,7 +478,7 @@ public class LevelCanvas : MonoBehaviour
                 }
                 levelManager.Height = nVal;
                 heightField.text = nVal.ToString();
-                float scrollPos = Mathf.Clamp(camera.targetY / (nVal * 2.1f), 0f, 1f);
+                float scrollPos = Mathf.Clamp(camera.targetY / (nVal * LevelManager.GRID_SIZE), 0f, 1f);
                 verticalScroll.value = scrollPos;
             }
         });
@@ -643,12 +643,12 @@ public class LevelCanvas : MonoBehaviour
 
         horizontalScroll.onValueChanged.AddListener((float value) =>
         {
-            camera.targetX = value * levelManager.Width * 2.1f;
+            camera.targetX = value * levelManager.Width * LevelManager.GRID_SIZE;
         });
 
         verticalScroll.onValueChanged.AddListener((float value) =>
         {
-            camera.targetY = value * levelManager.Height * 2.1f;
+            camera.targetY = value * levelManager.Height * LevelManager.GRID_SIZE;
         });
 
         zoomScroll.onValueChanged.AddListener((float value) =>
@@ -787,8 +787,8 @@ public class LevelCanvas : MonoBehaviour
         int width = levelManager.Width;
         int height = levelManager.Height;
 
-        horizontalScroll.value = camera.targetX / (width * 2.1f);
-        verticalScroll.value = camera.targetY / (height * 2.1f);
+        horizontalScroll.value = camera.targetX / (width * LevelManager.GRID_SIZE);
+        verticalScroll.value = camera.targetY / (height * LevelManager.GRID_SIZE);
 
         this.widthField.text = width.ToString();
         this.heightField.text = height.ToString();
@@ -828,7 +828,7 @@ public class LevelCanvas : MonoBehaviour
         {
             Backup();
             levelManager.Width = val;
-            horizontalScroll.value = camera.targetX / (val * 2.1f);
+            horizontalScroll.value = camera.targetX / (val * LevelManager.GRID_SIZE);
             widthField.text = val.ToString();
         }
     }
@@ -840,7 +840,7 @@ public class LevelCanvas : MonoBehaviour
         {
             Backup();
             levelManager.Height = val;
-            verticalScroll.value = camera.targetY / (val * 2.1f);
+            verticalScroll.value = camera.targetY / (val * LevelManager.GRID_SIZE);
             heightField.text = val.ToString();
         }
     }
@@ -955,16 +955,16 @@ public class LevelCanvas : MonoBehaviour
 
         for (int i = 0; i <= width; i++)
         {
-            vertices.Add(new Vector3(i * 2.1f, 0, 0));
-            vertices.Add(new Vector3(i * 2.1f, 2.1f * height, 0));
+            vertices.Add(new Vector3(i * LevelManager.GRID_SIZE, 0, 0));
+            vertices.Add(new Vector3(i * LevelManager.GRID_SIZE, LevelManager.GRID_SIZE * height, 0));
             indices.Add((2 * i) + 0);
             indices.Add((2 * i) + 1);
         }
 
         for (int i = 0; i <= height; i++)
         {
-            vertices.Add(new Vector3(0, i * 2.1f, 0));
-            vertices.Add(new Vector3(2.1f * width, i * 2.1f, 0));
+            vertices.Add(new Vector3(0, i * LevelManager.GRID_SIZE, 0));
+            vertices.Add(new Vector3(LevelManager.GRID_SIZE * width, i * LevelManager.GRID_SIZE, 0));
             // Horizontal lines are indexed after the 2 * (width + 1) vertices of the vertical
             // lines.
             indices.Add(((2) * (width + 1)) + (2 * i) + 0);
@@ -978,8 +978,8 @@ public class LevelCanvas : MonoBehaviour
 
         this.width = width;
         this.height = height;
-        realWidth = width * 2.1f;
-        realHeight = height * 2.1f;
+        realWidth = width * LevelManager.GRID_SIZE;
+        realHeight = height * LevelManager.GRID_SIZE;
     }
 
     #region GUI
@@ -1134,8 +1134,8 @@ public class LevelCanvas : MonoBehaviour
         if (touch0)
         {
             Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
             // Paints only empty cells. Bounds use <=, so index width/height passes here;
             // SetAtlasItem's return value decides whether anything was written.
             if (midX >= 0 && midY >= 0 && midX <= width && midY <= height && levelManager.Atlas.GetAtlasItem(midX, midY) == ItemType.Null)
@@ -1164,8 +1164,8 @@ public class LevelCanvas : MonoBehaviour
         if (touch0)
         {
             Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
             // FillAtlas reads the start cell unchecked, so the cell must lie inside the level.
             if (midX >= 0 && midY >= 0 && midX < width && midY < height)
             {
@@ -1200,8 +1200,8 @@ public class LevelCanvas : MonoBehaviour
             // cleared, so it does not block its own new position.
             if (movableItem == null)
             {
-                int midX0 = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * 2.1f));
-                int midY0 = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * 2.1f));
+                int midX0 = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                int midY0 = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
                 if (midX0 >= 0 && midY0 >= 0 && midX0 <= width && midY0 <= height)
                 {
@@ -1219,8 +1219,8 @@ public class LevelCanvas : MonoBehaviour
                 Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
                 // Offset in cells from the press point, added to the item's lifted position. The
                 // result is clamped so the whole item stays inside the level.
-                int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f)) - Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * 2.1f));
-                int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f)) - Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * 2.1f));
+                int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE)) - Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE)) - Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
                 int nPosX = movableItem.x + midX;
                 int nPosY = movableItem.y + midY;
@@ -1258,8 +1258,8 @@ public class LevelCanvas : MonoBehaviour
         if (touch0)
         {
             Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
             if (midX >= 0 && midY >= 0 && midX <= width && midY <= height)
             {
                 if (levelManager.Atlas.SetAtlasItem(midX, midY, ItemType.Null))
@@ -1288,11 +1288,11 @@ public class LevelCanvas : MonoBehaviour
             {
 
                 Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-                int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-                int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+                int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
-                int midXAnchor = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * 2.1f));
-                int midYAnchor = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * 2.1f));
+                int midXAnchor = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                int midYAnchor = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
                 // Both corners are clamped to 0..size-1, so the rectangle stays inside the level
                 // even when the drag goes past its edge.
@@ -1342,8 +1342,8 @@ public class LevelCanvas : MonoBehaviour
                     selectionArea.gameObject.SetActive(true);
                 }
 
-                selectionArea.transform.localPosition = new Vector3(atlasX * 2.1f, atlasY * 2.1f);
-                selectionArea.size = new Vector2(atlasW * 2.1f, atlasH * 2.1f);
+                selectionArea.transform.localPosition = new Vector3(atlasX * LevelManager.GRID_SIZE, atlasY * LevelManager.GRID_SIZE);
+                selectionArea.size = new Vector2(atlasW * LevelManager.GRID_SIZE, atlasH * LevelManager.GRID_SIZE);
 
                 if (selectionTemp != null)
                 {
@@ -1374,19 +1374,19 @@ public class LevelCanvas : MonoBehaviour
                 if (relative)
                 {
                     Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-                    int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-                    int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+                    int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                    int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
-                    int midXAnchor = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * 2.1f));
-                    int midYAnchor = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * 2.1f));
+                    int midXAnchor = Mathf.FloorToInt(touch0Pos.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                    int midYAnchor = Mathf.FloorToInt(touch0Pos.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
                     clipboard.SetPosition(clipx + midX - midXAnchor, clipy + midY - midYAnchor);
                 }
                 else
                 {
                     Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-                    int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-                    int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+                    int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+                    int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
                     // Without relative drag the clipboard is centred under the pointer. Example:
                     // width 5 gives 5 >> 1 = 2 cells to the left.
@@ -1431,8 +1431,8 @@ public class LevelCanvas : MonoBehaviour
         if (touch0)
         {
             Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+            int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+            int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
             // The end point is only accepted at least two rows below the top. Only the row is
             // passed on.
@@ -1581,8 +1581,8 @@ public class LevelCanvas : MonoBehaviour
     public void SetPattern(DashAtlas atlas)
     {
         Vector2 mv = Camera.main.ScreenToWorldPoint(Input.mousePosition) - tr.position;
-        int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * 2.1f));
-        int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * 2.1f));
+        int midX = Mathf.FloorToInt(mv.x / (tr.lossyScale.x * LevelManager.GRID_SIZE));
+        int midY = Mathf.FloorToInt(mv.y / (tr.lossyScale.y * LevelManager.GRID_SIZE));
 
         if (midX < 0)
         {

@@ -193,6 +193,6 @@ public abstract class LevelItemSprite : LevelItem
         {
             pivotY = Mathf.Lerp(0, (height - 1) * DashAtlas.gridSize, pivot.y / rt.height) + diff.y;
         }
-        transform.position = new Vector3(pivotX + x * DashAtlas.gridSize + 1.05f, pivotY + y * DashAtlas.gridSize + 1.05f,0) + posOffset;
+        transform.position = new Vector3(pivotX + x * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE, pivotY + y * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE,0) + posOffset;
     }
 }

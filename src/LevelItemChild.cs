@@ -57,7 +57,7 @@ public class LevelItemChild : LevelItem
         Vector2 pos = transform.position + new Vector3(visualOffset.x, visualOffset.y);
         Vector2 min_vec = pos - half_vs;
         Vector2 max_vec = pos + half_vs;
-        Vector2 point = new Vector2(x * DashAtlas.gridSize + 1.05f, y * DashAtlas.gridSize + 1.05f);
+        Vector2 point = new Vector2(x * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE, y * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE);
         if (point.x >= min_vec.x && point.x <= max_vec.x && point.y >= min_vec.y && point.y <= max_vec.y)
         {
             return true;
@@ -122,7 +122,7 @@ public class LevelItemChild : LevelItem
             map_x = x;
             map_y = y;
         }
-        transform.position = new Vector3(map_x * DashAtlas.gridSize + 1.05f, map_y * DashAtlas.gridSize + 1.05f);
+        transform.position = new Vector3(map_x * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE, map_y * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE);
     }
 
     

@@ -89,7 +89,7 @@ public class LevelItemPlatform : LevelItemSprite
         base.SetSize(width, height);
         // Each extra cell adds 2.1 units; height 3 gives DeltaH 4.2, the collider grows by 4.4 and
         // its centre shifts by 2.1.
-        float DeltaH = (height - 1) * 2.1f;
+        float DeltaH = (height - 1) * LevelManager.GRID_SIZE;
 
         if (!inverse)
         {
