@@ -155,7 +155,7 @@ public class DashAtlas {
     public bool IsAtlasRectEmpty(int x, int y, int w, int h) {
         for (int dx = x; dx < x+w; dx++) {
             for (int dy = y; dy < y+h; dy++) {
-                if (atlas[dx, dy] != (int)ItemType.Null) return false;
+                if (atlas[dx, dy] != ItemType.Null) return false;
             }
         }
         return true;
@@ -188,11 +188,11 @@ public class DashAtlas {
             
             if (px >= 0 && px < width && py >= 0 && py < height) {
                 AtlasPosition pos = val.Value;
-                int val1 =pos.x - x;
-                int val2 = pos.y - y;
-                if (val1 > maxx) maxx = val1;
-                if (val2 > maxy) maxy = val2;
-                res.SetLinkedAtlasPosition(px, py, new AtlasPosition(val1, val2));
+                int targetX =pos.x - x;
+                int targetY = pos.y - y;
+                if (targetX > maxx) maxx = targetX;
+                if (targetY > maxy) maxy = targetY;
+                res.SetLinkedAtlasPosition(px, py, new AtlasPosition(targetX, targetY));
             }
         }
 
@@ -213,7 +213,7 @@ public class DashAtlas {
                 if(x + dx >= 0 && x + dx < width && y + dy >= 0 && y + dy < height) {
                     ItemType item = atlas[dx, dy];
                     AtlasPosition pair = other.GetLinkedAtlasPosition(dx, dy);
-                    if (item != (int)ItemType.Null) {
+                    if (item != ItemType.Null) {
                         if (pair != null) {
                             // The link target is shifted by the paste offset so it keeps pointing
                             // at the same relative cell.
