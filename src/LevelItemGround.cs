@@ -36,11 +36,11 @@ public class LevelItemGround : LevelItemSprite
     /// </summary>
     void OnValidate()
     {
-        if ((byte)type > (byte)ItemType.GroundBottomElectrick)
+        if (type > ItemType.GroundBottomElectrick)
         {
             type = ItemType.GroundBottomElectrick;
         }
-        if ((byte)type < (byte)ItemType.Ground)
+        if (type < ItemType.Ground)
         {
             type = ItemType.Ground;
         }
@@ -81,7 +81,7 @@ public class LevelItemGround : LevelItemSprite
     /// </summary>
     bool IsPipeMyNeighbor()
     {
-        bool r = false;
+        bool hasPipe = false;
         int l_x = PosX - 1;
         int r_x = PosX + Width;
         int b_y = PosY;
@@ -92,23 +92,23 @@ public class LevelItemGround : LevelItemSprite
             {
                 if (dashAtlas.GetAtlasItem(l_x, i) == ItemType.Pipe)
                 {
-                    r = true;
+                    hasPipe = true;
                     break;
                 }
             }
         }
-        if (!r && r_x < dashAtlas.Width)
+        if (!hasPipe && r_x < dashAtlas.Width)
         {
             for (int i = b_y; i < t_y; i++)
             {
                 if (dashAtlas.GetAtlasItem(r_x, i) == ItemType.Pipe)
                 {
-                    r = true;
+                    hasPipe = true;
                     break;
                 }
             }
         }
-        return r;
+        return hasPipe;
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public class LevelItemGround : LevelItemSprite
             for(int i = 0; i < width; i++)
             {
                 ItemType t = dashAtlas.GetAtlasItem(map_x+i,map_y+height);
-                if ((byte)t < 1 || (byte)t > 4)
+                if (t < ItemType.Ground || t > ItemType.GroundWithBoothSpikes)
                 {
                     bool iscreate = true;
                     var items = ups.GetEnumerator();
@@ -173,17 +173,17 @@ public class LevelItemGround : LevelItemSprite
                 {
                     var current = items.Current;
                     SpriteRenderer sp ;
-                    GroundSpikeItem curr ;
+                    GroundSpikeItem spike ;
                     if (_count++ == 0)
                     {
                         sp = top;
-                        curr = topSpike;
+                        spike = topSpike;
                     }
                     else
                     {
                         GameObject go = Instantiate(top.gameObject,top.transform.parent);
                         sp = go.GetComponent<SpriteRenderer>();
-                        curr = go.GetComponentInChildren<GroundSpikeItem>();
+                        spike = go.GetComponentInChildren<GroundSpikeItem>();
                         clones.Add(go);
                     }
                     // The borders stay fixed and only the middle part scales with the run length.
@@ -192,9 +192,9 @@ public class LevelItemGround : LevelItemSprite
                     // 4, a run {1:2} gives -2+1+1 = 0.
                     float to_x = pivot + current.Key + current.Value * 0.5f;
                     sp.transform.localPosition = topOffset + new Vector3(to_x * DashAtlas.gridSize, (height - 1) * (DashAtlas.gridSize*0.5f), 0);
-                    if (curr)
+                    if (spike)
                     {
-                        curr.SetWidth(current.Value);
+                        spike.SetWidth(current.Value);
                     }
                     sp.gameObject.SetActive(true);
                 }
