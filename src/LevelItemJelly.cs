@@ -36,14 +36,14 @@ public class LevelItemJelly : LevelItem {
     {
         int segmentsW = width;
         int segmentsH = height;
-        float Width = width * DashAtlas.gridSize + overSize;
-        float Height = height * DashAtlas.gridSize + overSize;
-        float quadWidth = Width / segmentsW;
-        float quadheight = Height / segmentsH;
+        float meshWidth = width * DashAtlas.gridSize + overSize;
+        float meshHeight = height * DashAtlas.gridSize + overSize;
+        float quadWidth = meshWidth / segmentsW;
+        float quadheight = meshHeight / segmentsH;
         float scaleX = 1f;
         float scaleY = 1f;
-        float startX = -(Width) * 0.5f;
-        float startY = -(Height) * 0.5f;
+        float startX = -(meshWidth) * 0.5f;
+        float startY = -(meshHeight) * 0.5f;
         // verticies
         Vector3[] vertices = new Vector3[(segmentsW + 1) * (segmentsH + 1)];
         Vector2[] uv = new Vector2[vertices.Length];
@@ -117,9 +117,9 @@ public class LevelItemJelly : LevelItem {
     public override void SetPosition(int x, int y)
     {
         base.SetPosition(x, y);
-        float offset = width * DashAtlas.gridSize * 0.5f;
-        float offset1 = height * DashAtlas.gridSize * 0.5f;
-        transform.localPosition = new Vector3(offset + map_x * DashAtlas.gridSize, offset1 + map_y * DashAtlas.gridSize, 0);
+        float offsetX = width * DashAtlas.gridSize * 0.5f;
+        float offsetY = height * DashAtlas.gridSize * 0.5f;
+        transform.localPosition = new Vector3(offsetX + map_x * DashAtlas.gridSize, offsetY + map_y * DashAtlas.gridSize, 0);
     }
 
 
