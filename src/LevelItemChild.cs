@@ -43,8 +43,7 @@ public class LevelItemChild : LevelItem
         get {
             Vector2 half_vs = visualSize * 0.5f;
             Vector2 pos = transform.position + new Vector3(visualOffset.x, visualOffset.y);
-            Vector2 min_vec = pos - half_vs;
-            return min_vec;
+            return pos - half_vs;
         }
     }
 
