@@ -9,7 +9,7 @@ public class LevelItemGroundDetachable : LevelItemGround {
     [SerializeField]
     RandomScaleGameObject[] randomScales;
 
-    protected List<RandomScaleGameObject> temp;
+    protected List<RandomScaleGameObject> copies;
     Vector3[] origpos;
 
     /// <summary>
@@ -46,17 +46,17 @@ public class LevelItemGroundDetachable : LevelItemGround {
         {
             return;
         }
-        if (temp == null)
+        if (copies == null)
         {
-            temp = new List<RandomScaleGameObject>();
+            copies = new List<RandomScaleGameObject>();
         }
         else
         {
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < copies.Count; i++)
             {
-                Destroy (temp[i].gameObject);
+                Destroy (copies[i].gameObject);
             }
-            temp = new List<RandomScaleGameObject>();
+            copies = new List<RandomScaleGameObject>();
         }
         for (int i = 0; i < randomScales.Length; i++)
         {
@@ -64,7 +64,7 @@ public class LevelItemGroundDetachable : LevelItemGround {
             for (int j = 0; j < width - 1; j++)
             {
                 RandomScaleGameObject sc = Instantiate(randomScales[i]);
-                temp.Add(sc);
+                copies.Add(sc);
                 sc.transform.SetParent(randomScales[i].transform.parent);
                 sc.transform.localPosition = randomScales[i].transform.localPosition + Vector3.right * DashAtlas.gridSize * (j + 1);
             }
