@@ -63,7 +63,7 @@ public class LevelItemPlatform : LevelItemSprite
         {
             if (inverse)
             {
-                return map_y - (height - 1); ;
+                return map_y - (height - 1);
             }
             else
                 return map_y;
@@ -160,12 +160,12 @@ public class LevelItemPlatform : LevelItemSprite
         {
             // Only the first contact is examined. A normal with |y| below 0.5 is a mostly sideways
             // hit and is ignored.
-            var c = collision.contacts[0].normal;
-            if (c.y >= 0.5f || c.y <= -0.5f)
+            var normal = collision.contacts[0].normal;
+            if (normal.y >= 0.5f || normal.y <= -0.5f)
             {
                 // The normal must point down for a normal platform and up for an inverse one for
                 // the hit to count as a landing on its top face.
-                if ((!this.Inverse && c.y < 0f) || (this.Inverse && c.y > 0f))
+                if ((!this.Inverse && normal.y < 0f) || (this.Inverse && normal.y > 0f))
                 {
                     this.SetActive(true);
                 }
