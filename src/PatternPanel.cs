@@ -142,8 +142,7 @@ public class PatternPanel : MonoBehaviour
     {
         if (pattern)
         {
-            string PATTERNS = PatternPath;
-            string path = PATTERNS + "/" + pattern.name + FILE_EXTENSION;
+            string path = PatternPath + "/" + pattern.name + FILE_EXTENSION;
             if (File.Exists(path))
             {
                 File.Delete(path);
@@ -393,7 +392,7 @@ public class PatternPanel : MonoBehaviour
         {
             return colors.touchableGlass;
         }
-        else if ((int)item >= 0x50)
+        else if (item >= ItemType.PickupAntiGravity)
         {
             return colors.background;
         }
