@@ -157,8 +157,6 @@ public class OwnLevelPanelController : DashGuiPanel
             levelName += ";" + levelID;
         }
 
-        string path = Application.persistentDataPath + "/" + levelName + ".bytes";
-
         return levelName;
     }
 
