@@ -136,8 +136,8 @@ public class SharePanelController : DashGuiPanel
     {
         buttonsContainer.SetActive(false);
         yield return new WaitForEndOfFrame();
-        System.IO.DirectoryInfo ParentDictionary = new System.IO.DirectoryInfo(Application.persistentDataPath);
-        var parentName = System.IO.Path.Combine(ParentDictionary.Parent.FullName, fileName);
+        System.IO.DirectoryInfo parentDirectory = new System.IO.DirectoryInfo(Application.persistentDataPath);
+        var parentName = System.IO.Path.Combine(parentDirectory.Parent.FullName, fileName);
         ScreenCapture.CaptureScreenshot(fileName);
         buttonsContainer.SetActive(true);
         yield return new WaitForSeconds(2);
