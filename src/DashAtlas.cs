@@ -437,18 +437,18 @@ public class DashAtlas {
                 pairY = BitConverter.ToInt16(data, lp+4+2); // 2
                 // Widens the key back to the in-memory form, x in the high 32 bits and y in the
                 // low 32.
-                var val = ((long)(key & 0xFFFF0000) << 16) | ((key & 0x0000FFFF) << 0);
-                linkedPositions.Add(val, new AtlasPosition(pairX, pairY));
+                var fullKey = ((long)(key & 0xFFFF0000) << 16) | ((key & 0x0000FFFF) << 0);
+                linkedPositions.Add(fullKey, new AtlasPosition(pairX, pairY));
             }
             return;
         }
         if (typeof(T) == typeof(long)) {
             step = 8 + 8; //8+4+4
             for (lp = offset; lp < offset + count*step; lp+=step) {
-                long key2 = BitConverter.ToInt64(data, lp);
+                long fullKey = BitConverter.ToInt64(data, lp);
                 pairX = BitConverter.ToInt32(data, lp+8);
                 pairY = BitConverter.ToInt32(data, lp+8+4);
-                linkedPositions.Add(key2, new AtlasPosition(pairX, pairY));
+                linkedPositions.Add(fullKey, new AtlasPosition(pairX, pairY));
             }
             return;
         }
