@@ -43,8 +43,7 @@ public class LevelItemChild : LevelItem
         get {
             Vector2 half_vs = visualSize * 0.5f;
             Vector2 pos = transform.position + new Vector3(visualOffset.x, visualOffset.y);
-            Vector2 min_vec = pos - half_vs;
-            return min_vec;
+            return pos - half_vs;
         }
     }
 
@@ -57,7 +56,7 @@ public class LevelItemChild : LevelItem
         Vector2 pos = transform.position + new Vector3(visualOffset.x, visualOffset.y);
         Vector2 min_vec = pos - half_vs;
         Vector2 max_vec = pos + half_vs;
-        Vector2 point = new Vector2(x * DashAtlas.gridSize + 1.05f, y * DashAtlas.gridSize + 1.05f);
+        Vector2 point = new Vector2(x * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE, y * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE);
         if (point.x >= min_vec.x && point.x <= max_vec.x && point.y >= min_vec.y && point.y <= max_vec.y)
         {
             return true;
@@ -122,7 +121,7 @@ public class LevelItemChild : LevelItem
             map_x = x;
             map_y = y;
         }
-        transform.position = new Vector3(map_x * DashAtlas.gridSize + 1.05f, map_y * DashAtlas.gridSize + 1.05f);
+        transform.position = new Vector3(map_x * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE, map_y * DashAtlas.gridSize + LevelManager.GRID_HALF_SIZE);
     }
 
     
