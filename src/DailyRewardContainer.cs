@@ -177,15 +177,15 @@ public class DailyRewardContainer : MonoBehaviour
                 // Ticks are 100 ns each: 10,000,000 per second, 600,000,000 per minute and
                 // 36,000,000,000 per hour. For example, 37,230,000,000 ticks left shows as
                 // 01:02:03.
-                int num = (int)(timeUpdate % 36000000000L % 600000000L / 10000000L);
+                int seconds = (int)(timeUpdate % 36000000000L % 600000000L / 10000000L);
                 // The label is rebuilt only when the seconds value changes. Because previewSec
                 // starts at -1, the first countdown frame always writes it.
-                if (num != this.previewSec)
+                if (seconds != this.previewSec)
                 {
-                    int num2 = (int)(timeUpdate / 36000000000L);
-                    int num3 = (int)(timeUpdate % 36000000000L / 600000000L);
-                    this.containerTimer.text = string.Format("{0:00}:{1:00}:{2:00}", num2, num3, num);
-                    this.previewSec = num;
+                    int hours = (int)(timeUpdate / 36000000000L);
+                    int minutes = (int)(timeUpdate % 36000000000L / 600000000L);
+                    this.containerTimer.text = string.Format(counterFormat, hours, minutes, seconds);
+                    this.previewSec = seconds;
                 }
                 this.containerAvailable = false;
             }
