@@ -37,10 +37,10 @@ public class DailyRewardContainer : MonoBehaviour
         animator.Play(baseAnimName, 0, 0);
     }
 
-    private void SetSound(bool off)
+    private void SetSound(bool on)
     {
-        Profile.Instance.GetPlayerData().musicEnabled = off;
-        Profile.Instance.GetPlayerData().soundEnabled = off;
+        Profile.Instance.GetPlayerData().musicEnabled = on;
+        Profile.Instance.GetPlayerData().soundEnabled = on;
         Profile.Instance.SetSound();
     }
 
