@@ -54,7 +54,7 @@ public class LevelButtonManager : MonoBehaviour
     /// </summary>
     public void InitBUttons(int packId)
     {
-        int lezelNumber = 1;
+        int levelNumber = 1;
         initializedLevelButtons.Clear();
 
         int packCount = datas[packId].LevelNames.Count / 10;
@@ -79,14 +79,14 @@ public class LevelButtonManager : MonoBehaviour
         // there are child buttons. Adding the same level name twice throws.
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i].levelNumber = lezelNumber++;
+            buttons[i].levelNumber = levelNumber++;
 
             string level = datas[packId].LevelNames[i];
-            int num = level.IndexOf("Levels/");
-            if (num >= 0)
+            int prefixIndex = level.IndexOf("Levels/");
+            if (prefixIndex >= 0)
             {
                 // Keeps only the part after "Levels/"; the 7 is the length of that prefix.
-                level = level.Substring(num + 7);
+                level = level.Substring(prefixIndex + 7);
             }
 
             buttons[i].level = level;
@@ -100,8 +100,8 @@ public class LevelButtonManager : MonoBehaviour
             UnlockableItems type = config.GetBlueprintTypeByLevelNumber(packId, i + 1);
             if (type != UnlockableItems.None)
             {
-                GameObject ld = Instantiate(blueprintRef, buttons[i].blueprintContainer);
-                ld.GetComponent<Blueprint_UI>().type_ = type;
+                GameObject blueprint = Instantiate(blueprintRef, buttons[i].blueprintContainer);
+                blueprint.GetComponent<Blueprint_UI>().type_ = type;
             }
 
 
