@@ -90,10 +90,10 @@ public class LevelButton : MonoBehaviour
             // as the close callback, puts the per-button copy back.
             levelTube.material = Object.Instantiate(LevelSelectorPanel.Instance.levelTubeWithMask);
 
-            TutorialStruct go = new TutorialStruct(gameObject, 1, true);
-            go.closeFunction = SetInstenceMaterial;
+            TutorialStruct tutorial = new TutorialStruct(gameObject, 1, true);
+            tutorial.closeFunction = SetInstenceMaterial;
 
-            StartCoroutine(ShowTutorialHand(go));
+            StartCoroutine(ShowTutorialHand(tutorial));
 
 
             isTutorail = true;
