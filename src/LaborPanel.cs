@@ -119,9 +119,9 @@ public class LaborPanel : DashGuiPanel
 
     public void OpenShopPopup(int type)
     {
-        Dictionary<object, object> dictionary = new Dictionary<object, object>();
-        dictionary.Add((object)"type", (object)type);
-        GuiPanelManager.Instance.OpenPopup("Shop Popup", dictionary);
+        Dictionary<object, object> shopMessages = new Dictionary<object, object>();
+        shopMessages.Add("type", type);
+        GuiPanelManager.Instance.OpenPopup("Shop Popup", shopMessages);
     }
 
 }

@@ -84,10 +84,10 @@ public class LevelPackSelectorPanel : DashGuiPanel
     /// </summary>
     public void UnlockGate(int index)
     {
-        Dictionary<object, object> dictionary = new Dictionary<object, object>();
-        dictionary.Add((object)"type", (object)9);
-        dictionary.Add((object)"info", (object)index);
-        GuiPanelManager.Instance.OpenPopup("Shop Popup", dictionary);
+        Dictionary<object, object> shopMessages = new Dictionary<object, object>();
+        shopMessages.Add("type", 9);
+        shopMessages.Add("info", index);
+        GuiPanelManager.Instance.OpenPopup("Shop Popup", shopMessages);
     }
 
     protected override void StartClosedAnimation()
