@@ -85,7 +85,7 @@ public class LevelPackSelectorPanel : DashGuiPanel
     public void UnlockGate(int index)
     {
         Dictionary<object, object> shopMessages = new Dictionary<object, object>();
-        shopMessages.Add("type", 9);
+        shopMessages.Add("type", (int)ShopPopupType.gate);
         shopMessages.Add("info", index);
         GuiPanelManager.Instance.OpenPopup("Shop Popup", shopMessages);
     }
