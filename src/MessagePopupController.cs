@@ -35,9 +35,9 @@ public class MessagePopupController : DashGuiPopup
     /// Untyped overload for message dictionaries. The casts throw if the entries are not bool and
     /// ButtonType[].
     /// </summary>
-    public void SetPanel(object message, object nagativepoup,object activeButtonTypes)
+    public void SetPanel(object message, object negativePopup,object activeButtonTypes)
     {
-        SetPanel(message.ToString(), (bool)nagativepoup, (ButtonType[])activeButtonTypes);
+        SetPanel(message.ToString(), (bool)negativePopup, (ButtonType[])activeButtonTypes);
     }
 
     public void SetPanel(string message, bool negativePopup, ButtonType[] activeButtonTypes)
