@@ -169,9 +169,9 @@ public class OptionsPanelController : DashGuiPanel
         profile.AddCoin(1000);
     }
 
-    public void AddRevieTokken(int _t = 10)
+    public void AddRevieTokken(int count = 10)
     {
-        profile.AddRevieTokken(_t);
+        profile.AddRevieTokken(count);
     }
 
     public void AddDNA()
