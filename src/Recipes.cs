@@ -51,8 +51,8 @@ public class Recipes : MonoBehaviour
     {
         mRecipes = ConfigDatabase.Instance.mRepices;
         rightPages.Clear();
-        GameObject o = Instantiate(FirstPage);
-        GameObject e = Instantiate(LastPage);
+        GameObject coverPage = Instantiate(FirstPage);
+        GameObject endPage = Instantiate(LastPage);
         PageLeft lastLeft = null;
         // Runs Length+1 times: each paper's front is the right page for recipe i-1 and its back is
         // the left page for recipe i. With 3 recipes that gives papers (first, L0), (R0, L1), (R1,
@@ -62,11 +62,11 @@ public class Recipes : MonoBehaviour
             GameObject left;
             GameObject right;
             if (i == 0)
-                right = o;
+                right = coverPage;
             else
                 right = Instantiate(RpagePrefab);
             if (i == mRecipes.Length)
-                left = e;
+                left = endPage;
             else
                 left = Instantiate(LpagePrefab);
 
