@@ -52,7 +52,7 @@ public class Vial : LevelItem {
         base.SetPosition(x, y);
         // Grid cells are 2.1 units wide and the item sits at the cell centre, so cell (2, 3) maps
         // to (5.25, 7.35, 0).
-        transform.position = new Vector3(x * 2.1f + 1.05f, y * 2.1f + 1.05f, 0);
+        transform.position = new Vector3(x * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, y * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, 0);
     }
 
     /// <summary>
