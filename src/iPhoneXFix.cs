@@ -18,7 +18,7 @@ public class iPhoneXFix : MonoBehaviour
         {
             int width = Screen.width;
             int height = Screen.height;
-            return (height > (float)width ? height / (float)width : width / (float)height) > 2;
+            return (height > width ? height / (float)width : width / (float)height) > 2;
         }
     }
 
