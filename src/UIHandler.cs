@@ -7,7 +7,7 @@ public class UIHandler : MonoBehaviour
 {
     public Text tapToStart;
     /// <summary>
-    /// Never read in the shown code.
+    /// Never read.
     /// </summary>
     float tapToStarTargetAlpha;
 
