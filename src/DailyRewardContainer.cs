@@ -132,13 +132,13 @@ public class DailyRewardContainer : MonoBehaviour
     private void CreateReward(int min, int max, OnlineRewardType type)
     {
         // The int overload excludes the upper bound, so coinMin 10 and coinMax 20 yield 10 to 19.
-        int val = UnityEngine.Random.Range(min, max);
+        int amount = UnityEngine.Random.Range(min, max);
         Transform parent = sampleItem.transform.parent;
-        GameObject obj = GameObject.Instantiate(sampleItem.gameObject, parent);
-        OnlineRewardItem script = obj.GetComponent<OnlineRewardItem>();
-        script.InitalizeReward(type, val);
-        script.gameObject.SetActive(true);
-        item = script;
+        GameObject rewardObject = GameObject.Instantiate(sampleItem.gameObject, parent);
+        OnlineRewardItem rewardItem = rewardObject.GetComponent<OnlineRewardItem>();
+        rewardItem.InitalizeReward(type, amount);
+        rewardItem.gameObject.SetActive(true);
+        item = rewardItem;
         item.GrantReward();
     }
 
