@@ -97,33 +97,33 @@ public class DailyRewardContainer : MonoBehaviour
     private void SetupContainer()
     {
         // One of the configured reward types, picked at random.
-        OnlineRewardType rand = rewards[UnityEngine.Random.Range(0, rewards.Length)];
-        switch (rand)
+        OnlineRewardType rewardType = rewards[UnityEngine.Random.Range(0, rewards.Length)];
+        switch (rewardType)
         {
             case OnlineRewardType.Coin:
                 {
-                    CreateReward(coinMin, coinMax, rand);
+                    CreateReward(coinMin, coinMax, rewardType);
                     break;
                 }
             case OnlineRewardType.BlueFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
             case OnlineRewardType.GreenFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
 
             case OnlineRewardType.RedFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
             case OnlineRewardType.PurpleFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
         }
