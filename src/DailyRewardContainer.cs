@@ -37,10 +37,10 @@ public class DailyRewardContainer : MonoBehaviour
         animator.Play(baseAnimName, 0, 0);
     }
 
-    private void SetSound(bool off)
+    private void SetSound(bool on)
     {
-        Profile.Instance.GetPlayerData().musicEnabled = off;
-        Profile.Instance.GetPlayerData().soundEnabled = off;
+        Profile.Instance.GetPlayerData().musicEnabled = on;
+        Profile.Instance.GetPlayerData().soundEnabled = on;
         Profile.Instance.SetSound();
     }
 
@@ -97,33 +97,33 @@ public class DailyRewardContainer : MonoBehaviour
     private void SetupContainer()
     {
         // One of the configured reward types, picked at random.
-        OnlineRewardType rand = rewards[UnityEngine.Random.Range(0, rewards.Length)];
-        switch (rand)
+        OnlineRewardType rewardType = rewards[UnityEngine.Random.Range(0, rewards.Length)];
+        switch (rewardType)
         {
             case OnlineRewardType.Coin:
                 {
-                    CreateReward(coinMin, coinMax, rand);
+                    CreateReward(coinMin, coinMax, rewardType);
                     break;
                 }
             case OnlineRewardType.BlueFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
             case OnlineRewardType.GreenFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
 
             case OnlineRewardType.RedFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
             case OnlineRewardType.PurpleFluid:
                 {
-                    CreateReward(vialMin, vialMax, rand);
+                    CreateReward(vialMin, vialMax, rewardType);
                     break;
                 }
         }
@@ -132,13 +132,13 @@ public class DailyRewardContainer : MonoBehaviour
     private void CreateReward(int min, int max, OnlineRewardType type)
     {
         // The int overload excludes the upper bound, so coinMin 10 and coinMax 20 yield 10 to 19.
-        int val = UnityEngine.Random.Range(min, max);
+        int amount = UnityEngine.Random.Range(min, max);
         Transform parent = sampleItem.transform.parent;
-        GameObject obj = GameObject.Instantiate(sampleItem.gameObject, parent);
-        OnlineRewardItem script = obj.GetComponent<OnlineRewardItem>();
-        script.InitalizeReward(type, val);
-        script.gameObject.SetActive(true);
-        item = script;
+        GameObject rewardObject = GameObject.Instantiate(sampleItem.gameObject, parent);
+        OnlineRewardItem rewardItem = rewardObject.GetComponent<OnlineRewardItem>();
+        rewardItem.InitalizeReward(type, amount);
+        rewardItem.gameObject.SetActive(true);
+        item = rewardItem;
         item.GrantReward();
     }
 
@@ -177,15 +177,15 @@ public class DailyRewardContainer : MonoBehaviour
                 // Ticks are 100 ns each: 10,000,000 per second, 600,000,000 per minute and
                 // 36,000,000,000 per hour. For example, 37,230,000,000 ticks left shows as
                 // 01:02:03.
-                int num = (int)(timeUpdate % 36000000000L % 600000000L / 10000000L);
+                int seconds = (int)(timeUpdate % 36000000000L % 600000000L / 10000000L);
                 // The label is rebuilt only when the seconds value changes. Because previewSec
                 // starts at -1, the first countdown frame always writes it.
-                if (num != this.previewSec)
+                if (seconds != this.previewSec)
                 {
-                    int num2 = (int)(timeUpdate / 36000000000L);
-                    int num3 = (int)(timeUpdate % 36000000000L / 600000000L);
-                    this.containerTimer.text = string.Format("{0:00}:{1:00}:{2:00}", num2, num3, num);
-                    this.previewSec = num;
+                    int hours = (int)(timeUpdate / 36000000000L);
+                    int minutes = (int)(timeUpdate % 36000000000L / 600000000L);
+                    this.containerTimer.text = string.Format(counterFormat, hours, minutes, seconds);
+                    this.previewSec = seconds;
                 }
                 this.containerAvailable = false;
             }
