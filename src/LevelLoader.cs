@@ -12,17 +12,17 @@ public class LevelLoader : MonoBehaviour
     /// </summary>
     public static void LoadLevel(string level, string fromPanel, string author, bool editorMode = false)
     {
-        Hashtable test = new Hashtable();
-        Hashtable test2 = new Hashtable();
+        Hashtable sceneMessage = new Hashtable();
+        Hashtable levelMessage = new Hashtable();
 
-        test.Add("LevelToLoad", "Game");
-        test2.Add("ActualLevel", level);
-        test2.Add("EditorMode", editorMode);
-        test2.Add("Author", author);
-        test2.Add("FromPanel", fromPanel);
+        sceneMessage.Add("LevelToLoad", "Game");
+        levelMessage.Add("ActualLevel", level);
+        levelMessage.Add("EditorMode", editorMode);
+        levelMessage.Add("Author", author);
+        levelMessage.Add("FromPanel", fromPanel);
 
-        Messenger.Instance.SendMessageToNextScene(test);
-        Messenger.Instance.SendDefaultMessage("Level", test2);
+        Messenger.Instance.SendMessageToNextScene(sceneMessage);
+        Messenger.Instance.SendDefaultMessage("Level", levelMessage);
         TransitionEffectHandler.LoadSceneWithTransition("loadingScene");
     }
 
@@ -51,19 +51,19 @@ public class LevelLoader : MonoBehaviour
             ProtectedPlayerPrefs.SetInt("energy_" + Profile.Instance.GetPlayerData().selectedBlobId, energy);
             Profile.Instance.Save(false);
 
-            Hashtable test = new Hashtable();
-            Hashtable test2 = new Hashtable();
+            Hashtable sceneMessage = new Hashtable();
+            Hashtable levelMessage = new Hashtable();
 
-            test.Add("LevelToLoad", "Game");
-            test2.Add("ActualLevel", level);
-            test2.Add("LevelNumber", levelNumber);
-            test2.Add("WorldIndex", worldIndex);
+            sceneMessage.Add("LevelToLoad", "Game");
+            levelMessage.Add("ActualLevel", level);
+            levelMessage.Add("LevelNumber", levelNumber);
+            levelMessage.Add("WorldIndex", worldIndex);
             // The "Author" key holds the level number on this path.
-            test2.Add("Author", levelNumber);
-            test2.Add("EditorMode", false);
+            levelMessage.Add("Author", levelNumber);
+            levelMessage.Add("EditorMode", false);
 
-            Messenger.Instance.SendMessageToNextScene(test);
-            Messenger.Instance.SendDefaultMessage("Level", test2);
+            Messenger.Instance.SendMessageToNextScene(sceneMessage);
+            Messenger.Instance.SendDefaultMessage("Level", levelMessage);
             TransitionEffectHandler.LoadSceneWithTransition("loadingScene");
             SoundManager.Instance.DestroyLoop("BackgroundMusic");
 
