@@ -44,8 +44,8 @@ public class IngamePanelController : DashGuiPanel
     {
         GameStateController.Instance.SaveLevelData(0);
         Hashtable hashtable = new Hashtable();
-        hashtable.Add((object)"OpenPanel", (object)"LevelSelectorPanel");
-        ALLETOR.Messenger.Messenger.Instance.SendMessageToNextScene((object)hashtable);
+        hashtable.Add("OpenPanel", "LevelSelectorPanel");
+        ALLETOR.Messenger.Messenger.Instance.SendMessageToNextScene(hashtable);
         SoundManager.Instance.DestroyLoop("BackgroundMusic");
         TransitionEffectHandler.LoadSceneWithTransition("mainMenu");
     }
@@ -55,10 +55,10 @@ public class IngamePanelController : DashGuiPanel
         GameStateController.Instance.SceneMode = SceneMode.Edit;
         // Destroys the spawned character and clears the reference so edit mode does not keep a
         // live mover.
-        if ((bool)(UnityEngine.Object)CharacterHandler.Instance.ActualCharacter)
+        if (CharacterHandler.Instance.ActualCharacter)
         {
-            UnityEngine.Object.Destroy((UnityEngine.Object)CharacterHandler.Instance.ActualCharacter.gameObject);
-            CharacterHandler.Instance.ActualCharacter = (CharacterMover)null;
+            UnityEngine.Object.Destroy(CharacterHandler.Instance.ActualCharacter.gameObject);
+            CharacterHandler.Instance.ActualCharacter = null;
         }
         GameStateController.Instance.RestartValues();
     }
@@ -67,8 +67,8 @@ public class IngamePanelController : DashGuiPanel
     {
         // Subscribed here and removed in OnDisable so a disabled panel never gets game events and
         // handlers are not added twice.
-        GameStateController.Instance.OnGameEnding += new Action<bool>(OnGameEnding);
-        GameStateController.Instance.OnGameStarting += new Action(GameStarting);
+        GameStateController.Instance.OnGameEnding += OnGameEnding;
+        GameStateController.Instance.OnGameStarting += GameStarting;
         gameEnd = false;
         // Each time the panel is shown the camera goes back to following the character.
         Camera.main.GetComponent<CameraFollowTarget>().cameraState = CameraFollowTarget.CameraStates.Following;
@@ -81,8 +81,8 @@ public class IngamePanelController : DashGuiPanel
 
     private void OnDisable()
     {
-        GameStateController.Instance.OnGameEnding -= new Action<bool>(OnGameEnding);
-        GameStateController.Instance.OnGameStarting -= new Action(GameStarting);
+        GameStateController.Instance.OnGameEnding -= OnGameEnding;
+        GameStateController.Instance.OnGameStarting -= GameStarting;
     }
 
 
@@ -98,7 +98,7 @@ public class IngamePanelController : DashGuiPanel
 
     private IEnumerator ShowInterstitial()
     {
-        yield return (object)new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(0.5f);
         if (PluginManager.ads != null && PluginManager.ads.IsFullscreenAdAvailable(eAdNetwork.SuperSonic))
         {
             PluginManager.ads.ShowFullscreenAd();
@@ -117,7 +117,7 @@ public class IngamePanelController : DashGuiPanel
     private void OnGameEnding(bool win)
     {
         Dictionary<object, object> dictionary = new Dictionary<object, object>();
-        dictionary.Add((object)"GameState", (object)(win ? "win" : "lose"));
+        dictionary.Add("GameState", win ? "win" : "lose");
         gameEnd = true;
 
         if (GameStateController.Instance.SceneMode == SceneMode.Test)
@@ -168,7 +168,7 @@ public class IngamePanelController : DashGuiPanel
     private IEnumerator ShowResuts(float delay, bool win)
     {
         Profile.Instance.Save(false);
-        yield return (object)new WaitForSeconds(delay);
+        yield return new WaitForSeconds(delay);
         // A loss with an activated checkpoint still shows the results panel, as a "lose".
         if (win || GameStateController.Instance.cpData.alreadyActivatedCheckPointIDs.Count != 0)
         {
@@ -178,13 +178,13 @@ public class IngamePanelController : DashGuiPanel
         }
         else if (GameStateController.Instance.currentDie > 0 || Profile.Instance.tutorialState == 0)
         {
-            TransitionEffectHandler.Instance.Show(new Action(Restart));
+            TransitionEffectHandler.Instance.Show(Restart);
 
         }
         else if (ConfigDatabase.Instance.CheckNextGate(LevelManager.Instance.ActualLevel.levelNumber, LevelManager.Instance.ActualLevel.levelNumber + 1, LevelManager.Instance.ActualLevel.worldIndex))
         {
             Dictionary<object, object> dictionary = new Dictionary<object, object>();
-            dictionary.Add((object)"GameState", (object)"skip");
+            dictionary.Add("GameState", "skip");
             
                 GuiPanelManager.Instance.OpenPanel("Results Panel", dictionary);
                 GameStateController.Instance.currentDie = 10;
@@ -193,14 +193,14 @@ public class IngamePanelController : DashGuiPanel
         }
         else
         {
-            TransitionEffectHandler.Instance.Show(new Action(Restart));
+            TransitionEffectHandler.Instance.Show(Restart);
         }
     }
 
     private Dictionary<object, object> CreateDictFromWinBoolean(bool win)
     {
         Dictionary<object, object> dictionary = new Dictionary<object, object>();
-        dictionary.Add((object)"GameState", (object)(win ? "win" : "lose"));
+        dictionary.Add("GameState", win ? "win" : "lose");
         return dictionary;
     }
 
@@ -211,7 +211,7 @@ public class IngamePanelController : DashGuiPanel
     public void Restart()
     {
         GameStateController.Instance.RestartValues();
-        GameStateController.Instance.OnPopulationChange((float)GameStateController.Instance.ActualPlatforms);
+        GameStateController.Instance.OnPopulationChange(GameStateController.Instance.ActualPlatforms);
         Camera.main.GetComponent<CameraFollowTarget>().cameraState = CameraFollowTarget.CameraStates.Following;
         CharacterHandler.Instance.RestartCharacter();
         GameStateController.Instance.SaveLevelData(0);
@@ -238,7 +238,7 @@ public class IngamePanelController : DashGuiPanel
             int Level = LevelManager.Instance.ActualLevel.levelNumber;
             if (paused && Level > 1)
             {
-                GuiPanelManager.Instance.OpenPanel("Pause Panel", (Dictionary<object, object>)null);
+                GuiPanelManager.Instance.OpenPanel("Pause Panel", null);
             }
 
             if (Level <= 1)
@@ -259,7 +259,7 @@ public class IngamePanelController : DashGuiPanel
     public void PauseButton()
     {
         // Pause is blocked after the game has ended so it cannot cover the results.
-        if (!gameEnd) GuiPanelManager.Instance.OpenPanel("Pause Panel", (Dictionary<object, object>)null);
+        if (!gameEnd) GuiPanelManager.Instance.OpenPanel("Pause Panel", null);
     }
 
     public void Invincible()
@@ -284,7 +284,7 @@ public class IngamePanelController : DashGuiPanel
         pooledTapIndicators.Clear();
         for (int i = 0; i < numberOfPooledTapIndicators; i++)
         {
-            TapIndicator item2 = Instantiate<TapIndicator>(tapIndicator, base.transform);
+            TapIndicator item2 = Instantiate(tapIndicator, transform);
             pooledTapIndicators.Add(item2);
         }
 
@@ -296,7 +296,7 @@ public class IngamePanelController : DashGuiPanel
         }
 
         AudioSource audiosource = SoundManager.Instance.GetAudiosource("BackgroundMusic");
-        if ((bool)(UnityEngine.Object)audiosource)
+        if (audiosource)
         {
             audiosource.volume = 1f;
         }
@@ -331,7 +331,7 @@ public class IngamePanelController : DashGuiPanel
 
 	private void Update()
     {
-        if ( (bool)(UnityEngine.Object)CharacterHandler.Instance.ActualCharacter)
+        if (CharacterHandler.Instance.ActualCharacter)
         {
             levelPercent.CurrentValue = CharacterHandler.Instance.ActualCharacter.transform.position.x;
         }
