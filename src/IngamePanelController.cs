@@ -235,13 +235,13 @@ public class IngamePanelController : DashGuiPanel
     {
         if (GameStateController.Instance.currentGameState == GameState.InGame)
         {
-            int Level = LevelManager.Instance.ActualLevel.levelNumber;
-            if (paused && Level > 1)
+            int levelNumber = LevelManager.Instance.ActualLevel.levelNumber;
+            if (paused && levelNumber > 1)
             {
                 GuiPanelManager.Instance.OpenPanel("Pause Panel", null);
             }
 
-            if (Level <= 1)
+            if (levelNumber <= 1)
             {
                 if (paused)
                 {
@@ -284,8 +284,8 @@ public class IngamePanelController : DashGuiPanel
         pooledTapIndicators.Clear();
         for (int i = 0; i < numberOfPooledTapIndicators; i++)
         {
-            TapIndicator item2 = Instantiate(tapIndicator, transform);
-            pooledTapIndicators.Add(item2);
+            TapIndicator indicator = Instantiate(tapIndicator, transform);
+            pooledTapIndicators.Add(indicator);
         }
 
         // A "GameState" message replays the game end, so "win" reaches OnGameEnding as true and
@@ -311,12 +311,12 @@ public class IngamePanelController : DashGuiPanel
 
 
         levelPercent.MaxValue = LevelManager.Instance.FinalPoint.transform.position.x;
-        float[] arrayCP = new float[CheckPoint.checkPoints.Count];
+        float[] markerPositions = new float[CheckPoint.checkPoints.Count];
         for (int i = 0;i < CheckPoint.checkPoints.Count;i++)
         {
-            arrayCP[i] = CheckPoint.checkPoints[i].transform.position.x/ levelPercent.MaxValue;
+            markerPositions[i] = CheckPoint.checkPoints[i].transform.position.x/ levelPercent.MaxValue;
         }
-        levelPercent.CreateMarkers(arrayCP);
+        levelPercent.CreateMarkers(markerPositions);
 
 
     }
