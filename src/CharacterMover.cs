@@ -298,7 +298,7 @@ public class CharacterMover : MonoBehaviour
             if (jetEm.rateOverTimeMultiplier > jetMinMax.x)
                 jetEm.rateOverTimeMultiplier -= Time.deltaTime * jetSpeedMinMax.x;
 			
-			if ((bool) audioSource && (bool) jetPackSound)
+			if (audioSource && jetPackSound)
 			{
 				if (audioSource.clip != jetPackSound)
 					audioSource.clip = jetPackSound;
@@ -796,7 +796,7 @@ private IEnumerator DestroyHelmet()
         if (jetEm.rateOverTimeMultiplier < jetMinMax.y)
             jetEm.rateOverTimeMultiplier += Time.deltaTime * jetSpeedMinMax.y;
 		
-		if ((bool) audioSource && (bool) jetPackSound)
+		if (audioSource && jetPackSound)
 		{
 			if (audioSource.clip != jetPackSound)
 				audioSource.clip = jetPackSound;
