@@ -675,11 +675,11 @@ private IEnumerator DestroyHelmet()
 
 	private bool CheckIfVisibleOnCamera()
 	{
-		float screenHeight = Screen.width;
-		float screenWidth = Screen.height;
+		float screenWidth = Screen.width;
+		float screenHeight = Screen.height;
 		
 		if (Mathf.Abs(transform.position.x - mainCam.transform.position.x) >=
-		    mainCam.orthographicSize * 2 * (screenHeight / screenWidth) / 2f)
+		    mainCam.orthographicSize * 2 * (screenWidth / screenHeight) / 2f)
 		{
 			return false;
 		}
