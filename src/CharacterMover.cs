@@ -216,14 +216,14 @@ public class CharacterMover : MonoBehaviour
 		currentHeight = transform.position.y;
 		// Vertical movement since the last frame decides grounding: a drop beyond 0.02 counts as
 		// falling, a change within ±0.02 counts as resting.
-		float yPoint = currentHeight - previusHeight;
+		float heightChange = currentHeight - previusHeight;
 
 		if (!wearingJetpack)
 		{
 			if (!gravityInversed)
 			{
 				//DÜÞÜYOR
-				if (yPoint < -0.02)
+				if (heightChange < -0.02)
 				{
 					// Only once the character is more than 1.05 units below where it left ground
 					// does the camera start chasing it down. fall doubles every frame, so the
@@ -238,7 +238,7 @@ public class CharacterMover : MonoBehaviour
 					isGrounded = false;
 				}
 				//DÜÞMÜYOR
-				else if (yPoint < 0.02 && yPoint > -0.02)
+				else if (heightChange < 0.02 && heightChange > -0.02)
 
 				{
 					if (ungroundedPosY > transform.position.y)
@@ -365,21 +365,21 @@ public class CharacterMover : MonoBehaviour
 			dieCounter = 0;
 		}
 		
-		float sendSpeed = 0f;
+		float verticalSpeed = 0f;
 		// Vertical speed is capped to ±140 while keeping its sign, e.g. -200 becomes -140.
 		if (Mathf.Abs(rBody.velocity.y) > 140f)
 		{
-			sendSpeed = 140f * (rBody.velocity.y / Mathf.Abs(rBody.velocity.y));
+			verticalSpeed = 140f * (rBody.velocity.y / Mathf.Abs(rBody.velocity.y));
 		}
 		else
 		{
-			sendSpeed = rBody.velocity.y;
+			verticalSpeed = rBody.velocity.y;
 		}
 
       
         // Horizontal velocity is forced to 17.5 in the running direction every frame, regardless
         // of the speed field.
-        rBody.velocity = new Vector2(runningDirection * 17.5f, sendSpeed);
+        rBody.velocity = new Vector2(runningDirection * 17.5f, verticalSpeed);
 
 	}
 
@@ -602,7 +602,7 @@ public class CharacterMover : MonoBehaviour
 	{
 		// Everything within radius 7 of the splash is gathered; moving colliders get dynamic
 		// splashes that follow them, other sprite-bearing objects get a static splash.
-		var p = Physics2D.OverlapCircleAll(splashPosition, 7);
+		var nearbyColliders = Physics2D.OverlapCircleAll(splashPosition, 7);
 		float deathRotation = 0;
 		
 		if(withRandomRotation == true)
@@ -619,7 +619,7 @@ public class CharacterMover : MonoBehaviour
 		var listOfMCs = new List<Collider2D>();
 		var listOfStatics = new List<Transform>();
 
-		foreach (var collider in p)
+		foreach (var collider in nearbyColliders)
 		{
 			if (!collider.CompareTag("Player") && collider.GetComponentsInChildren<SpriteRenderer>().Length > 0
 			                                   && !collider.CompareTag("MovingCollider") &&
@@ -695,7 +695,7 @@ private IEnumerator DestroyHelmet()
 
 	IEnumerator BodyDumping(bool down=false)
 	{
-		Vector3 temp = this.bodyScaleObject.transform.localScale;
+		Vector3 scale = this.bodyScaleObject.transform.localScale;
 		float dampUpTime = 0.1f;
 		float dampDownTime = 0.1f;
 		float normalTime = 0.1f;
@@ -704,15 +704,15 @@ private IEnumerator DestroyHelmet()
 		{
 			while (dampDownTime > 0)
 			{
-				temp = bodyScaleObject.transform.localScale;
+				scale = bodyScaleObject.transform.localScale;
 
 				// Lerp factor deltaTime/remainingTime reaches 1 as the 0.1 s window runs out, so
 				// each phase ends close to its target scale.
-				temp.y = Mathf.Lerp(temp.y, minScaleY, Time.deltaTime * (1 / (dampDownTime)));
-				temp.x = Mathf.Lerp(temp.x, maxScaleX, Time.deltaTime * (1 / (dampDownTime)));
+				scale.y = Mathf.Lerp(scale.y, minScaleY, Time.deltaTime * (1 / (dampDownTime)));
+				scale.x = Mathf.Lerp(scale.x, maxScaleX, Time.deltaTime * (1 / (dampDownTime)));
 
 				dampDownTime -= Time.deltaTime;
-				bodyScaleObject.transform.localScale = temp;
+				bodyScaleObject.transform.localScale = scale;
 				yield return null;
 			}
 		}
@@ -720,26 +720,26 @@ private IEnumerator DestroyHelmet()
 		{
 			while (dampUpTime > 0)
 			{
-				temp = bodyScaleObject.transform.localScale;
+				scale = bodyScaleObject.transform.localScale;
 
-				temp.y = Mathf.Lerp(temp.y, maxScaleY, Time.deltaTime * (1 / (dampUpTime)));
-				temp.x = Mathf.Lerp(temp.x, minScaleX, Time.deltaTime * (1 / (dampUpTime)));
+				scale.y = Mathf.Lerp(scale.y, maxScaleY, Time.deltaTime * (1 / (dampUpTime)));
+				scale.x = Mathf.Lerp(scale.x, minScaleX, Time.deltaTime * (1 / (dampUpTime)));
 
 				dampUpTime -= Time.deltaTime;
-				bodyScaleObject.transform.localScale = temp;
+				bodyScaleObject.transform.localScale = scale;
 				yield return null;
 			}
 		}
 
 		while (normalTime > 0)
 		{
-			temp = bodyScaleObject.transform.localScale;
+			scale = bodyScaleObject.transform.localScale;
 
-			temp.y = Mathf.Lerp(temp.y, normalScaleY, Time.deltaTime * (1 / (normalTime)));
-			temp.x = Mathf.Lerp(temp.x, normalScaleX, Time.deltaTime * (1 / (normalTime)));
+			scale.y = Mathf.Lerp(scale.y, normalScaleY, Time.deltaTime * (1 / (normalTime)));
+			scale.x = Mathf.Lerp(scale.x, normalScaleX, Time.deltaTime * (1 / (normalTime)));
 
 			normalTime -= Time.deltaTime;
-			bodyScaleObject.transform.localScale = temp;
+			bodyScaleObject.transform.localScale = scale;
 			yield return null;
 		}
 	}
@@ -886,16 +886,16 @@ private IEnumerator DestroyHelmet()
 		gravityInversed = inversing;
 		isGrounded = false;
 
-		int gI = gravityInversed ? -1 : 1;
+		int gravitySign = gravityInversed ? -1 : 1;
 
 		// Magnitudes are kept and only signs follow gravity, so repeated calls with the same value
 		// do not flip them back.
-		minJump = Mathf.Abs(minJump) * gI;
-		jumpAccSpeed = Mathf.Abs(jumpAccSpeed) * gI;
-		rBody.gravityScale = Mathf.Abs(rBody.gravityScale) * gI;
+		minJump = Mathf.Abs(minJump) * gravitySign;
+		jumpAccSpeed = Mathf.Abs(jumpAccSpeed) * gravitySign;
+		rBody.gravityScale = Mathf.Abs(rBody.gravityScale) * gravitySign;
 		Vector3 newJetScale = jetPackObject.transform.localScale;
 
-		newJetScale.y = gI;
+		newJetScale.y = gravitySign;
 		jetPackObject.transform.localScale = newJetScale;
 		
 		// The visual pivot is mirrored on each call, so calls must alternate true/false or the
