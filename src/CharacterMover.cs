@@ -813,10 +813,9 @@ private IEnumerator DestroyHelmet()
 
 		}
 
-        float force = jetPackForce;
         // Thrust is set as a fixed vertical speed, +jetPackForce with normal gravity and
         // -jetPackForce when inverted.
-        rBody.velocity = new Vector2(rBody.velocity.x, force * ((System.Convert.ToInt32(!gravityInversed) * 2) - 1));
+        rBody.velocity = new Vector2(rBody.velocity.x, jetPackForce * ((System.Convert.ToInt32(!gravityInversed) * 2) - 1));
   
 	}
 
