@@ -124,7 +124,7 @@ public class CameraFollowTarget : MonoBehaviour {
             yield return null;
         }
     }
-    CharacterMover temp;
+    CharacterMover character;
     void LateUpdate()
     {
         if (cameraState != CameraStates.Stop && !overriddenByTutorial)
@@ -132,10 +132,10 @@ public class CameraFollowTarget : MonoBehaviour {
 			// The target is picked up lazily. The first pickup seeds xPos and actualY from its
 			// position so the camera starts on it.
 			if (!target) {
-				temp = CharacterHandler.Instance.ActualCharacter;
+				character = CharacterHandler.Instance.ActualCharacter;
 			}
-			if (temp != null && target == null){
-                    target = temp.transform;
+			if (character != null && target == null){
+                    target = character.transform;
                     xPos = target.position.x;
                     actualY = target.position.y;
                     rb = target.GetComponent<Rigidbody2D>();
