@@ -214,17 +214,16 @@ public class GameStateController : MonoBehaviour {
 
         OnCandyChange.Invoke(CharacterHandler.Instance.Coins);
 
-        CheckPointData cdDat = cpDat;
         // Shifts the start time back by the time already played, e.g. start 50 and discovered at
         // 20 gives 30.
-        levelStartTime -= cdDat.levelTimeWhenDiscovered;
+        levelStartTime -= cpDat.levelTimeWhenDiscovered;
 
         // Set Character to position
-        CheckPoint cp = CheckPoint.checkPoints[cdDat.checkPointID];
+        CheckPoint cp = CheckPoint.checkPoints[cpDat.checkPointID];
         Camera.main.transform.position = new Vector3( cp.spawnPoint.position.x, cp.spawnPoint.position.y, Camera.main.transform.position.z );
 
-        ActualPlatforms = cdDat.numberOfplatforms;
-        CharacterHandler.Instance.Coins = cdDat.numberOfCandies;
+        ActualPlatforms = cpDat.numberOfplatforms;
+        CharacterHandler.Instance.Coins = cpDat.numberOfCandies;
         cpData = cpDat;
     }
 
