@@ -157,7 +157,7 @@ public class CharacterHandler : MonoBehaviour
     {
         // The trail from the selected recipe is parented next to the character's default trail
         // particle, and that default particle is then disabled so only the recipe trail shows.
-        var abc = Instantiate(currentChar.trailObject, actualCharacter.blobTrailParticle.transform.position, currentChar.trailObject.transform.rotation, actualCharacter.blobTrailParticle.gameObject.transform.parent);
+        Instantiate(currentChar.trailObject, actualCharacter.blobTrailParticle.transform.position, currentChar.trailObject.transform.rotation, actualCharacter.blobTrailParticle.gameObject.transform.parent);
         actualCharacter.blobTrailParticle.gameObject.SetActive(false);
     }
 
