@@ -178,7 +178,7 @@ public class GamePlayModifierPickUp : LevelItem
                          ConfigDatabase.Instance.GravityPickUpBlinkingPeriod *
                          0.4f *
                          (Vector2.Distance(
-                              CharacterHandler.Instance.ActualCharacter.transform.transform.position, transform.position) /
+                              CharacterHandler.Instance.ActualCharacter.transform.position, transform.position) /
                           Mathf.Abs(defDistance));
                 // The period never goes below 10% of the configured value, so the blink stays
                 // visible when far away.
@@ -269,8 +269,6 @@ public class GamePlayModifierPickUp : LevelItem
     {
         if (line && child)
         {
-            var beg = transform.position;
-            var end = child.transform.position;
             line.SetPosition(0, transform.position);
             line.SetPosition(1, child.transform.position);
         }
