@@ -75,19 +75,19 @@ public class Spin : MonoBehaviour
 
         foreach (Sector s in Pie)
         {
-            var startRot = Instantiate(SectorPrefab, SectorHolder);
+            var sectorObject = Instantiate(SectorPrefab, SectorHolder);
 
-            var createdObj = startRot.GetComponent<RectTransform>();
+            var sectorTransform = sectorObject.GetComponent<RectTransform>();
 
-            Vector3 angles = createdObj.localEulerAngles;
+            Vector3 angles = sectorTransform.localEulerAngles;
             // Negative z lays sectors clockwise, each starting where the previous ended: degrees
             // 90, 120 put the second at -90.
             angles.z = -current;
-            createdObj.localEulerAngles = angles;
+            sectorTransform.localEulerAngles = angles;
 
-            SectorObjects.Add(createdObj.gameObject);
+            SectorObjects.Add(sectorTransform.gameObject);
 
-            Image img = createdObj.GetComponent<Image>();
+            Image img = sectorTransform.GetComponent<Image>();
             // Fraction of a full circle: 90 degrees gives 0.25.
             img.fillAmount = s.degree / FULL_CIRCLE;
             img.color = s.color;
@@ -263,29 +263,29 @@ public class Spin : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks actualSpeed so the curve-shaped spin stops at a random angle inside targetSector. yE
-    /// sums the degrees of the sectors before it.
+    /// Picks actualSpeed so the curve-shaped spin stops at a random angle inside targetSector.
+    /// degreesBefore sums the degrees of the sectors before it.
     /// </summary>
     public void CalculateSpinSpeed( int targetSector = 0)
     {
         float totalSpinSpeed = curveIntegral * spinTime * spinSpeed;
 
-        float yE = 0;
+        float degreesBefore = 0;
         for (int i = 0; i < targetSector; i++)
         {
-            yE += Pie[i].degree;
+            degreesBefore += Pie[i].degree;
         }
 
         // The float overload includes both ends.
         float randOffset = Random.Range(0, Pie[targetSector].degree);
 
-        float yAll = yE + randOffset;
+        float targetAngle = degreesBefore + randOffset;
 
         int circles = (int)(totalSpinSpeed / FULL_CIRCLE);
 
-        // Total 1000 gives 2 circles with remainder 280. With yAll 100 and z 0, the distance is
-        // 1000 + (100 - 280) = 820, which is two turns plus 100.
-        actualSpeed = (totalSpinSpeed + ( yAll - (totalSpinSpeed - circles* FULL_CIRCLE)) + SpiningObject.transform.eulerAngles.z) / spinTime / curveIntegral;
+        // Total 1000 gives 2 circles with remainder 280. With targetAngle 100 and z 0, the
+        // distance is 1000 + (100 - 280) = 820, which is two turns plus 100.
+        actualSpeed = (totalSpinSpeed + ( targetAngle - (totalSpinSpeed - circles* FULL_CIRCLE)) + SpiningObject.transform.eulerAngles.z) / spinTime / curveIntegral;
 
     }
 }
