@@ -29,13 +29,13 @@ public class RandomScaleGameObject : MonoBehaviour
 
         for (int i = 0; i < _scalers.Count; i++)
         {
-            var g = _scalers[i].scalers;
-            for(int j = 0; j < g.Length; j++)
+            var groupScalers = _scalers[i].scalers;
+            for(int j = 0; j < groupScalers.Length; j++)
             {
                 // origScale is the rest scale; every tween starts or ends there.
-                g[j].origScale = g[j].transforms.localScale;
-                g[j].timeGap = VectorExtension.RandomVec(timeGap);
-                g[j].delay = true;
+                groupScalers[j].origScale = groupScalers[j].transforms.localScale;
+                groupScalers[j].timeGap = VectorExtension.RandomVec(timeGap);
+                groupScalers[j].delay = true;
             }
         }
 
@@ -56,10 +56,10 @@ public class RandomScaleGameObject : MonoBehaviour
         inited = false;
         // Snapshot of the original groups, so clones added to _scalers during the loop are not
         // cloned again.
-        var tempOring = new ScalerGroup[_scalers.Count];
-        _scalers.CopyTo(tempOring);
+        var originalGroups = new ScalerGroup[_scalers.Count];
+        _scalers.CopyTo(originalGroups);
 
-        for (int j = 0; j < tempOring.Length; j++)
+        for (int j = 0; j < originalGroups.Length; j++)
         {
             for (int i = 0; i < width - 1; i++)
             {
@@ -81,8 +81,8 @@ public class RandomScaleGameObject : MonoBehaviour
         }
         for (int i = 0; i < _scalers.Count; i++)
         {
-            var g = _scalers[i].scalers;
-            foreach (var scaler in g)
+            var groupScalers = _scalers[i].scalers;
+            foreach (var scaler in groupScalers)
             {
                 if (scaler.delay)
                 {
