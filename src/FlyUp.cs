@@ -52,11 +52,11 @@ public class FlyUp : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        foreach (var gameObject in usedGameObjects)
+        foreach (var usedObject in usedGameObjects)
         {
             StopAllCoroutines();
-            freeGameObjects.Add(gameObject);
-            gameObject.GetComponent<Image>().enabled = false;
+            freeGameObjects.Add(usedObject);
+            usedObject.GetComponent<Image>().enabled = false;
         }
         usedGameObjects.Clear();
     }
@@ -99,13 +99,13 @@ public class FlyUp : MonoBehaviour
             
             // Recipe (DNA) icons are drawn 30% larger.
             rt.sizeDelta = (spRect * sizeDivider) * (targetType == FlyUpTypes.DNA ? 1.3f : 1f);
-            var startpos = go.transform.position;
+            var flightStart = go.transform.position;
             while (i < 1f)
             {
                 // A flight lasts about a third of a second; the target is re-read each frame so a
                 // moving counter is still reached.
                 i += Time.deltaTime * 3f;
-                rt.position = Vector2.Lerp(startpos, TargetPosition(targetType), Mathf.Min(1f, i));
+                rt.position = Vector2.Lerp(flightStart, TargetPosition(targetType), Mathf.Min(1f, i));
                 yield return null;
             }
 
