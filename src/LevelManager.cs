@@ -565,15 +565,15 @@ public class LevelManager : MonoBehaviour
             int count = list.Count;
             for (int i = 0; i < count; i++)
             {
-                CreationData ii = list[i];
-                if (ii.y == data.y && ii.height == data.height && ii.x + ii.width == data.x)
+                CreationData existing = list[i];
+                if (existing.y == data.y && existing.height == data.height && existing.x + existing.width == data.x)
                 {
                     // A Jelly stops widening once (width + 1) * (height + 1) would reach 32767,
                     // and a new piece starts there instead. With height 1, the piece stops growing
                     // at width 16383.
-                    if (data.type != ItemType.Jelly || (data.type == ItemType.Jelly && (ii.width + 1) * (ii.height + 1) < 32767))
+                    if (data.type != ItemType.Jelly || (data.type == ItemType.Jelly && (existing.width + 1) * (existing.height + 1) < 32767))
                     {
-                        ii.width++;
+                        existing.width++;
                     }
                     else
                     {
@@ -906,7 +906,7 @@ public class LevelManager : MonoBehaviour
             Profile.Instance.Save();
         }
 
-        string filePath = @LevelPath + actualLevelData.levelName + ".bytes";
+        string filePath = LevelPath + actualLevelData.levelName + ".bytes";
         // Checked before the FileStream is opened, because FileMode.Create makes the file exist.
         if (!File.Exists(filePath))
         {
