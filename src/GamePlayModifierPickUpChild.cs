@@ -143,7 +143,7 @@ public class GamePlayModifierPickUpChild : LevelItemChild, IAtlasChanged
             visualSize.y = overallHeight;
 
             collider.size = new Vector2(colliderWidth, overallHeight);
-            collider.offset = (Vector2)new Vector3(0f, middle - transform.position.y, 0f);
+            collider.offset = new Vector3(0f, middle - transform.position.y, 0f);
             if (top != null)
             {
                 var pos = top.transform.position;
