@@ -37,7 +37,7 @@ public class CheckPoint : LevelItem, IAtlasChanged
     {
         base.SetPosition(x, y);
         // Grid cells are 2.1 units wide, and +1.05 places the object at the centre of its cell.
-        transform.position = new Vector3(x * 2.1f + 1.05f, y * 2.1f + 1.05f, 0);
+        transform.position = new Vector3(x * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, y * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, 0);
         UpdateSize();
     }
 
@@ -56,7 +56,7 @@ public class CheckPoint : LevelItem, IAtlasChanged
 
         LayerMask mask = LayerMask.GetMask("LevelItem");
         // The column reaches the level's top edge unless a solid level item above it is hit first.
-        float topHit = 2.1f * LevelManager.Instance.Height;
+        float topHit = LevelManager.GRID_SIZE * LevelManager.Instance.Height;
         // RaycastAll results are sorted by distance, so the first solid hit is the nearest
         // ceiling.
         RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, new Vector2(0, 1), Mathf.Infinity, mask);
@@ -70,7 +70,7 @@ public class CheckPoint : LevelItem, IAtlasChanged
         }
 
         // The bottom is the floor of this cell, half a cell below the centre.
-        float bottomHit = transform.position.y - 1.05f;
+        float bottomHit = transform.position.y - LevelManager.GRID_HALF_SIZE;
         float height = topHit - bottomHit;
         center = height * 0.5f + bottomHit;
         visualOffset.y = center - transform.position.y;
@@ -142,7 +142,7 @@ public class CheckPoint : LevelItem, IAtlasChanged
         Vector2 savedMin = centerPosition - savedSize;
         Vector2 savedMax = centerPosition + savedSize;
 
-        Vector2 checkedMin = new Vector2(x * 2.1f + 1.05f, y * 2.1f + 1.05f);
+        Vector2 checkedMin = new Vector2(x * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, y * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE);
 
         if (checkedMin.x >= savedMin.x && checkedMin.x <= savedMax.x &&
             checkedMin.y >= savedMin.y && checkedMin.y <= savedMax.y)
@@ -164,8 +164,8 @@ public class CheckPoint : LevelItem, IAtlasChanged
         Vector2 savedMin = centerPosition - savedSize;
         Vector2 savedMax = centerPosition + savedSize;
 
-        Vector2 checkedMin = new Vector2(x * 2.1f, y * 2.1f);
-        Vector2 checkedMax = new Vector2((x + w) * 2.1f, (y + h) * 2.1f);
+        Vector2 checkedMin = new Vector2(x * LevelManager.GRID_SIZE, y * LevelManager.GRID_SIZE);
+        Vector2 checkedMax = new Vector2((x + w) * LevelManager.GRID_SIZE, (y + h) * LevelManager.GRID_SIZE);
 
         if (savedMin.x >= checkedMax.x || savedMax.x <= checkedMin.x ||
             savedMin.y >= checkedMax.y || savedMax.y <= checkedMin.y)
@@ -296,8 +296,8 @@ public class CheckPoint : LevelItem, IAtlasChanged
     private void OnValidate()
     {
         // Keeps the visual at least one grid cell (2.1) in each dimension.
-        visualSize.x = Mathf.Max(2.1f, visualSize.x);
-        visualSize.y = Mathf.Max(2.1f, visualSize.y);
+        visualSize.x = Mathf.Max(LevelManager.GRID_SIZE, visualSize.x);
+        visualSize.y = Mathf.Max(LevelManager.GRID_SIZE, visualSize.y);
     }
 
     private void OnDrawGizmos()

@@ -39,12 +39,12 @@ public class CircularSaw : LevelItem
         // The range test relies on the platform item types being declared contiguously from
         // Platform to PlatformInverse in ItemType.
         if (n.top >= ItemType.Platform && n.top <= ItemType.PlatformInverse)
-            yOffset += 2.1f / 2.0f;
+            yOffset += LevelManager.GRID_HALF_SIZE;
 
         if (n.bottom >= ItemType.Platform && n.bottom <= ItemType.PlatformInverse)
-            yOffset -= 2.1f / 2.0f;
+            yOffset -= LevelManager.GRID_HALF_SIZE;
             
-        transform.position = new Vector3(x * 2.1f + 2.1f / 2.0f, y * 2.1f + 2.1f / 2.0f + yOffset, 0);
+        transform.position = new Vector3(x * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, y * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE + yOffset, 0);
     }
 
     private void OnTriggerEnter2D(Collider2D other)

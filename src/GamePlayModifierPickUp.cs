@@ -40,7 +40,7 @@ public class GamePlayModifierPickUp : LevelItem
     public override void SetPosition(int x, int y)
     {
         base.SetPosition(x, y);
-        transform.position = new Vector3(x * 2.1f + 1.05f, y * 2.1f + 1.05f, 0f);
+        transform.position = new Vector3(x * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, y * LevelManager.GRID_SIZE + LevelManager.GRID_HALF_SIZE, 0f);
     }
 
     /// <summary>

@@ -114,7 +114,7 @@ public class GamePlayModifierPickUpChild : LevelItemChild, IAtlasChanged
         {
             // Without a ceiling the top is the full atlas height in 2.1-unit cells; without a
             // floor the bottom is 0.
-            var up = 2.1f * dashAtlas.Height;
+            var up = LevelManager.GRID_SIZE * dashAtlas.Height;
             var bposition = (Vector2)transform.position;
             foreach (var raycastHit2D in Physics2D.RaycastAll(bposition, new Vector2(0, 1)))
             {
