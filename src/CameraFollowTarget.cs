@@ -258,20 +258,20 @@ public class CameraFollowTarget : MonoBehaviour {
         if (!inverse)
         {
             timeMulti = 5f;
-            int actualtarget = (int)(target.position.y / 2.1f);
+            int actualtarget = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (actualtarget < targetrow - 1) targetrow = actualtarget;
-            actualrow = (int)(target.position.y / 2.1f);
+            actualrow = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (targetrow + 2 < actualrow) targetrow = actualrow;
-            actualY = Mathf.Lerp(actualY, targetrow * 2.1f, Time.deltaTime* timeMulti);
+            actualY = Mathf.Lerp(actualY, targetrow * LevelManager.GRID_SIZE, Time.deltaTime* timeMulti);
         }
         else
         {
             timeMulti = 5f;
-            int actualtarget = (int)(target.position.y / 2.1f);
+            int actualtarget = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (actualtarget > targetrow + 1) targetrow = actualtarget;
-            actualrow = (int)(target.position.y / 2.1f);
+            actualrow = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (targetrow - 2 > actualrow) targetrow = actualrow;
-            actualY = Mathf.Lerp(actualY, targetrow * 2.1f, Time.deltaTime * timeMulti);
+            actualY = Mathf.Lerp(actualY, targetrow * LevelManager.GRID_SIZE, Time.deltaTime * timeMulti);
         }
 
 

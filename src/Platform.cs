@@ -31,9 +31,9 @@ public class Platform : MonoBehaviour
         effectStartPos = topGameObject.transform.localPosition;
 
         // Each height step adds 2.1 units on top of baseheight; height 2 gives 1.6 + 4.2 = 5.8.
-        render.size = new Vector2(render.size.x, baseheight + 2.1f * height);
+        render.size = new Vector2(render.size.x, baseheight + LevelManager.GRID_SIZE * height);
         startSize = height;
-        topGameObject.transform.localPosition = effectStartPos + new Vector3(0, 2.1f * height, 0);
+        topGameObject.transform.localPosition = effectStartPos + new Vector3(0, LevelManager.GRID_SIZE * height, 0);
 
         // Spike platforms are left out of the level's platform count.
         if(!isSpikePlatfrom)
@@ -52,7 +52,7 @@ public class Platform : MonoBehaviour
         }
         else
         {
-            render.size = new Vector2(render.size.x, baseheight + 2.1f * value);
+            render.size = new Vector2(render.size.x, baseheight + LevelManager.GRID_SIZE * value);
             // This offset is size minus startheight. At rest, height 2 gives 5.8 - 1.6 = 4.2.
             // During the DownAndUp dip, baseheight is 1.5 and the top sits 0.1 lower.
             topGameObject.transform.localPosition = effectStartPos + new Vector3(0, render.size.y - baseheight - (startheight-baseheight)  , 0);
@@ -66,7 +66,7 @@ public class Platform : MonoBehaviour
     IEnumerator scaleUp(int value)
     {    
         float i = 0;
-        Vector2 targetSize = new Vector2(render.size.x, baseheight + 2.1f * value);
+        Vector2 targetSize = new Vector2(render.size.x, baseheight + LevelManager.GRID_SIZE * value);
         Vector2 startSize = render.size;
 
         while (i < 1.0f)

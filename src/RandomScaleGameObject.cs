@@ -65,7 +65,7 @@ public class RandomScaleGameObject : MonoBehaviour
             {
                 var scaler = new ScalerGroup(_scalers[j]);
                 _scalers.Add(scaler);
-                scaler.parent.position = _scalers[j].parent.position + Vector3.right * 2.1f * i;
+                scaler.parent.position = _scalers[j].parent.position + Vector3.right * LevelManager.GRID_SIZE * i;
             }
         }
         inited = true;
