@@ -89,7 +89,7 @@ public class LoadingScene : MonoBehaviour
 
     private void Update()
     {
-        // canDoNow is never set to true in the shown code, so taps here do nothing.
+        // canDoNow is never set to true, so taps here do nothing.
         if (canDoNow)
         {
             if (Input.GetMouseButtonDown(0) || Input.touchCount > 0)
