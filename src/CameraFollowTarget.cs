@@ -124,7 +124,7 @@ public class CameraFollowTarget : MonoBehaviour {
             yield return null;
         }
     }
-    CharacterMover temp;
+    CharacterMover character;
     void LateUpdate()
     {
         if (cameraState != CameraStates.Stop && !overriddenByTutorial)
@@ -132,10 +132,10 @@ public class CameraFollowTarget : MonoBehaviour {
 			// The target is picked up lazily. The first pickup seeds xPos and actualY from its
 			// position so the camera starts on it.
 			if (!target) {
-				temp = CharacterHandler.Instance.ActualCharacter;
+				character = CharacterHandler.Instance.ActualCharacter;
 			}
-			if (temp != null && target == null){
-                    target = temp.transform;
+			if (character != null && target == null){
+                    target = character.transform;
                     xPos = target.position.x;
                     actualY = target.position.y;
                     rb = target.GetComponent<Rigidbody2D>();
@@ -258,20 +258,20 @@ public class CameraFollowTarget : MonoBehaviour {
         if (!inverse)
         {
             timeMulti = 5f;
-            int actualtarget = (int)(target.position.y / 2.1f);
+            int actualtarget = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (actualtarget < targetrow - 1) targetrow = actualtarget;
-            actualrow = (int)(target.position.y / 2.1f);
+            actualrow = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (targetrow + 2 < actualrow) targetrow = actualrow;
-            actualY = Mathf.Lerp(actualY, targetrow * 2.1f, Time.deltaTime* timeMulti);
+            actualY = Mathf.Lerp(actualY, targetrow * LevelManager.GRID_SIZE, Time.deltaTime* timeMulti);
         }
         else
         {
             timeMulti = 5f;
-            int actualtarget = (int)(target.position.y / 2.1f);
+            int actualtarget = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (actualtarget > targetrow + 1) targetrow = actualtarget;
-            actualrow = (int)(target.position.y / 2.1f);
+            actualrow = (int)(target.position.y / LevelManager.GRID_SIZE);
             if (targetrow - 2 > actualrow) targetrow = actualrow;
-            actualY = Mathf.Lerp(actualY, targetrow * 2.1f, Time.deltaTime * timeMulti);
+            actualY = Mathf.Lerp(actualY, targetrow * LevelManager.GRID_SIZE, Time.deltaTime * timeMulti);
         }
 
 

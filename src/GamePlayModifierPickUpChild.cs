@@ -114,7 +114,7 @@ public class GamePlayModifierPickUpChild : LevelItemChild, IAtlasChanged
         {
             // Without a ceiling the top is the full atlas height in 2.1-unit cells; without a
             // floor the bottom is 0.
-            var up = 2.1f * dashAtlas.Height;
+            var up = LevelManager.GRID_SIZE * dashAtlas.Height;
             var bposition = (Vector2)transform.position;
             foreach (var raycastHit2D in Physics2D.RaycastAll(bposition, new Vector2(0, 1)))
             {
@@ -143,7 +143,7 @@ public class GamePlayModifierPickUpChild : LevelItemChild, IAtlasChanged
             visualSize.y = overallHeight;
 
             collider.size = new Vector2(colliderWidth, overallHeight);
-            collider.offset = (Vector2)new Vector3(0f, middle - transform.position.y, 0f);
+            collider.offset = new Vector3(0f, middle - transform.position.y, 0f);
             if (top != null)
             {
                 var pos = top.transform.position;
