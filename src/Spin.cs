@@ -276,7 +276,7 @@ public class Spin : MonoBehaviour
             degreesBefore += Pie[i].degree;
         }
 
-        // The float overload includes both ends.
+        // Both bounds are ints, so the int overload runs and the top end is left out.
         float randOffset = Random.Range(0, Pie[targetSector].degree);
 
         float targetAngle = degreesBefore + randOffset;
