@@ -211,8 +211,8 @@ public class DailyRewardContainer : MonoBehaviour
                 }
                 // GetComponentInParent also checks this object itself. A Button must exist here or
                 // on an ancestor.
-                UnityEngine.UI.Button componentInParent = base.gameObject.GetComponentInParent<UnityEngine.UI.Button>();
-                componentInParent.interactable = this.containerAvailable;
+                UnityEngine.UI.Button button = base.gameObject.GetComponentInParent<UnityEngine.UI.Button>();
+                button.interactable = this.containerAvailable;
             }
         }
     }
